@@ -7,6 +7,18 @@ using System.Collections;
 /// </summary>
 public abstract class BaseDestructable : MonoBehaviour
 {
+	/// <summary>
+	/// The kinds of enemy that the pools and spawners hand out.
+	/// </summary>
+	public enum SpawnEnemyType
+	{
+		EnemyShooting,
+		EnemyBomber,
+		EnemyFlamer,
+		EnemyDemolition,
+		EnemyBoss
+	}
+
 	protected const bool DESTROY = true;
 	protected const bool SET_ACTIVE_RECURSIVELY_FALSE = false;
 	protected const float VISIBILITY_DISTANCE_TO_PLAYER = 20.0f;

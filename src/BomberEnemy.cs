@@ -365,7 +365,7 @@ public class BomberEnemy : BaseEnemy
         Utils.PlayClipAtPoint(soundDie, xForm.position);
         anim["die"].time = 0;
         anim.Play("die", PlayMode.StopAll);
-        if (spawnMode == SpawnMode.Initial)
+        if (spawnMode == SpawnMode.FixedPosition)
         {
             if (isKeyEnemy)
             {
@@ -405,7 +405,7 @@ public class BomberEnemy : BaseEnemy
         {
             VoiceManager.instance.PlayRandomLaugh();
         }
-        if (spawnMode != SpawnMode.Initial)
+        if (spawnMode != SpawnMode.FixedPosition)
         {
             if (survivalMode || AManager.ArcadeMode)
             {
@@ -442,7 +442,7 @@ public class BomberEnemy : BaseEnemy
         {
             ReparentBombAndHideIt();
         }
-        if (spawnMode == SpawnMode.Initial)
+        if (spawnMode == SpawnMode.FixedPosition)
         {
             NetworkDeactivate(true);
         }
@@ -489,7 +489,7 @@ public class BomberEnemy : BaseEnemy
         StopCoroutine("Idle");
         Utils.PlayClipAtPoint(soundDie, xForm.position);
         anim.Play("die", PlayMode.StopAll);
-        if (spawnMode == SpawnMode.Initial)
+        if (spawnMode == SpawnMode.FixedPosition)
         {
             if (isKeyEnemy)
             {
@@ -544,7 +544,7 @@ public class BomberEnemy : BaseEnemy
 
     void Start()
     {
-        if (spawnMode == SpawnMode.Initial)
+        if (spawnMode == SpawnMode.FixedPosition)
         {
             AManager.instance.AddDamageReceiver();
             if (!currentTarget)

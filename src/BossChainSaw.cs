@@ -37,7 +37,7 @@ public class BossChainSaw : BaseBoss
     protected override void Awake()
     {
         base.Awake();
-        if (spawnMode == SpawnMode.Editor)
+        if (spawnMode == SpawnMode.FixedPosition)
         {
             AManager.instance.AddDamageReceiver();
             // Health scales linearly with difficulty and is clamped to [original, max]. For

@@ -122,7 +122,7 @@ public class BossMachineGun : BaseBoss
 		
 		// In activateable mode the boss waits here, checking every 0.2 s, until the target comes
 		// within attackDistance.
-		while(!dead && currentState == EnemyState.Idle && spawnMode == SpawnMode.Activateable)
+		while(!dead && currentState == EnemyState.Idle && spawnMode == SpawnMode.FixedPosition)
 		{		
 			yield return StartCoroutine(WaitForSecondsOnCurrentState(0.2f));
 		

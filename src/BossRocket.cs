@@ -117,7 +117,7 @@ public class BossRocket : BaseBoss
             anim.CrossFade(idleAnimation);
         yield return StartCoroutine(WaitForSecondsOnCurrentState(idleTime));
 
-        while (!dead && currentState == EnemyState.Idle && spawnMode == SpawnMode.Normal)
+        while (!dead && currentState == EnemyState.Idle && spawnMode == SpawnMode.FixedPosition)
         {
             yield return StartCoroutine(WaitForSecondsOnCurrentState(0.2f));
 
@@ -485,7 +485,7 @@ public class BossRocket : BaseBoss
             rocketsPool.Add(rocketPoolParent.GetChild(i));
 
         // Only add the prefab on the map, it counts in here
-        if (spawnMode == SpawnMode.Normal)
+        if (spawnMode == SpawnMode.FixedPosition)
         {
             anim.playAutomatically = false;
             AManager.instance.AddDamageReceiver();
@@ -501,7 +501,7 @@ public class BossRocket : BaseBoss
     {
         // Since the loading of the level is better now, we meed to ajust the health calculation and get the closest target
         // when the level starts, not in awake. Only for boss at this time.
-        if (spawnMode == SpawnMode.Normal)
+        if (spawnMode == SpawnMode.FixedPosition)
         {
             fullHitPoints = originalFullHitPoints + originalFullHitPoints * AManager.difficultyLevel;
             fullHitPoints = Mathf.Clamp(fullHitPoints, originalFullHitPoints, maxFullHitPoints);
@@ -523,7 +523,7 @@ public class BossRocket : BaseBoss
 
         InitHealthBar();
 
-        if (spawnMode == SpawnMode.Normal)
+        if (spawnMode == SpawnMode.FixedPosition)
         {
             levelStatus.AddKeyEnemy(gameObject);
             // A map-placed boss wakes only if its target starts within activateDistance. Otherwise

@@ -57,7 +57,7 @@ public class FlamerEnemy : BaseEnemy {
 		
 		// Only level-placed enemies register with the level here. Other spawn modes skip this
 		// setup.
-		if( spawnMode == EnemySpawnType.LEVEL_SPAWNED )
+		if( spawnMode == SpawnMode.FixedPosition )
 		{
 			AManager.instance.AddDamageReceiver();
 			
@@ -407,7 +407,7 @@ public class FlamerEnemy : BaseEnemy {
 		anim["die"].time = 0.0f;
 		anim.Play("die", PlayMode.StopAll);
 		
-		if( spawnMode == EnemySpawnType.LEVEL_SPAWNED )
+		if( spawnMode == SpawnMode.FixedPosition )
 		{
 			AManager.instance.ScoreAdd(scorePoints, xForm.position, moneyPopupAutoseek, lastAggressor);
 			if( isKeyEnemy )
@@ -457,7 +457,7 @@ public class FlamerEnemy : BaseEnemy {
 			}
 		
 		yield return new WaitForSeconds(anim["die"].length);
-		if( spawnMode == EnemySpawnType.LEVEL_SPAWNED )
+		if( spawnMode == SpawnMode.FixedPosition )
 		{
 			if(particleFlamerEmitter)
 			{
@@ -507,7 +507,7 @@ public class FlamerEnemy : BaseEnemy {
 		
 		yield return new WaitForSeconds(anim["die"].length);
 		NetworkDeactivate(true);
-		if( spawnMode == EnemySpawnType.LEVEL_SPAWNED )
+		if( spawnMode == SpawnMode.FixedPosition )
 		{
 			if( isKeyEnemy )
 			{

@@ -1,4 +1,5 @@
 using UnityEngine;
+using Rcon;
 using UnityEngine.SocialPlatforms;
 using System.Collections;
 using System.Collections.Generic;
@@ -869,7 +870,7 @@ public class MainController : MonoBehaviour
 
 		statsTextRight.text+=bonusDamage.ToString()+"\n";
 		statsTextMiddle.text+=string.Format("{0}%", (int)(damagePercent*100.0f))+"\n";
-		statsTextLeft.text+="伤害visit the shop";
+		statsTextLeft.text+="伤害visit the shop\n";
 		
 		if (!skipStats)
 		{

@@ -2,6 +2,7 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
+using Rcon;
 
 [RequireComponent(typeof(AudioSource))]
 public class MainMenu : MonoBehaviour
@@ -1342,9 +1343,9 @@ public class MainMenu : MonoBehaviour
 				textNetworkNotifications.text = aMessage;
 				float timerDisplay = aTimeAmount;
 				while(timerDisplay > 0 && 
-					menuState == MenuState.MainMenu && 
+					(menuState == MenuState.MainMenu && 
 					mainMenuMode == MainMenuMode.WifiLobby || 
-					!inWiFiLobby)
+					!inWiFiLobby))
 				{
 					timerDisplay -= Time.deltaTime;
 					yield return null;

@@ -109,7 +109,7 @@ class SaveManager
     {
         // Arcade and coop are read from the slot before anything is written, so the slot decides
         // what is restored. The current mode flags only decide whether P2 is filled in.
-        bool arcadeMode = EPP.GetInt("PP_Arcade" + slot, 0) != 0;
+        bool arcadeMode = EPP.GetInt("PP_Arcade" + slot, 0) == 0;
         bool coop = EPP.GetInt("PP_COOP" + slot, 0) == 1;
 
         EPP.SetInt("PP_GameInProgress", 1);

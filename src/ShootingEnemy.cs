@@ -47,7 +47,7 @@ public class ShootingEnemy : BaseEnemy
 
     private void Start()
     {
-        if (spawnMode == AManager.SpawnMode.Level)
+        if (spawnMode == SpawnMode.FixedPosition)
         {
             AManager.instance.AddDamageReceiver();
             levelStatus = (LevelStatus)GameObject.Find("/Level").GetComponent("LevelStatus");
@@ -368,7 +368,7 @@ public class ShootingEnemy : BaseEnemy
         yield return StartCoroutine(WaitForSecondsOnCurrentState(idleTime));
         // Outside level spawn mode this loop is skipped, so the enemy acts as soon as idleTime is
         // over. In a level it polls every 0.2 seconds until the target is within attackDistance.
-        while (!dead && currentState == BaseEnemy.EnemyState.Idle && spawnMode == AManager.SpawnMode.Level)
+        while (!dead && currentState == BaseEnemy.EnemyState.Idle && spawnMode == SpawnMode.FixedPosition)
         {
             if (standBehindCover && xForm.position.z < currentTarget.position.z)
             {
@@ -449,7 +449,7 @@ public class ShootingEnemy : BaseEnemy
         anim.Stop();
         anim["die"].time = 0f;
         anim.Play("die", PlayMode.StopAll);
-        if (spawnMode == AManager.SpawnMode.Level)
+        if (spawnMode == SpawnMode.FixedPosition)
         {
             if (isKeyEnemy)
             {
@@ -487,7 +487,7 @@ public class ShootingEnemy : BaseEnemy
         }
         // Score and deactivation wait until the die clip has finished.
         yield return new WaitForSeconds(anim["die"].length);
-        if (spawnMode == AManager.SpawnMode.Level)
+        if (spawnMode == SpawnMode.FixedPosition)
         {
             AManager.instance.ScoreAdd(scorePoints, xForm.position, moneyPopupAutoseek, lastAggressor);
             if (particleBulletsEmitter)
@@ -555,7 +555,7 @@ public class ShootingEnemy : BaseEnemy
         anim["die"].time = 0f;
         anim.Play("die", PlayMode.StopAll);
         yield return new WaitForSeconds(anim["die"].length);
-        if (spawnMode == AManager.SpawnMode.Level)
+        if (spawnMode == SpawnMode.FixedPosition)
         {
             levelStatus.RemoveEnemy(base.gameObject);
         }

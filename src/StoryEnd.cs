@@ -1,4 +1,5 @@
 using UnityEngine;
+using Rcon;
 using System.Collections;
 
 /// <summary>

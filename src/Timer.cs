@@ -1,4 +1,5 @@
 using UnityEngine;
+using Rcon;
 
 public class Timer : MonoBehaviour
 {
@@ -29,7 +30,7 @@ public class Timer : MonoBehaviour
 		// Adds a saved time offset so the clock continues from earlier play instead of restarting
 		// at zero.
 		float pp_time = EPP.GetFloat("PP_TimeLevel", 0f);
-		startTime = Time.timeSinceLevelLoad + pp_time; 
+		startTime = pp_time; 
 
 		if (FadeSpeed == 0) {
 			FadeSpeed = 1;
@@ -46,9 +47,8 @@ public class Timer : MonoBehaviour
 		// playTime is in seconds, displayed as minutes:seconds
 		if (go) 
 		{
-			// Uses Time.time plus startTime, which already includes timeSinceLevelLoad at start,
-			// so the shown value grows from that base. 125 seconds shows as 02:05.
-			playTime = Time.time + startTime;
+			// The time played in the level plus the saved time. 125 seconds shows as 02:05.
+			playTime = Time.timeSinceLevelLoad + startTime;
 			this.guiText.text = string.Format( "{0:00}:{1:00}", (int)playTime / 60, (int)playTime % 60 );
 		}
 		

@@ -1,4 +1,5 @@
 using UnityEngine;
+using Rcon;
 
 public class TriggerWinLevel : BaseTrigger {
 

@@ -1,4 +1,5 @@
 using UnityEngine;
+using Rcon;
 
 /// <summary>
 /// Turn down music trigger.

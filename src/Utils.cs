@@ -1,4 +1,5 @@
 using UnityEngine;
+using Rcon;
 
 using System.Security.Principal;
 using System.Net;
@@ -580,7 +581,7 @@ class Utils
                                 }
                                 aCurrentWave = EPP.GetInt("PPS_CurrentWave", 1);
                             }
-                            int aCharacter = EPP.GetInt("PPS_Character", (int)Player.CHARACTER.BOB);
+                            int aCharacter = EPP.GetInt("PPS_Character", Cnst.CHARACTER_BOB);
                             // Argument count, order and types must match the receiving RPC's
                             // parameters, or Unity cannot dispatch the call.
                             nv.RPC("SendPrefsToClientSurvivalRPC", RPCMode.Others, healthOfPlayer, co_op, weaponA_P2, weaponB_P2, weaponC_P2, currentWeapon_P2,
@@ -592,7 +593,7 @@ class Utils
                         {
                             int arcade = EPP.GetInt("PP_Arcade", 0);
                             int co_op = EPP.GetInt("PP_COOP", 0);
-                            int difficulty = EPP.GetInt("PP_Difficulty", (int)Player.DIFFICULTY.EASY);
+                            int difficulty = EPP.GetInt("PP_Difficulty", Cnst.EASY);
                             int totalScoreP2 = 0;
                             // In the nonzero mode each player has a separate total, so P2's is
                             // read with the shared total as fallback. Otherwise the total is
@@ -606,7 +607,7 @@ class Utils
                             int weaponA = EPP.GetInt("PP_WeaponA", 0);
                             int weaponB = EPP.GetInt("PP_WeaponB", 0);
                             int weaponC = EPP.GetInt("PP_WeaponC", 0);
-                            int character = EPP.GetInt("PP_Character", (int)Player.CHARACTER.BOB);
+                            int character = EPP.GetInt("PP_Character", Cnst.CHARACTER_BOB);
                             int weaponA_P2 = weaponA;
                             int weaponB_P2 = weaponB;
                             int weaponC_P2 = weaponC;
@@ -709,12 +710,12 @@ class Utils
                 {
                     case PrefsMode.CharacterCampaign:
                         {
-                            int character = EPP.GetInt("PP_Character", (int)Player.CHARACTER.BOB);
+                            int character = EPP.GetInt("PP_Character", Cnst.CHARACTER_BOB);
                             nv.RPC("SendPrefsToServerCharacterCampaignRPC", OtherNetworkPlayer, character);
                         } break;
                     case PrefsMode.CharacterSurvival:
                         {
-                            int character = EPP.GetInt("PPS_Character", (int)Player.CHARACTER.BOB);
+                            int character = EPP.GetInt("PPS_Character", Cnst.CHARACTER_BOB);
                             nv.RPC("SendPrefsToServerCharacterSurvivalRPC", OtherNetworkPlayer, character);
                         } break;
                     case PrefsMode.WeaponsUpdateCampaign:

@@ -1,4 +1,5 @@
 using UnityEngine;
+using Rcon;
 using System.Collections;
 using System.Collections.Generic;
 
@@ -197,14 +198,14 @@ public class VoiceManager : MonoBehaviour
         {
             if(AManager.instance.SurvivalMode)
             {
-                if (EPP.GetInt("PPS_Character", (int)eCharacterType.Usagi) != (int)eCharacterType.Usagi && EPP.GetInt("PPS_Character_P2", (int)eCharacterType.Usagi) != (int)eCharacterType.Usagi)
+                if (EPP.GetInt("PPS_Character", Cnst.CHARACTER_BOB) != Cnst.CHARACTER_BOB && EPP.GetInt("PPS_Character_P2", Cnst.CHARACTER_BOB) != Cnst.CHARACTER_BOB)
                 {
                     playVfx = false;
                 }
             }
             else
             {
-                if (EPP.GetInt("PP_Character", (int)eCharacterType.Usagi) != (int)eCharacterType.Usagi && EPP.GetInt("PP_Character_P2", (int)eCharacterType.Usagi) != (int)eCharacterType.Usagi)
+                if (EPP.GetInt("PP_Character", Cnst.CHARACTER_BOB) != Cnst.CHARACTER_BOB && EPP.GetInt("PP_Character_P2", Cnst.CHARACTER_BOB) != Cnst.CHARACTER_BOB)
                 {
                     playVfx = false;
                 }
@@ -214,14 +215,14 @@ public class VoiceManager : MonoBehaviour
         {
             if(AManager.instance.SurvivalMode)
             {
-                if (EPP.GetInt("PPS_Character", (int)eCharacterType.Usagi) != (int)eCharacterType.Usagi)
+                if (EPP.GetInt("PPS_Character", Cnst.CHARACTER_BOB) != Cnst.CHARACTER_BOB)
                 {
                     playVfx = false;
                 }
             }
             else
             {
-                if (EPP.GetInt("PP_Character", (int)eCharacterType.Usagi) != (int)eCharacterType.Usagi)
+                if (EPP.GetInt("PP_Character", Cnst.CHARACTER_BOB) != Cnst.CHARACTER_BOB)
                 {
                     playVfx = false;
                 }
@@ -240,7 +241,7 @@ public class VoiceManager : MonoBehaviour
     /// </summary>
     public void PlayFixedAction(VfxFixedEvents vfxFixedEvent, int characterType)
     {
-        if (characterType == (int)eCharacterType.Usagi)
+        if (characterType == Cnst.CHARACTER_BOB)
         {
             PlayFixedAction(vfxFixedEvent);
         }
@@ -407,7 +408,7 @@ public class VoiceManager : MonoBehaviour
     /// </summary>
     public void PlayRandomHurt(int characterType)
     {
-        if (characterType == (int)eCharacterType.Usagi)
+        if (characterType == Cnst.CHARACTER_BOB)
         {
             if (!vfxPlaying && VfxOn && playVfx)
             {
@@ -427,7 +428,7 @@ public class VoiceManager : MonoBehaviour
 
     public void PlayRandomMG(int characterType)
     {
-        if (characterType == (int)eCharacterType.Usagi)
+        if (characterType == Cnst.CHARACTER_BOB)
         {
             if (!vfxPlaying && VfxOn && playVfx)
             {
@@ -447,7 +448,7 @@ public class VoiceManager : MonoBehaviour
 
     public void PlayRandomFT(int characterType)
     {
-        if (characterType == (int)eCharacterType.Usagi)
+        if (characterType == Cnst.CHARACTER_BOB)
         {
             if (!vfxPlaying && VfxOn && playVfx)
             {
@@ -580,7 +581,7 @@ public class VoiceManager : MonoBehaviour
 
     public void PlayRandomDeath(int characterType)
     {
-        if (characterType == (int)eCharacterType.Usagi)
+        if (characterType == Cnst.CHARACTER_BOB)
         {
             if (!vfxPlaying && VfxOn && playVfx)
             {

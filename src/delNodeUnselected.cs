@@ -1,0 +1,6 @@
+using UnityEngine;
+
+/// <summary>
+/// Called with a ColliderNode's collider when the node gets de-selected.
+/// </summary>
+public delegate void delNodeUnselected(Collider theCollider);
