@@ -63,11 +63,12 @@ public class PlayerController : MonoBehaviour
 		0.4f, 0.35f, 1.2f, 1.0f, 1.2f, 0.15f, 0.12f, 0.6f, 0.45f, 1.0f, 0.8f, 0.1f, 0.08f, 0.9f, 0.8f };
 
 	/// <summary>
-	/// Inactive template (Rigidbody, Collider, AudioSource) cloned for rockets, grenades, bombs and molotovs.
+	/// Template kept out of the scene, as a prefab (Rigidbody, Collider, AudioSource), cloned for rockets, grenades,
+	/// bombs and molotovs.
 	/// </summary>
 	public GrenadeReact grenadePrefab;
 	/// <summary>
-	/// Inactive template (Rigidbody, Collider, AudioSource) cloned for the sticky bow's arrows.
+	/// Template kept out of the scene, as a prefab (Rigidbody, Collider, AudioSource), cloned for the sticky bow's arrows.
 	/// </summary>
 	public ArrowReact arrowPrefab;
 	public GameObject CircleBlue;
@@ -440,15 +441,16 @@ public class PlayerController : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Clones a projectile template in front of the player, turns it on and sends it forward and slightly up; the
-	/// clone is destroyed after a while, since the projectile scripts only deactivate themselves.
+	/// Clones a projectile template in front of the player at chest height, turns it on and sends it forward and a
+	/// little up, so that gravity brings it down at about its range; the clone is destroyed after a while, since the
+	/// projectile scripts only deactivate themselves.
 	/// </summary>
 	private Component Launch(Component template, float speed)
 	{
 		Component projectile=(Component)Instantiate(template, transform.position+transform.forward+Vector3.up, transform.rotation);
 		projectile.gameObject.SetActiveRecursively(true);
 		Physics.IgnoreCollision(projectile.collider, collider);
-		projectile.rigidbody.velocity=transform.forward*speed+Vector3.up*(speed*0.25f);
+		projectile.rigidbody.velocity=(transform.forward+Vector3.up*0.2f)*speed;
 		Destroy(projectile.gameObject, PROJECTILE_LIFETIME);
 		return projectile;
 	}
