@@ -1,3 +1,4 @@
+using System;
 using System.IO;
 using UnityEngine;
 using Xunit;
@@ -5,14 +6,62 @@ using Xunit;
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
 
 /// <summary>
-/// What every test starts from: an empty engine and empty saved data in a file of its own.
+/// Runs the game the way the host does, for the tests: an empty engine and empty saved data, the host's
+/// scene builders, its input commands, and what it prints.
 /// </summary>
 public static class Play
 {
+	static StringWriter screen = new StringWriter();
+
+	/// <summary>
+	/// An empty engine and empty saved data in a file of the tests' own.
+	/// </summary>
 	public static void Fresh()
 	{
 		Engine.Reset();
+		Network.Disconnect();
+		Time.timeScale = 1f;
 		PlayerPrefs.Path = Path.Combine(Path.GetTempPath(), "shooter-tests-prefs.txt");
 		PlayerPrefs.DeleteAll();
+		Engine.SceneBuilder = Scenes.Build;
+		screen = new StringWriter();
+		Console.SetOut(screen);
+	}
+
+	/// <summary>
+	/// Loads the named scene with the host's builders.
+	/// </summary>
+	public static void Start(string scene)
+	{
+		Engine.LoadFirstScene(scene);
+	}
+
+	/// <summary>
+	/// Runs the host's input commands, one a line, and returns what was printed meanwhile.
+	/// </summary>
+	public static string Do(params string[] commands)
+	{
+		int from = screen.GetStringBuilder().Length;
+		foreach (string command in commands)
+		{
+			Program.Run(command);
+		}
+		return screen.ToString().Substring(from);
+	}
+
+	/// <summary>
+	/// Everything printed since Fresh.
+	/// </summary>
+	public static string Screen
+	{
+		get { return screen.ToString(); }
+	}
+
+	/// <summary>
+	/// The first live component of that type.
+	/// </summary>
+	public static T Find<T>() where T : UnityEngine.Object
+	{
+		return (T)UnityEngine.Object.FindObjectOfType(typeof(T));
 	}
 }
