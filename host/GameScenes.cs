@@ -186,6 +186,7 @@ public static partial class Scenes
 			m.ReviveBanner = Script<TriangleTarget>(Obj("ReviveBanner", null));
 			m.ReviveBanner.gameObject.active = false;
 			BuildPauseScreens(m);
+			// A blank shop kept out of the scene: its screens (icons, slots, stat circles) are not built.
 			m.weaponsShopPrefab_1P = m.weaponsShopPrefab_2P = Script<WeaponsShop>(Engine.Prefab("WeaponsShop"));
 			GameObject net = Engine.Prefab("NetPlayer");
 			BuildPlayerObject(net);
@@ -455,6 +456,7 @@ public static partial class Scenes
 			pooled(Enemy<SurvivalKamikaze>(demolition, "PooledKamikaze" + i, Vector3.zero, 20 + i));
 		}
 
+		LevelPieces(sceneName, root.transform);
 		Script<LevelLoadNotifier>(root, n =>
 		{
 			Func<string, Pickup.PickupType, Transform> drop = (name, type) =>

@@ -31,7 +31,7 @@ namespace UnityEngine
 
 		internal static readonly List<MonoBehaviour> behaviours = new List<MonoBehaviour>();
 
-		static readonly List<MonoBehaviour> waking = new List<MonoBehaviour>();
+		internal static readonly List<MonoBehaviour> waking = new List<MonoBehaviour>();
 
 		internal static readonly List<Coroutine> coroutines = new List<Coroutine>();
 

@@ -128,7 +128,11 @@ namespace UnityEngine
 				{
 					if (now)
 					{
-						m.Wake();
+						// A script added while a scene is built wakes once, when the build ends.
+						if (!Engine.waking.Contains(m))
+						{
+							m.Wake();
+						}
 					}
 					else
 					{
