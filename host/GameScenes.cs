@@ -137,8 +137,8 @@ public static partial class Scenes
 					item.active = false;
 				}
 			}
-			a.bottleHealthSinglePlayer = Script<BottleHealth>(At("bottleHealthSinglePlayer", single, 0f, -0.45f, 1f));
-			a.bottleHealthCoOp = Script<BottleHealth>(At("bottleHealthCoOp", coop, 0f, -0.45f, 1f));
+			a.bottleHealthSinglePlayer = Script<BottleHealth>(At("bottleHealthSinglePlayer", single, 0f, -0.45f, 1f, typeof(MeshRenderer)));
+			a.bottleHealthCoOp = Script<BottleHealth>(At("bottleHealthCoOp", coop, 0f, -0.45f, 1f, typeof(MeshRenderer)));
 			a.bottleHealthSinglePlayer.gameObject.active = false;
 			a.bottleHealthCoOp.gameObject.active = false;
 		});
@@ -186,8 +186,8 @@ public static partial class Scenes
 			m.ReviveBanner = Script<TriangleTarget>(Obj("ReviveBanner", null));
 			m.ReviveBanner.gameObject.active = false;
 			BuildPauseScreens(m);
-			// A blank shop kept out of the scene: its screens (icons, slots, stat circles) are not built.
-			m.weaponsShopPrefab_1P = m.weaponsShopPrefab_2P = Script<WeaponsShop>(Engine.Prefab("WeaponsShop"));
+			// The shop kept out of the scene (ShopScenes.cs); both players' slots are on the one prefab.
+			m.weaponsShopPrefab_1P = m.weaponsShopPrefab_2P = (WeaponsShop)BuildWeaponsShopPrefab().GetComponent(typeof(WeaponsShop));
 			GameObject net = Engine.Prefab("NetPlayer");
 			BuildPlayerObject(net);
 			Script<NetworkPlayerStatesSync>(net);
@@ -337,11 +337,12 @@ public static partial class Scenes
 	}
 
 	/// <summary>
-	/// A character scene: the player object, named after the scene.
+	/// A character scene: the player object, named after the scene, off the level at z -200 (where
+	/// InstantiateNetworkPlayers puts a network player) until MainController places it at the respawn point.
 	/// </summary>
 	static void BuildPlayer(string sceneName)
 	{
-		BuildPlayerObject(Obj(sceneName, null));
+		BuildPlayerObject(Obj(sceneName, null)).transform.position = new Vector3(0f, 0f, -200f);
 	}
 
 	/// <summary>

@@ -1,0 +1,102 @@
+// Level 2: the zones that hold the enemies beyond the plain ones (here) and the level pieces of PieceScenes.cs.
+// Each zone is a checkpoint of its own off the plain level's path, 50 m or more from the next, so that nothing
+// in one wakes what another holds; a game resumed at a zone's checkpoint starts there (PP_CurrentRespawn).
+using System;
+using UnityEngine;
+using Object = UnityEngine.Object;
+
+public static partial class Scenes
+{
+	/// <summary>
+	/// The zones of level 2 in the order of their checkpoints, which are respawn points 2, 3, ... after the
+	/// plain level's two.
+	/// </summary>
+	public static readonly string[] Zones = { "Bomber", "Flamer", "Kamikaze", "Sentry", "SpawnHouse", "Raft", "Canyon", "Teleport", "Catcher", "FireArea", "Explosive", "Sandbags" };
+
+	/// <summary>
+	/// The respawn point (PP_CurrentRespawn) of a zone of level 2.
+	/// </summary>
+	public static int ZoneRespawn(string zone)
+	{
+		return 2 + Array.IndexOf(Zones, zone);
+	}
+
+	/// <summary>
+	/// Level 2: the zones, three abreast at x -50, 0 and 50 (the follow camera keeps within x ±60) in rows at z
+	/// -190, -130, -70 and 130, each with its checkpoint at its origin; then what they hold.
+	/// </summary>
+	static void BuildLevel2(Transform root)
+	{
+		float[] z = { -190f, -130f, -70f, 130f };
+		for (int i = 0; i < Zones.Length; i++)
+		{
+			Checkpoint(At(Zones[i], root, 50f * (i % 3 - 1), 0f, z[i / 3]).transform, "Respawn" + Zones[i], 0f);
+		}
+		BuildEnemies(root);
+		BuildPieces(root);
+	}
+
+	/// <summary>
+	/// A point of a zone of level 2, relative to its checkpoint.
+	/// </summary>
+	static Vector3 InZone(Transform root, string zone, float x, float z)
+	{
+		return root.Find(zone).position + new Vector3(x, 0f, z);
+	}
+
+	/// <summary>
+	/// A placed enemy named after its type, z m ahead of a zone's checkpoint and facing it.
+	/// </summary>
+	static T Ahead<T>(Transform root, string zone, float z, int networkID) where T : BaseEnemy
+	{
+		T enemy = Enemy<T>(root.Find(zone), typeof(T).Name, InZone(root, zone, 0f, z), networkID);
+		enemy.transform.rotation = Quaternion.Euler(0f, 180f, 0f);
+		return enemy;
+	}
+
+	/// <summary>
+	/// A placed enemy of each kind, 14 m ahead of its zone's checkpoint: the bomber with its bomb (the ring
+	/// "bombAO" with the bomb as its child), the flamer with its flame emitter, the fast kamikaze, the sentry gun
+	/// with its bullet emitter; and the spawn house that sends the survival kamikazes of the pool.
+	/// </summary>
+	static void BuildEnemies(Transform root)
+	{
+		BomberEnemy bomber = Ahead<BomberEnemy>(root, "Bomber", 14f, 100);
+		Add<MeshRenderer>(bomber.bombAO.gameObject);
+		Obj("Bomb", bomber.bombAO, typeof(MeshRenderer));
+
+		FlamerEnemy flamer = Ahead<FlamerEnemy>(root, "Flamer", 14f, 101);
+		flamer.particleFlamerEmitter.transform.localPosition = new Vector3(0f, 1f, 0.6f);
+		Add<FireParticle>(flamer.particleFlamerEmitter.gameObject);
+
+		Ahead<KamikazeFast>(root, "Kamikaze", 14f, 102);
+
+		SentryGun sentry = Ahead<SentryGun>(root, "Sentry", 10f, 103);
+		Add<MeshRenderer>(sentry.gameObject);
+		Turret(sentry.particleBulletsEmitter);
+		Object.DestroyImmediate(sentry.particleBulletsEmitter2.gameObject);
+
+		GameObject house = At("SpawnHouse", root.Find("SpawnHouse"), 0f, 0f, 14f, typeof(AudioSource), typeof(BoxCollider));
+		((BoxCollider)house.collider).size = new Vector3(4f, 3f, 4f);
+		house.layer = Cnst.LAYER_DAMAGE_RECEIVER;
+		Script<SpawnHouse>(house, h =>
+		{
+			h.networkID = 104;
+			h.spawnEnemyType = BaseDestructable.SpawnEnemyType.EnemyDemolition;
+			h.spawnPosition = new Vector3(0f, 0f, -3f);
+			h.spawnDirection = Vector3.back;
+			h.childObjectWithMaterial = Obj("Model", house.transform, typeof(MeshRenderer)).transform;
+			h.deadReplacement = Obj("Ruin", house.transform);
+			h.deadReplacement.active = false;
+		});
+	}
+
+	/// <summary>
+	/// A turret's bullet emitter: at the height of a player's chest, its bullets hurting the player they hit.
+	/// </summary>
+	static void Turret(ParticleEmitter bullets)
+	{
+		bullets.transform.localPosition = new Vector3(0f, 1f, 0.6f);
+		Add<BulletParticleHitPlayer>(bullets.gameObject);
+	}
+}

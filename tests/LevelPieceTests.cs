@@ -1,0 +1,3 @@
+using UnityEngine;
+using Rcon;
+using Xunit;

@@ -1,0 +1,140 @@
+using System;
+using UnityEngine;
+using Rcon;
+using Xunit;
+
+/// <summary>
+/// A level through the host's GamePlay scene and LevelStatus: the start, the checkpoints, the pause menu, the
+/// results, and the survival pools.
+/// </summary>
+[Collection("Engine")]
+public class LevelTests
+{
+	public LevelTests()
+	{
+		Play.Fresh();
+	}
+
+	/// <summary>
+	/// Starts the level as LevelSelectMenu leaves the prefs of an Arcade game with 9 lives, a machine gun and a
+	/// rocket launcher, from the given checkpoint (a resumed game's PP_CurrentRespawn); returns what was shown
+	/// on the first frame and 30 frames later.
+	/// </summary>
+	static string StartLevel(int level, int respawn = 0)
+	{
+		EPP.SetInt("PP_Arcade", 0);
+		EPP.SetInt("PP_Lives", 9);
+		EPP.SetInt("PP_WeaponA", Cnst.W_MACHINEGUN_L1);
+		EPP.SetInt("PP_WeaponB", Cnst.W_ROCKET_LAUNCHER_L1);
+		EPP.SetInt("PP_WeaponC", 0);
+		EPP.SetInt("PP_CurrentLevel", level);
+		EPP.SetInt("PP_CurrentRespawn", respawn);
+		Play.Start("GamePlay");
+		return Play.Do("look", "wait 30", "look");
+	}
+
+	/// <summary>
+	/// The player's death, as any hit that takes all of its health.
+	/// </summary>
+	static void Die()
+	{
+		PlayerController player = Play.Find<PlayerController>();
+		player.ApplyDamage(new AttackerInfo(null, player.MaxHealth));
+	}
+
+	[Fact]
+	public void LevelStartsAtTheRespawnPointWithTheHud()
+	{
+		string screen = StartLevel(1, 1);
+		int loaded = screen.IndexOf("[scene+] Level1");
+		PlayerUI hud = Play.Find<MainController>().PlayerOneUI;
+		Assert.Contains("[look] LoadingText: Loading...", screen.Substring(0, loaded));
+		Assert.DoesNotContain("Loading...", screen.Substring(loaded));
+		Assert.Equal(new Vector3(0f, 0f, 30f), Play.Find<PlayerController>().Position);
+		Assert.Contains("[look] playerLives: 9", screen);
+		Assert.Contains("[look] scoreText: 000000", screen);
+		Assert.True(hud.healthCigar.gameObject.active);
+		Assert.True(hud.WeaponSlotA.gameObject.active && hud.WeaponSlotB.gameObject.active);
+		Assert.False(hud.WeaponSlotC.gameObject.active);
+	}
+
+	[Fact]
+	public void CheckpointSavesAndTheNextLifeStartsThere()
+	{
+		StartLevel(1);
+		Assert.DoesNotContain("GO!", Play.Do("axis Forward and Backward P1 1", "wait 150", "look"));
+		Assert.Contains("[look] CentreText: GO!", Play.Do("wait 120", "axis Forward and Backward P1 0", "wait 20", "look"));
+		Assert.Equal(1, EPP.GetInt("PP_CurrentRespawn", 0));
+		Assert.InRange(EPP.GetFloat("PP_TimeLevel", 0f), 5f, 6f);
+		Die();
+		Assert.Contains("[look] playerLives: 8", Play.Do("wait 120", "look"));
+		Assert.Equal(new Vector3(0f, 0f, 30f), Play.Find<PlayerController>().Position);
+	}
+
+	[Theory]
+	[InlineData(1, "LevelSelectMenu")]
+	[InlineData(7, "StoryEnd")]
+	public void LevelEndKillsTheEnemiesRanksAndUnlocksTheNext(int level, string next)
+	{
+		StartLevel(level, 1);
+		GameObject shooter = GameObject.Find("ShootingEnemy"), kamikaze = GameObject.Find("KamikazeEnemy");
+		MainController mc = Play.Find<MainController>();
+		mc.StartWinLevelCoroutine();
+		string screen = Play.Do("wait 300", "look");
+		Assert.True(shooter == null && kamikaze == null);
+		Assert.Contains("[look] statsLevelClearTexture: Level Clear", screen);
+		Assert.Contains("[look] statsExtraLife1Texture: +1 Life", screen);
+		Assert.Contains("[look] playerLives: 10", screen);
+		// Each label of the left column stands on its value's row.
+		string[] left = mc.statsTextLeft.text.Split('\n'), middle = mc.statsTextMiddle.text.Split('\n');
+		Assert.Equal(mc.statsTextRight.text.Split('\n').Length, left.Length);
+		Assert.Equal("Rank", left[Array.IndexOf(middle, "B")]);
+		Assert.Equal(2, EPP.GetInt("PP_RankLevel" + level, 0));
+		Assert.Equal(4, EPP.GetInt("PP_RankLevel" + (level + 1), 0));
+		Assert.Contains("[scene] " + next, Play.Do("click statsTextLeft", "wait 2"));
+	}
+
+	[Fact]
+	public void PauseMenuStopsTimeTakesTheOptionsAndQuits()
+	{
+		StartLevel(1);
+		Assert.Contains("[look] resumeButton: Resume", Play.Do("key down Escape", "wait 1", "key up Escape", "wait 1", "look"));
+		Assert.Equal(0f, Time.timeScale);
+		Play.Do("click optionsButton", "click autoAimButton", "click musicButton", "click vfxButton", "click sfxButton");
+		Assert.Equal(new[] { 1, 0, 0, 0 }, new[] { EPP.GetInt("PP_AutoAim", 0), EPP.GetInt("PP_MusicOn", 1), EPP.GetInt("PP_VfxOn", 1), EPP.GetInt("PP_SfxOn", 1) });
+		Assert.DoesNotContain("resumeButton", Play.Do("click optionsBackButton", "click resumeButton", "wait 1", "look"));
+		Assert.Equal(1f, Time.timeScale);
+		Assert.Equal(1f, EPP.GetFloat("PP_MouseSensitivity", 0f));
+		Play.Do("key down Escape", "wait 1", "key up Escape", "click quitButton");
+		Assert.Contains("[scene] MainMenu", Play.Do("click buttonYesConfirm", "wait 2"));
+	}
+
+	[Fact]
+	public void RestartGoesBackToTheLivesAndWeaponsTheLevelStartedWith()
+	{
+		StartLevel(1);
+		Die();
+		Assert.Contains("[look] playerLives: 8", Play.Do("wait 120", "look"));
+		Play.Do("key down Escape", "wait 1", "key up Escape", "click restartButton");
+		string screen = Play.Do("click buttonYesConfirm", "wait 40", "look");
+		Assert.Contains("[scene] GamePlay", screen);
+		Assert.Contains("[look] playerLives: 9", screen);
+		PlayerController player = Play.Find<PlayerController>();
+		Assert.Equal(new[] { Cnst.W_MACHINEGUN_L1, Cnst.W_ROCKET_LAUNCHER_L1, 0 }, new[] { player.WeaponA, player.WeaponB, player.WeaponC });
+	}
+
+	[Fact]
+	public void SurvivalSpawnsFromThePoolAndTheDeadGoBackToIt()
+	{
+		EPP.SetInt("PPS_Survival_Mode", 1);
+		Play.Start("GamePlay");
+		Play.Do("wait 100");
+		GameObject enemy = GameObject.Find("LevelSurvival/PoolEnemyShooting/PooledShooter0");
+		Assert.True(enemy.active);
+		enemy.SendMessage("ApplyDamage", new AttackerInfo(Play.Find<PlayerController>().transform, 10000f));
+		Play.Do("wait 100");
+		Assert.False(enemy.active);
+		Play.Do("wait 100");
+		Assert.True(enemy.active);
+	}
+}
