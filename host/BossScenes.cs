@@ -135,7 +135,7 @@ public static partial class Scenes
 	}
 
 	/// <summary>
-	/// Level 6, Rupert's valley: the end-boss camera trigger at z 15 brings in the excavator, which drives from
+	/// Level 6, Rupert's valley: the end-boss camera trigger at z 10 brings in the excavator, which drives from
 	/// z 44 to z 20 (ExcavatorBossCutScene) and then fights: it burns a player beside it, hits one in front with
 	/// its cup, and takes hits only from behind and the sides. When it blows up, the rocket boss it carries jumps
 	/// down and fights to the level's end.
@@ -178,7 +178,7 @@ public static partial class Scenes
 			c.waypoints = new[] { At("ExcavatorWay0", root, 0f, 0f, 32f).transform, At("ExcavatorWay1", root, 0f, 0f, 20f).transform };
 		});
 		excavator.gameObject.active = false;
-		Script<ChangeCameraAngle>(CameraTrigger("ExcavatorBossTrigger", root, 0f, 15f, typeof(AudioSource)), c =>
+		Script<ChangeCameraAngle>(CameraTrigger("ExcavatorBossTrigger", root, 0f, 10f, typeof(AudioSource)), c =>
 		{
 			c.triggerType = ChangeCameraAngle.CanyonTriggerType.EndBoss;
 			c.MainCamera = (SimpleFollowCamera)GameObject.Find("/Main Camera").GetComponent(typeof(SimpleFollowCamera));
@@ -232,7 +232,7 @@ public static partial class Scenes
 		SphereCollider reach = Add<SphereCollider>(clover);
 		reach.isTrigger = true;
 		reach.center = new Vector3(0f, 0.5f, 0f);
-		// Unset, each clover finds the boss in Start: the placeholder goes.
+		// Left unset, as each clover finds the boss in its Start.
 		Clover picked = Script<Clover>(clover);
 		Object.DestroyImmediate(picked.johnMainController.gameObject);
 		picked.johnMainController = null;
@@ -255,6 +255,7 @@ public static partial class Scenes
 			c.BH_CloverField = field;
 			c.uiClovers = ui;
 		});
+		// No title card, and so no freeze while it shows.
 		cut.CutsceneGUITexture = null;
 	}
 }

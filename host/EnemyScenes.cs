@@ -23,11 +23,12 @@ public static partial class Scenes
 
 	/// <summary>
 	/// Level 2: the zones, three abreast at x -50, 0 and 50 (the follow camera keeps within x ±60) in rows at z
-	/// -190, -130, -70 and 130, each with its checkpoint at its origin; then what they hold.
+	/// -140, -80, 120 and 180, clear of the plain level's path and of where the player waits at z -200; each
+	/// with its checkpoint at its origin. Then what they hold.
 	/// </summary>
 	static void BuildLevel2(Transform root)
 	{
-		float[] z = { -190f, -130f, -70f, 130f };
+		float[] z = { -140f, -80f, 120f, 180f };
 		for (int i = 0; i < Zones.Length; i++)
 		{
 			Checkpoint(At(Zones[i], root, 50f * (i % 3 - 1), 0f, z[i / 3]).transform, "Respawn" + Zones[i], 0f);

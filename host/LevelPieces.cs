@@ -11,7 +11,7 @@ public static partial class Scenes
 		switch (sceneName)
 		{
 			case "Level1": BuildTutorial(root); break;
-			case "Level2": BuildLevel2(root); break;
+			case "Level2": BuildLevel2(root); BuildPickups(root); break;
 			case "Level3": BuildChainSawBoss(root); break;
 			case "Level4": BuildRocketBoss(root); break;
 			case "Level6": BuildCameraTriggers(root); BuildExcavatorBoss(root); break;

@@ -2,37 +2,68 @@ using UnityEngine;
 using Rcon;
 using Xunit;
 
+/// <summary>
+/// Level 1's tutorial on the level's first respawn (host TutorialScenes.cs): the pop-ups that follow the player's
+/// input, the shooting range whose targets open its gates, and the auto-aim question that follows.
+/// </summary>
 [Collection("Engine")]
-public class TutorialTests
+public class TutorialTests : System.IDisposable
 {
+	public void Dispose() { System.IO.File.AppendAllText("/tmp/t18/screens.txt", "\n##### TutorialTests\n" + Play.Screen); }
 	public TutorialTests()
 	{
 		Play.Fresh();
 	}
 
-	[Fact]
-	public void Probe()
+	/// <summary>
+	/// Level 1 started from the given respawn point; the player once the level runs.
+	/// </summary>
+	static PlayerController StartLevel1(int respawn)
 	{
 		EPP.SetInt("PP_Lives", 9);
 		EPP.SetInt("PP_CurrentLevel", 1);
+		EPP.SetInt("PP_CurrentRespawn", respawn);
 		Play.Start("GamePlay");
-		var log = new System.Text.StringBuilder();
-		log.AppendLine(Play.Do("wait 30", "look"));
-		var p = Play.Find<PlayerController>();
-		log.AppendLine("weq=" + p.WeaponEquiped + " cw=" + p.CurrentWeapon + " gui=" + GameObject.Find("GUICamera").camera.enabled);
-		log.AppendLine(Play.Do("axis Forward and Backward P1 1", "wait 5", "axis Forward and Backward P1 0", "wait 10", "look"));
-		log.AppendLine("weq=" + p.WeaponEquiped + " cw=" + p.CurrentWeapon + " gui=" + GameObject.Find("GUICamera").camera.enabled);
-		Vector3 s = Camera.main.WorldToScreenPoint(p.Position);
-		log.AppendLine("screen " + s + " pos " + p.Position);
-		log.AppendLine(Play.Do("mouse 470 " + s.y, "wait 5", "button down Fire Player 1", "wait 60"));
-		for (int i = 1; i <= 4; i++) { var t = GameObject.Find("RangeTarget" + i); log.AppendLine(i + " " + t.collider.enabled + " " + t.collider.bounds.center + " " + t.collider.bounds.size); }
-		log.AppendLine("fwd " + p.transform.forward + " look " + p.LookingDirection + " shooting " + p.Shooting);
-		foreach (ParticleEmitter e in Object.FindObjectsOfType(typeof(ParticleEmitter))) log.AppendLine(e.name + " " + e.emit + " " + e.transform.position + " " + e.transform.forward);
-		log.AppendLine(Play.Do("wait 100", "button up Fire Player 1", "wait 10", "look"));
-		for (int i = 1; i <= 4; i++) { var t = GameObject.Find("RangeTarget" + i); log.AppendLine(i + " " + t.collider.enabled); }
-		log.AppendLine("gates " + GameObject.Find("RangeGates").animation.IsPlaying("open") + " ctl " + p.IsControllable);
-		log.AppendLine(Play.Do("click AutoAimButtonYes", "wait 5", "look"));
-		log.AppendLine("aa " + EPP.GetInt("PP_AutoAim", -1) + " ctl " + p.IsControllable + " cam " + (GameObject.Find("TutorialCamera") != null));
-		System.IO.File.WriteAllText("/tmp/t18/tut.txt", log.ToString() + "\n=====\n" + Play.Screen);
+		Play.Do("wait 30");
+		return Play.Find<MainController>().PlayerOneController;
+	}
+
+	[Fact]
+	public void PopUpsFollowThePlayersInput()
+	{
+		StartLevel1(0);
+		string start = Play.Do("look");
+		string moved = Play.Do("axis Forward and Backward P1 1", "wait 5", "axis Forward and Backward P1 0", "wait 10", "look");
+		string shot = Play.Do("button down Fire Player 1", "wait 10", "button up Fire Player 1", "wait 10", "look");
+		Assert.Contains("[look] textMoveP1: 移动", start);
+		Assert.DoesNotContain("射击", start);
+		Assert.DoesNotContain("移动", moved);
+		Assert.Contains("[look] textShootSinglePlayer: 射击", moved);
+		Assert.DoesNotContain("射击", shot);
+	}
+
+	[Fact]
+	public void ALaterRespawnSkipsTheTutorialAndOpensTheRange()
+	{
+		StartLevel1(1);
+		Assert.DoesNotContain("移动", Play.Do("look"));
+		Assert.True(GameObject.Find("RangeGates").animation.IsPlaying("open"));
+		Assert.False(GameObject.Find("RangeTarget4").collider.enabled);
+	}
+
+	[Fact]
+	public void ShootingAllTargetsOpensTheGatesAndTheAutoAimAnswerIsSaved()
+	{
+		PlayerController p = StartLevel1(0);
+		// The mouse goes right of the player, level with it on screen: the player aims along the row of targets.
+		int y = (int)Camera.main.WorldToScreenPoint(p.Position).y;
+		Play.Do("mouse 470 " + y, "button down Fire Player 1", "wait 100", "button up Fire Player 1");
+		Assert.True(GameObject.Find("RangeGates").animation.IsPlaying("open"));
+		Assert.Contains("[look] AutoAimQuestion: Auto Aim?", Play.Do("look"));
+		Assert.False(p.IsControllable);
+		string after = Play.Do("click AutoAimButtonYes", "wait 5", "look");
+		Assert.Equal(1, EPP.GetInt("PP_AutoAim", 0));
+		Assert.True(p.IsControllable);
+		Assert.DoesNotContain("Auto Aim?", after);
 	}
 }

@@ -1,0 +1,120 @@
+using System.Reflection;
+using UnityEngine;
+using Rcon;
+using Xunit;
+
+/// <summary>
+/// A LAN co-op level hosted on this device. The single-device network stand-in has no peer, so what the client
+/// sends is delivered here as it would arrive: RPCs through the level's NetworkView, state updates through the
+/// receiving copy's OnSerializeNetworkView.
+/// </summary>
+[Collection("Engine")]
+public class NetworkTests
+{
+	public NetworkTests()
+	{
+		Play.Fresh();
+	}
+
+	/// <summary>
+	/// Level 1 of a LAN co-op game hosted here, resumed at its checkpoint (z 30, the two enemies awake).
+	/// </summary>
+	static LevelStatus HostLevel()
+	{
+		EPP.SetInt("PP_Arcade", 0);
+		EPP.SetInt("PP_Lives", 9);
+		EPP.SetInt("PP_CurrentLevel", 1);
+		EPP.SetInt("PP_CurrentRespawn", 1);
+		EPP.SetInt("PP_COOP", 1);
+		Network.InitializeServer(1, 25000, false);
+		Play.Start("GamePlay");
+		Play.Do("wait 30");
+		return Play.Find<LevelStatus>();
+	}
+
+	/// <summary>
+	/// The client has loaded the level and its player arrives here, as its Network.Instantiate would bring it.
+	/// </summary>
+	static PlayerController ClientJoins(LevelStatus level)
+	{
+		level.networkView.RPC("OtherPlayerStartedLevelRPC", RPCMode.All);
+		Network.Instantiate(level.CachedMainController.NetPlayerPrefabBob, new Vector3(-1f, 0f, -200f), Quaternion.identity, 0);
+		Play.Do("wait 1");
+		return level.CachedMainController.PlayerTwoController;
+	}
+
+	/// <summary>
+	/// One state update of a synced object, as the engine calls it on the sending or the receiving copy.
+	/// </summary>
+	static void Serialize(Component sync, BitStream stream)
+	{
+		sync.GetType().GetMethod("OnSerializeNetworkView", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(sync, new object[] { stream, new NetworkMessageInfo() });
+	}
+
+	[Fact]
+	public void LevelWaitsForTheClientAndPausesWithIt()
+	{
+		LevelStatus level = HostLevel();
+		Assert.Contains("[look] LoadingText: Loading...", Play.Do("look"));
+		level.networkView.RPC("OtherPlayerStartedLevelRPC", RPCMode.All);
+		Assert.DoesNotContain("Loading...", Play.Do("wait 1", "look"));
+		level.networkView.RPC("EnterPauseMenuRPC", RPCMode.All);
+		Assert.Contains("[look] resumeButton: Resume", Play.Do("wait 1", "look"));
+		Assert.Equal(0f, Time.timeScale);
+		level.networkView.RPC("ResumeGameFromPauseMenuRPC", RPCMode.All);
+		Assert.Equal(1f, Time.timeScale);
+	}
+
+	[Fact]
+	public void TriggerAndDestructableRPCsActOnTheObjectWithThatNetworkId()
+	{
+		LevelStatus level = HostLevel();
+		ClientJoins(level);
+		// A synced level-end trigger whose enemies are gone.
+		Scenes.AddFilled<CheckDeadEnemies>(Scenes.Obj("CoOpLevelEnd", null, typeof(BoxCollider)), c =>
+		{
+			c.shouldSyncOnNetwork = true;
+			c.networkID = 90;
+			c.checkList = new GameObject[1];
+		});
+		Play.Do("wait 1");
+		level.networkView.RPC("CS_CallDieOnBaseDestructable", RPCMode.All, 1);
+		Assert.True(((BaseEnemy)level.DestructablesDictionary[1]).Dead);
+		Assert.False(((BaseEnemy)level.DestructablesDictionary[2]).Dead);
+		level.networkView.RPC("CS_TriggerActivatedByClient", RPCMode.All, 90, true);
+		Assert.Contains("[look] statsLevelClearTexture: Level Clear", Play.Do("wait 200", "look"));
+	}
+
+	[Fact]
+	public void RemotePlayerAndEnemyFollowWhatThePeerSends()
+	{
+		LevelStatus level = HostLevel();
+		PlayerController client = ClientJoins(level);
+		PlayerController host = level.CachedMainController.PlayerOneController;
+		// A remote copy reads: its sync is enabled, as OnNetworkInstantiate does for a copy that is not this device's.
+		Behaviour clientSync = (Behaviour)client.GetComponent(typeof(NetworkPlayerStatesSync));
+		clientSync.enabled = true;
+		host.MovementDirection = new Vector2(0f, 1f);
+		host.StartShooting();
+		BitStream stream = new BitStream { isWriting = true };
+		Serialize(host.GetComponent(typeof(NetworkPlayerStatesSync)), stream);
+		stream.isWriting = false;
+		Serialize(clientSync, stream);
+
+		// The host owns the enemies: the sync of its copy sends the enemy's x and z for the client's copy to follow.
+		Transform kamikaze = level.DestructablesDictionary[2].transform;
+		kamikaze.gameObject.AddComponent(typeof(NetworkView));
+		stream = new BitStream { isWriting = true };
+		Serialize(kamikaze.gameObject.AddComponent(typeof(NetworkEnemySync)), stream);
+		stream.isWriting = false;
+		float x = 0f, z = 0f;
+		stream.Serialize(ref x);
+		stream.Serialize(ref z);
+		Assert.Equal(kamikaze.position, new Vector3(x, 0f, z));
+
+		Play.Do("wait 1");
+		Assert.Equal(host.Position, client.Position);
+		Assert.Equal(new Vector2(0f, 1f), client.MovementDirection);
+		Assert.True(client.Shooting);
+	}
+}
