@@ -107,7 +107,7 @@ public static partial class Scenes
 		});
 		Script<ExcavatorCup>(excavator);
 		excavator.SetActiveRecursively(false);
-		Box("Debris", zone, 3f, 24f, Vector3.one, false).layer = 16;
+		Box("Debris", zone, 0f, -14f, Vector3.one, false).layer = 16;
 		Box("Rock", zone, 0f, 7f, new Vector3(2f, 2f, 1f), false).tag = "Destroyable";
 
 		GameObject cutSceneCamera = Obj("CutSceneCamera", zone, typeof(Camera), typeof(AudioListener));

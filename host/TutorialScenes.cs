@@ -1,7 +1,8 @@
 // Level 1's tutorial, built in code: the pop-ups (TutorialPopups), the shooting range (ShootingRangeStatus with
 // its four ShootingRangeTarget) and the auto-aim question that follows the range. The prompts and the question
 // stand in front of the tutorial camera, far off at x = TutorialX on the GUI layer, each button a box collider as
-// in the menus. The range lies right of the level's start: four targets in a row at z 0, x 6 to 9, and its gates.
+// in the menus. The range lies right of the level's start: a machine gun to pick up at x 3, then four targets in a
+// row at z 0, x 6 to 9, and the range's gates at x 11.
 using UnityEngine;
 
 public static partial class Scenes
@@ -32,6 +33,8 @@ public static partial class Scenes
 			t.FingersTextRight = TutorialText("FingersTextRight", screen, 3f, -3f, "");
 		});
 
+		// The first weapon of a new game, on the way to the range: the shoot prompt waits for it.
+		PickupObject(At("MachineGunPickup", root, 3f, 0f, 0f).transform, Pickup.PickupType.MachineGun, false).center = new Vector3(0f, 1f, 0f);
 		GameObject gates = At("RangeGates", root, 11f, 0f, 0f, typeof(BoxCollider), typeof(Animation));
 		gates.animation.clip = new AnimationClip { name = "open" };
 		gates.animation.wrapMode = WrapMode.ClampForever;

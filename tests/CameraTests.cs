@@ -8,9 +8,8 @@ using Xunit;
 /// levels (host CameraScenes.cs, and the cut scenes that bring in bosses in BossScenes.cs), each reached on foot.
 /// </summary>
 [Collection("Engine")]
-public class CameraTests : System.IDisposable
+public class CameraTests
 {
-	public void Dispose() { System.IO.File.AppendAllText("/tmp/t18/screens.txt", "\n##### CameraTests\n" + Play.Screen); }
 	public CameraTests()
 	{
 		Play.Fresh();

@@ -7,9 +7,8 @@ using Xunit;
 /// The debug tools added to a scene (host DebugScenes.cs): each shows or does what its code says.
 /// </summary>
 [Collection("Engine")]
-public class DebugToolTests : System.IDisposable
+public class DebugToolTests
 {
-	public void Dispose() { System.IO.File.AppendAllText("/tmp/t18/screens.txt", "\n##### DebugToolTests\n" + Play.Screen); }
 	public DebugToolTests()
 	{
 		Play.Fresh();

@@ -30,7 +30,7 @@ public class EnemyTests
 		{
 			log.AppendLine(Play.Do("wait 10"));
 			var p = Play.Find<PlayerController>();
-			log.AppendLine(i + " " + p.Position + " par=" + (p.transform.parent ? p.transform.parent.name : "-") + " h=" + p.Health + " sh=" + p.Shooting + " w=" + p.CurrentWeapon + "/" + p.WeaponA + " eq=" + p.WeaponEquiped + " c=" + p.IsControllable + " fw=" + p.transform.forward + " np=" + Physics.Particles.Count + " cam=" + Camera.main.transform.position + " sp=" + Camera.main.WorldToScreenPoint(p.Position) + " " + Probe2());
+			log.AppendLine(i + " " + p.Position + " par=" + (p.transform.parent ? p.transform.parent.name : "-") + " h=" + p.Health + " sh=" + p.Shooting + " w=" + p.CurrentWeapon + "/" + p.WeaponA + " eq=" + p.WeaponEquiped + " c=" + p.IsControllable + " fw=" + p.transform.forward + " np=" + Physics.Particles.Count + " " + Probe2());
 		}
 		log.AppendLine(Play.Do("look"));
 		System.IO.File.WriteAllText("/tmp/h10/probe.txt", log.ToString() + "\n=====\n" + Play.Screen);

@@ -12,18 +12,34 @@ public class FootballTests
 	}
 
 	[Fact]
+	public void ScratchCoords()
+	{
+		EPP.SetInt("PPS_Survival_Mode", 1);
+		Play.Start("GamePlay");
+		Play.Do("wait 100");
+		Play.Find<MainController>().ShopSetAvailable();
+		Play.Do("key down Escape", "wait 2", "key up Escape", "wait 2");
+		string o = "";
+		foreach (string n in new[] { "WeaponIcon2", "WeaponIcon4", "WeaponSlotB", "WeaponSlotC", "weaponsBackButton" })
+			o += n + " " + Play.Find<MainController>().pauseCamera.WorldToScreenPoint(GameObject.Find("WeaponsShop(Clone)/" + n).transform.position) + "\n";
+		File.WriteAllText("/tmp/h21/coords.txt", o);
+	}
+
+	[Fact]
 	public void ScratchHost()
 	{
 		File.Copy("/tmp/h21/wave5.prefs", "/tmp/h21/copy.prefs", true);
 		PlayerPrefs.Path = "/tmp/h21/copy.prefs";
-		Program.Main(new[] { "/tmp/h21/wave6.txt" });
-		File.WriteAllText("/tmp/h21/hout.txt", Play.Screen + "\nkilled " + AManager.TotalKilledEnemies);
+		Program.Main(new[] { "/tmp/h21/wave7.txt" });
+		string e = "";
+		foreach (BaseEnemy b in GameObject.Find("LevelSurvival").GetComponentsInChildren<BaseEnemy>()) e += b.name + " " + b.transform.position + " dead " + b.Dead + " hp " + typeof(BaseEnemy).GetField("hitPoints", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(b) + "\n";
+		File.WriteAllText("/tmp/h21/hout.txt", Play.Screen + "\n" + e + "player " + Play.Find<PlayerController>().transform.position + "\nkilled " + AManager.TotalKilledEnemies);
 	}
 
 	[Fact]
 	public void ScratchSurv()
 	{
-		File.Copy("/tmp/h21/wave3.prefs", "/tmp/h21/copy.prefs", true);
+		File.Copy("/tmp/h21/wave5.prefs", "/tmp/h21/copy.prefs", true);
 		PlayerPrefs.Path = "/tmp/h21/copy.prefs";
 		Play.Start(Scenes.FirstScene);
 		Play.Do(File.ReadAllLines("/tmp/h21/start.txt"));

@@ -16,9 +16,9 @@ public class LevelTests
 	}
 
 	/// <summary>
-	/// Starts the level as LevelSelectMenu leaves the prefs of an Arcade game with 9 lives, a machine gun and a
-	/// rocket launcher, from the given checkpoint (a resumed game's PP_CurrentRespawn); returns what was shown
-	/// on the first frame and 30 frames later.
+	/// Starts the level of an Arcade game with 9 lives, a machine gun and a rocket launcher at the given checkpoint
+	/// (0 as LevelSelectMenu starts a level, more for a resumed autosave); returns what was shown on the first frame
+	/// and 30 frames later.
 	/// </summary>
 	static string StartLevel(int level, int respawn = 0)
 	{

@@ -7,20 +7,23 @@ using Xunit;
 /// input, the shooting range whose targets open its gates, and the auto-aim question that follows.
 /// </summary>
 [Collection("Engine")]
-public class TutorialTests : System.IDisposable
+public class TutorialTests
 {
-	public void Dispose() { System.IO.File.AppendAllText("/tmp/t18/screens.txt", "\n##### TutorialTests\n" + Play.Screen); }
 	public TutorialTests()
 	{
 		Play.Fresh();
 	}
 
 	/// <summary>
-	/// Level 1 started from the given respawn point; the player once the level runs.
+	/// Level 1 of a new game (no weapon yet) started from the given respawn point; the player once the level runs.
 	/// </summary>
 	static PlayerController StartLevel1(int respawn)
 	{
 		EPP.SetInt("PP_Lives", 9);
+		foreach (string slot in new[] { "A", "B", "C" })
+		{
+			EPP.SetInt("PP_Weapon" + slot, 0);
+		}
 		EPP.SetInt("PP_CurrentLevel", 1);
 		EPP.SetInt("PP_CurrentRespawn", respawn);
 		Play.Start("GamePlay");
@@ -33,12 +36,14 @@ public class TutorialTests : System.IDisposable
 	{
 		StartLevel1(0);
 		string start = Play.Do("look");
-		string moved = Play.Do("axis Forward and Backward P1 1", "wait 5", "axis Forward and Backward P1 0", "wait 10", "look");
+		string moved = Play.Do("axis Left and Right P1 1", "wait 5", "axis Left and Right P1 0", "wait 10", "look");
+		string armed = Play.Do("axis Left and Right P1 1", "wait 25", "axis Left and Right P1 0", "wait 10", "look");
 		string shot = Play.Do("button down Fire Player 1", "wait 10", "button up Fire Player 1", "wait 10", "look");
 		Assert.Contains("[look] textMoveP1: 移动", start);
 		Assert.DoesNotContain("射击", start);
 		Assert.DoesNotContain("移动", moved);
-		Assert.Contains("[look] textShootSinglePlayer: 射击", moved);
+		Assert.DoesNotContain("射击", moved);
+		Assert.Contains("[look] textShootSinglePlayer: 射击", armed);
 		Assert.DoesNotContain("射击", shot);
 	}
 
@@ -55,7 +60,9 @@ public class TutorialTests : System.IDisposable
 	public void ShootingAllTargetsOpensTheGatesAndTheAutoAimAnswerIsSaved()
 	{
 		PlayerController p = StartLevel1(0);
-		// The mouse goes right of the player, level with it on screen: the player aims along the row of targets.
+		// The player walks right to the gun; the mouse goes right of the player, level with it on screen: the
+		// player aims along the row of targets.
+		Play.Do("axis Left and Right P1 1", "wait 30", "axis Left and Right P1 0", "wait 30");
 		int y = (int)Camera.main.WorldToScreenPoint(p.Position).y;
 		Play.Do("mouse 470 " + y, "button down Fire Player 1", "wait 100", "button up Fire Player 1");
 		Assert.True(GameObject.Find("RangeGates").animation.IsPlaying("open"));
