@@ -490,24 +490,18 @@ public class LevelStatus : MonoBehaviour
 	
 	/// <summary>
 	/// Takes a free enemy of that type from the pool, places and activates it, or returns null when
-	/// none is free. In a network game only the server spawns, and the client activates the same
-	/// pool slot.
+	/// none is free.
 	/// </summary>
 	public Transform SpawnEnemyAtPosition(Vector3 position, BaseDestructable.SpawnEnemyType enemyType)
 	{
 		Transform pool=enemyPools[(int)enemyType];
 		
-		if (pool && !(Utils.IsNetworkGame && Network.isClient))
+		if (pool)
 		{
 			for (int i=0; i<pool.childCount; i++)
 			{
 				if (!pool.GetChild(i).gameObject.active)
 				{
-					if (Utils.IsNetworkGame)
-					{
-						networkView.RPC("C_SpawnEnemyRPC", RPCMode.Others, position, (int)enemyType, i);
-					}
-					
 					return ActivatePooledEnemy(position, (int)enemyType, i);
 				}
 			}
@@ -802,12 +796,6 @@ public class LevelStatus : MonoBehaviour
 		destructablesDictionary.TryGetValue(networkID, out destructable);
 		
 		return destructable;
-	}
-	
-	[RPC]
-	public void C_SpawnEnemyRPC(Vector3 position, int enemyType, int enemyIndex)
-	{
-		ActivatePooledEnemy(position, enemyType, enemyIndex);
 	}
 	
 	[RPC]
