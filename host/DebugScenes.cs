@@ -9,8 +9,8 @@ public static partial class Scenes
 {
 	/// <summary>
 	/// The root "DebugTools": "FPS" (the frame-rate GUIText), "TransformsShow" with two children (one tagged
-	/// Waypoint), "AnimationDebug" with the states "run" and "idle", "DebugButtonArea" + the area's name, a GUITexture for each
-	/// of MainController's touch areas (when the scene has MainController), and "UDPSearcher" with its
+	/// Waypoint), "AnimationDebug" with the states "run" and "idle", when the scene has MainController a
+	/// "DebugButtonArea" + area name (a GUITexture) for each of its touch areas, and "UDPSearcher" with its
 	/// LanBroadcastService announcing on this machine (BroadcastAddress).
 	/// </summary>
 	public static void BuildDebugTools()

@@ -67,8 +67,8 @@ public class CameraTests
 		EPP.SetInt("PP_Character_P2", 2);
 		StartLevel(1);
 		MainController m = Play.Find<MainController>();
-		Play.Do("axis Forward and Backward P1 1", "axis Forward and Backward P2 1", "wait 100",
-			"axis Forward and Backward P1 0", "axis Forward and Backward P2 0", "axis Left and Right P2 1", "wait 100", "axis Left and Right P2 0", "wait 50");
+		Play.Do("axis Forward and Backward P1 1", "axis Forward and Backward P2 1", "wait 100", "axis Forward and Backward P1 0",
+			"axis Forward and Backward P2 0", "axis Left and Right P2 1", "wait 100", "axis Left and Right P2 0", "wait 50");
 		Vector3 one = m.PlayerOneController.Position, two = m.PlayerTwoController.Position, camera = Camera.main.transform.position;
 		Assert.InRange(camera.z, one.z - 5f, one.z - 4.6f);
 		Assert.InRange(camera.x, one.x + 1f, two.x - 1f);
@@ -116,7 +116,7 @@ public class CameraTests
 		WalkIntoCutScene(p, 0f);
 		Play.Do("wait 5");
 		Assert.False(p.IsControllable);
-		Assert.False(Camera.main);
+		Assert.False(GameObject.Find("/Main Camera").camera.enabled);
 		Assert.True(GameObject.Find("ExcavatorBoss").active);
 		Play.Do("wait 80");
 		Assert.True(p.IsControllable);
