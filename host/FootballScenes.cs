@@ -4,6 +4,7 @@
 // The field lies across the level's start: the player starts at x = -3.2 (MainController's fixed start), John
 // Gore stands at x = 6 facing him. The player's net ("PlayerNet", where John scores) is at x = -12, John's net
 // ("JohnNet", where the player scores) at x = 12, the out lines at z = -7 and z = 7; each is a FootballTrigger.
+// Walls 20 m high close the field (x = -14 and 14, z = -9 and 9), so that John and the heads stay on it.
 // A head that dies is a ball: a sphere with a Rigidbody, John's ("JohnGore_DeadHead") waiting hidden in the
 // field, the player's cloned by FootballManager from DeadHead_* and kept off the field at x = -100.
 using UnityEngine;
@@ -13,19 +14,19 @@ public static partial class Scenes
 	/// <summary>
 	/// "FootballController" (FootballManager, its AudioSource, the score board "FootballScore", the hidden
 	/// arrow "arrowGUI", the dead body and head templates), John Gore as the enemy with his hidden dead head,
-	/// the two nets and the two out lines.
+	/// the two nets, the two out lines and the walls.
 	/// </summary>
 	static void BuildFootballField(Transform root)
 	{
-		Transform playerNet = FootballLine(root, "PlayerNet", -12f, 0f, new Vector3(1f, 20f, 6f), false, true);
-		Transform johnNet = FootballLine(root, "JohnNet", 12f, 0f, new Vector3(1f, 20f, 6f), false, false);
+		FootballTrigger playerNet = FootballLine(root, "PlayerNet", -12f, 0f, new Vector3(1f, 20f, 6f), false, true);
+		FootballTrigger johnNet = FootballLine(root, "JohnNet", 12f, 0f, new Vector3(1f, 20f, 6f), false, false);
 		Transform johnHead = FootballHead(At("JohnGore_DeadHead", root, 6f, 0f, 0f));
 		johnHead.gameObject.active = false;
 
 		BossJohnGore boss = Boss<BossJohnGore>(root, "JohnGore", new Vector3(6f, 0f, 0f), 30, 150f, b =>
 		{
-			b.enemyNetGoal = playerNet;
-			b.playerNetGoal = johnNet;
+			b.enemyNetGoal = playerNet.transform;
+			b.playerNetGoal = johnNet.transform;
 			b.deadHead = johnHead;
 			b.deadBodyPrefab = Add<MeshRenderer>(Engine.Prefab("JohnGore_DeadBody")).transform;
 			b.head1st = Obj("head1st", b.transform, typeof(MeshRenderer));
@@ -41,7 +42,7 @@ public static partial class Scenes
 		}
 
 		GameObject controller = Obj("FootballController", root, typeof(AudioSource));
-		Script<FootballManager>(controller, f =>
+		FootballManager manager = Script<FootballManager>(controller, f =>
 		{
 			f.audioSource = controller.audio;
 			f.Score = Text("FootballScore", At("ScoreBoard", root, 0f, 4f, 8f).transform, "");
@@ -58,29 +59,27 @@ public static partial class Scenes
 			box.size = wall.z != 0f ? new Vector3(30f, 20f, 1f) : new Vector3(1f, 20f, 20f);
 			box.center = new Vector3(0f, 10f, 0f);
 		}
-		FootballManager manager = (FootballManager)controller.GetComponent(typeof(FootballManager));
-		foreach (Transform t in new[] { playerNet, johnNet, FootballLine(root, "OutTop", 0f, 7f, new Vector3(26f, 20f, 1f), true, false),
+		foreach (FootballTrigger t in new[] { playerNet, johnNet, FootballLine(root, "OutTop", 0f, 7f, new Vector3(26f, 20f, 1f), true, false),
 			FootballLine(root, "OutBottom", 0f, -7f, new Vector3(26f, 20f, 1f), true, false) })
 		{
-			((FootballTrigger)t.GetComponent(typeof(FootballTrigger))).footballManager = manager;
+			t.footballManager = manager;
 		}
 	}
 
 	/// <summary>
 	/// A net or an out line: a trigger box at (x, 0, z) with a FootballTrigger (its manager set afterwards).
 	/// </summary>
-	static Transform FootballLine(Transform root, string name, float x, float z, Vector3 size, bool outTrigger, bool playerNet)
+	static FootballTrigger FootballLine(Transform root, string name, float x, float z, Vector3 size, bool outTrigger, bool playerNet)
 	{
 		GameObject go = At(name, root, x, 0f, z);
 		BoxCollider box = Add<BoxCollider>(go);
 		box.isTrigger = true;
 		box.size = size;
 		box.center = new Vector3(0f, size.y / 2f, 0f);
-		Add<FootballTrigger>(go);
-		FootballTrigger trigger = (FootballTrigger)go.GetComponent(typeof(FootballTrigger));
+		FootballTrigger trigger = Add<FootballTrigger>(go);
 		trigger.outTrigger = outTrigger;
 		trigger.playerNet = playerNet;
-		return go.transform;
+		return trigger;
 	}
 
 	/// <summary>

@@ -134,6 +134,12 @@ public static partial class Scenes
 						Add<SphereCollider>(item).isTrigger = true;
 						Script<Booty>(item);
 					}
+					else if (pool == "poolFireAreaTriggerParent")
+					{
+						Add<BoxCollider>(item).isTrigger = true;
+						((BoxCollider)item.collider).size = new Vector3(3f, 1f, 3f);
+						Script<FireAreaTrigger>(item);
+					}
 					item.active = false;
 				}
 			}
@@ -391,11 +397,14 @@ public static partial class Scenes
 	}
 
 	/// <summary>
-	/// A projectile template: kept out of the scene, cloned by PlayerController.
+	/// A projectile template (tag "ProjectileWeapon", its collision check as child 0): kept out of the scene, cloned by
+	/// PlayerController.
 	/// </summary>
 	static T Projectile<T>(string name) where T : Component
 	{
 		GameObject go = Engine.Prefab(name);
+		go.tag = "ProjectileWeapon";
+		Obj("CollisionCheck", go.transform);
 		Add<Rigidbody>(go);
 		Add<SphereCollider>(go).radius = 0.2f;
 		Add<AudioSource>(go);

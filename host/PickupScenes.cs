@@ -1,8 +1,7 @@
 // Level 2's pick-ups and score pieces, built in code at the plain level's start: right of the start one pick-up
 // of each weapon, medal, money and mini health type and a PowerUpHealth, 2 m apart on the line z 0; left of it
 // the damage, defence and speed boosts; ahead on the path three kamikazes 41, 47 and 52 m out, which wake one by
-// one as a player walks up (kills for the score multiplier); and the level's shooting enemy sends its booty to
-// its killer.
+// one as a player walks up (kills for the score multiplier).
 using UnityEngine;
 
 public static partial class Scenes
@@ -28,6 +27,5 @@ public static partial class Scenes
 		{
 			Enemy<KamikazeEnemy>(root, "SquadKamikaze" + i, new Vector3(0f, 0f, squad[i]), 31 + i);
 		}
-		((ShootingEnemy)root.Find("ShootingEnemy").GetComponent(typeof(ShootingEnemy))).moneyPopupAutoseek = true;
 	}
 }

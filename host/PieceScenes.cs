@@ -18,7 +18,7 @@ public static partial class Scenes
 		Script<ProjectileCatcherTrigger>(Box("ProjectileCatcher", root.Find("Catcher"), 0f, 6f, new Vector3(6f, 4f, 2f), true));
 		Box("Wall", root.Find("Catcher"), 0f, 8f, new Vector3(6f, 4f, 0.5f), false).layer = Cnst.LAYER_ENVIRONMENT;
 
-		Ahead<KamikazeFast>(root, "FireArea", 20f, 110);
+		Ahead<KamikazeFast>(root, "FireArea", 16f, 110);
 
 		GameObject barrel = Box("ExplosiveObject", root.Find("Explosive"), 0f, 8f, new Vector3(1f, 1.5f, 1f), false);
 		barrel.layer = Cnst.LAYER_DAMAGE_RECEIVER;

@@ -15,7 +15,7 @@ public static partial class Scenes
 	/// <summary>
 	/// The shop prefab, kept out of the scene: WeaponsShop with an AudioSource, every reference its code reads
 	/// in place (25 icon textures, index 0 the empty slot; icons 1 to 10; seven circles of each stat, each with
-	/// its full circle as child 0), the drag icon hidden.
+	/// its full circle as child 0).
 	/// </summary>
 	static GameObject BuildWeaponsShopPrefab()
 	{

@@ -55,6 +55,7 @@ public class PlayerTests
 		Play.Do("axis Forward and Backward P1 1", "wait 50", "axis Forward and Backward P1 0");
 		Assert.Equal(6f, p.Position.z, 0);
 
+		// The 3D cursor goes where the mouse points on the ground, and the armed player turns to it.
 		Vector3 aim = p.Position + new Vector3(3f, 0f, 3f);
 		Vector3 s = Camera.main.WorldToScreenPoint(aim);
 		Play.Do("mouse " + s.x + " " + s.y, "wait 2");
@@ -66,9 +67,11 @@ public class PlayerTests
 		Assert.Equal(-6f, p.Position.x, 0);
 
 		m.inputDeviceP1 = MainController.InputDevice.iPhone;
+		// A tap on the right of the left pad: one frame's walk to the right.
 		Vector3 pad = Camera.main.WorldToScreenPoint(m.LeftControlPad.position);
+		float x = p.Position.x;
 		Play.Do("touch " + (pad.x + 10f) + " " + pad.y);
-		Assert.Equal(-5.88f, p.Position.x, 2);
+		Assert.Equal(x + 0.12f, p.Position.x, 2);
 	}
 
 	[Fact]
@@ -79,6 +82,7 @@ public class PlayerTests
 		Assert.Equal(new[] { 1, Cnst.W_MACHINEGUN_L1, Cnst.W_ROCKET_LAUNCHER_L1, Cnst.W_FLAME_THROWER_L1 }, new[] { p.CurrentWeapon, p.WeaponA, p.WeaponB, p.WeaponC });
 		Press("Player1 Weapon 2");
 		Assert.Equal(2, p.CurrentWeapon);
+		Assert.Null(Play.Find<GrenadeReact>());
 		Play.Do("button down Fire Player 1", "wait 2", "button up Fire Player 1", "wait 1");
 		Assert.NotNull(Play.Find<GrenadeReact>());
 		Press("Switch Weapon P1");

@@ -61,6 +61,7 @@ public class SurvivalTests
 		EPP.SetInt("PPWS_Weapon4", 1);
 		EPP.SetInt("PPS_WeaponC", 4);
 		StartSurvival(1, 10000);
+		// As LevelStatus does once a wave is down.
 		Play.Find<MainController>().ShopSetAvailable();
 		string shop = "WeaponsShop(Clone)/", buy = "click " + shop + "WeaponBubbleGroup/WeaponBubbleBuy";
 		Play.Do("key down Escape", "wait 2", "key up Escape", "click " + shop + "WeaponIcon2");
