@@ -56,9 +56,9 @@ public static partial class Scenes
 	}
 
 	/// <summary>
-	/// A placed enemy of each kind, 14 m ahead of its zone's checkpoint: the bomber with its bomb (the ring
-	/// "bombAO" with the bomb as its child), the flamer with its flame emitter, the fast kamikaze, the sentry gun
-	/// with its bullet emitter; and the spawn house that sends the survival kamikazes of the pool.
+	/// A placed enemy of each kind ahead of its zone's checkpoint: the bomber with its bomb (the ring "bombAO" with
+	/// the bomb as its child), the flamer with its flame emitter, the fast kamikaze, the sentry gun; and the spawn
+	/// house (a damage receiver) that sends the survival kamikazes of the level's pool toward the checkpoint.
 	/// </summary>
 	static void BuildEnemies(Transform root)
 	{
@@ -72,10 +72,7 @@ public static partial class Scenes
 
 		Ahead<KamikazeFast>(root, "Kamikaze", 14f, 102);
 
-		SentryGun sentry = Ahead<SentryGun>(root, "Sentry", 10f, 103);
-		Add<MeshRenderer>(sentry.gameObject);
-		Turret(sentry.particleBulletsEmitter);
-		Object.DestroyImmediate(sentry.particleBulletsEmitter2.gameObject);
+		Sentry(root, "Sentry", 10f, 103);
 
 		GameObject house = At("SpawnHouse", root.Find("SpawnHouse"), 0f, 0f, 14f, typeof(AudioSource), typeof(BoxCollider));
 		((BoxCollider)house.collider).size = new Vector3(4f, 3f, 4f);
@@ -93,10 +90,23 @@ public static partial class Scenes
 	}
 
 	/// <summary>
-	/// A turret's bullet emitter: at the height of a player's chest, its bullets hurting the player they hit.
+	/// A single-barrelled sentry gun z m ahead of a zone's checkpoint.
 	/// </summary>
-	static void Turret(ParticleEmitter bullets)
+	static SentryGun Sentry(Transform root, string zone, float z, int networkID)
 	{
+		SentryGun sentry = Ahead<SentryGun>(root, zone, z, networkID);
+		Turret(sentry, sentry.particleBulletsEmitter);
+		Object.DestroyImmediate(sentry.particleBulletsEmitter2.gameObject);
+		return sentry;
+	}
+
+	/// <summary>
+	/// A turret's renderer (it flashes when hit) and its bullet emitter, at the height of a player's chest, whose
+	/// bullets hurt the player they hit.
+	/// </summary>
+	static void Turret(BaseEnemy turret, ParticleEmitter bullets)
+	{
+		Add<MeshRenderer>(turret.gameObject);
 		bullets.transform.localPosition = new Vector3(0f, 1f, 0.6f);
 		Add<BulletParticleHitPlayer>(bullets.gameObject);
 	}

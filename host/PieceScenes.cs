@@ -6,6 +6,9 @@ using Object = UnityEngine.Object;
 
 public static partial class Scenes
 {
+	/// <summary>
+	/// The pieces, in the zones of level 2 named after them.
+	/// </summary>
 	static void BuildPieces(Transform root)
 	{
 		BuildRaft(root.Find("Raft"));
@@ -24,12 +27,9 @@ public static partial class Scenes
 		barrel.layer = Cnst.LAYER_DAMAGE_RECEIVER;
 		Add<MeshRenderer>(barrel);
 		Script<ExplosiveObject>(barrel, e => e.networkID = 111);
-		SentryGun turret = Ahead<SentryGun>(root, "Explosive", 9f, 112);
+		SentryGun turret = Sentry(root, "Explosive", 9f, 112);
 		turret.transform.position += Vector3.right * 1.5f;
 		turret.originalFullHitPoints = 60f;
-		Add<MeshRenderer>(turret.gameObject);
-		Turret(turret.particleBulletsEmitter);
-		Object.DestroyImmediate(turret.particleBulletsEmitter2.gameObject);
 
 		BuildSandbags(root.Find("Sandbags"));
 	}
@@ -75,8 +75,7 @@ public static partial class Scenes
 		SentryGunRiver turret = Enemy<SentryGunRiver>(zone, "SentryGunRiver", zone.position + new Vector3(4f, 0f, 16f), 105);
 		Object.DestroyImmediate(turret.Raft.gameObject);
 		turret.Raft = water;
-		Add<MeshRenderer>(turret.gameObject);
-		Turret(turret.particleBulletsEmitter);
+		Turret(turret, turret.particleBulletsEmitter);
 	}
 
 	/// <summary>

@@ -26,6 +26,7 @@ public class PickupTests
 	{
 		EPP.SetFloat("PP_Health", 100f);
 		PlayerController p = PlayerTests.Begin(2);
+		// Right of the start: the three weapons, the medals, the money bag (gone in Arcade), mini health, PowerUpHealth.
 		string screen = Walk("Left and Right P1", 1, 75);
 		Assert.Equal(new[] { Cnst.W_MACHINEGUN_L2, Cnst.W_ROCKET_LAUNCHER_L2, Cnst.W_FLAME_THROWER_L2 }, new[] { p.WeaponA, p.WeaponB, p.WeaponC });
 		Assert.Contains("[look] bonus500Prefab: +500", screen);
@@ -35,6 +36,7 @@ public class PickupTests
 		Walk("Left and Right P1", 1, 25);
 		Assert.Equal(600f, p.Health);
 
+		// Left of it the damage, defence and speed boosts: the last label shows, and 1.5 times the speed for 15 s.
 		screen = Walk("Left and Right P1", -1, 215);
 		Assert.Contains("[look] boostSpeedPrefab: Speed", screen);
 		Assert.Equal(11, p.FoundPowerUps);
@@ -49,7 +51,7 @@ public class PickupTests
 	}
 
 	[Fact]
-	public void MercenaryMoneyBagAndTheBootyFlyingToTheKillerAddMoney()
+	public void InMercenaryTheMoneyBagAndTheBootyOfAKillAddMoney()
 	{
 		EPP.SetInt("PP_Arcade", 1);
 		EPP.SetInt("PP_AutoAim", 1);
@@ -57,16 +59,54 @@ public class PickupTests
 		Assert.Null(GameObject.Find("PickupMachineGun"));
 		string screen = Walk("Left and Right P1", 1, 125);
 		Assert.Contains("[look] scoreText: $000500", screen);
-		Assert.Contains(": $500", screen);
+		Assert.Contains("[look] poolScoreTextParent0: $500", screen);
+		// The first kamikaze of the squad is shot down ahead; its booty flies to the player who walks up to it.
 		Walk("Left and Right P1", -1, 125);
-		var log = new System.Text.StringBuilder();
 		Play.Do("button down Fire Player 1", "axis Forward and Backward P1 1");
-		for (int i = 0; i < 300 && AManager.instance.Score < 540; i++)
+		Assert.True(PlayerTests.Until(() => Play.Find<Booty>() != null, 500));
+		Booty booty = Play.Find<Booty>();
+		Assert.True((booty.transform.position - p.Position).magnitude > 3f);
+		Assert.True(PlayerTests.Until(() => !booty.gameObject.active, 300));
+		Assert.True((booty.transform.position - p.Position).magnitude < 1f);
+		Assert.Contains("[look] scoreText: $000510", Play.Do("look"));
+	}
+
+	[Fact]
+	public void EveryThirdKillRaisesTheMultiplierBadgeAndAHitResetsIt()
+	{
+		EPP.SetInt("PP_AutoAim", 1);
+		PlayerTests.Begin(2);
+		Play.Do("button down Fire Player 1");
+		string screen = "";
+		// Each walk wakes the next kamikaze of the squad, which charges and is shot down at a distance.
+		foreach (int frames in new[] { 25, 50, 37 })
 		{
-			Play.Do("wait 5");
-			Booty b = Play.Find<Booty>();
-			log.AppendLine(p.Position + " " + (b ? b.transform.position.ToString() : "-") + " " + AManager.instance.Score);
+			int score = AManager.instance.Score;
+			Walk("Forward and Backward P1", 1, frames);
+			Assert.True(PlayerTests.Until(() => AManager.instance.Score > score, 1000));
+			screen = Play.Do("look");
 		}
-		System.IO.File.WriteAllText("/tmp/p5/probe.txt", log.ToString() + Play.Screen);
+		Assert.Contains("[look] scoreText: 000040", screen);
+		Assert.Contains("[look] scoreMultiplier2X: 2X", screen);
+		Assert.Contains("[look] poolScoreTextParent2: 20", screen);
+		Play.Do("button up Fire Player 1", "axis Forward and Backward P1 1");
+		Assert.True(PlayerTests.Until(() => AManager.instance.ScoreMultiplier == 1, 1000));
+		screen = Play.Do("look");
+		Assert.DoesNotContain("2X", screen);
+		Assert.DoesNotContain("poolScoreTextParent", screen);
+	}
+
+	[Fact]
+	public void ADroppedPowerUpFallsToTheGroundAndUpgradesAWeaponOfWhoPicksItUp()
+	{
+		PlayerController p = PlayerTests.Begin(2);
+		// A boss's weapon drop, as the server sends it in a network game.
+		Play.Find<LevelStatus>().networkView.RPC("DropPowerUpAtPosition", RPCMode.All, (int)AManager.PoolObjectType.PowerUpWeapon, new Vector3(0f, 1.5f, 4f), Vector3.up, 0f);
+		PowerUpDrop drop = Play.Find<PowerUpDrop>();
+		Assert.True(PlayerTests.Until(() => !drop.enabled, 100));
+		Assert.InRange(drop.transform.position.y, 0f, 0.5f);
+		Walk("Forward and Backward P1", 1, 50);
+		// The rocket launcher or the flame thrower, one level up.
+		Assert.Equal(Cnst.W_ROCKET_LAUNCHER_L1 + Cnst.W_FLAME_THROWER_L1 + 1, p.WeaponB + p.WeaponC);
 	}
 }

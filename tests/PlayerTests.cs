@@ -90,6 +90,7 @@ public class PlayerTests
 		Press("Switch Weapon P1");
 		Assert.Equal(1, p.CurrentWeapon);
 
+		// Auto-aim turns the player to the enemies in sight as he walks up the level firing.
 		Play.Do("button down Fire Player 1", "axis Forward and Backward P1 1");
 		Assert.True(Until(() => AManager.instance.Score > 0, 1000));
 		Assert.Contains("[look] scoreText: " + AManager.instance.Score.ToString("000000"), Play.Do("look"));
@@ -105,6 +106,7 @@ public class PlayerTests
 		Transform enemy = GameObject.Find("Level1").transform.Find("KamikazeEnemy");
 		Vector3 burn = ui.healthTopBurn.localPosition;
 		Assert.False(enemy.gameObject.active);
+		// Walking up the level wakes the kamikaze (within 40 m), which runs at the player.
 		Play.Do("axis Forward and Backward P1 1", "wait 330", "axis Forward and Backward P1 0", "wait 20");
 		Assert.True(enemy.gameObject.active);
 		Assert.True(enemy.position.z < 60f);
@@ -125,9 +127,11 @@ public class PlayerTests
 		EPP.SetInt("PP_Split_Screen", 1);
 		PlayerController one = Begin(1);
 		PlayerController two = Play.Find<MainController>().PlayerTwoController;
+		// A hit as the enemies' bullets send it.
 		AttackerInfo shot = new AttackerInfo(GameObject.Find("Level1").transform.Find("ShootingEnemy"), 1000f);
 		one.ApplyDamage(shot);
 		Assert.True(one.Crawling);
+		// Crawling at 0.3 of the speed toward the partner, into the reach of the revive.
 		float x = one.Position.x;
 		Play.Do("axis Left and Right P1 1", "wait 25", "axis Left and Right P1 0");
 		Assert.Equal(x + 0.9f, one.Position.x, 1);
