@@ -153,6 +153,9 @@ public static partial class Scenes
 		GameObject pauseCamera = Obj("PauseCamera", null, typeof(Camera));
 		pauseCamera.transform.position = new Vector3(PauseX, 0f, -10f);
 		pauseCamera.camera.cullingMask = PauseLayers;
+		// Orthographic as in the game's scene; 6 units half-high, wide enough for the grid's 8 columns.
+		pauseCamera.camera.orthographic = true;
+		pauseCamera.camera.orthographicSize = 6f;
 
 		GameObject main = Obj("MainController", null);
 		main.tag = "MainController";

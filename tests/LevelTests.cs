@@ -102,9 +102,11 @@ public class LevelTests
 		Assert.Equal(0f, Time.timeScale);
 		Play.Do("click optionsButton", "click autoAimButton", "click musicButton", "click vfxButton", "click sfxButton");
 		Assert.Equal(new[] { 1, 0, 0, 0 }, new[] { EPP.GetInt("PP_AutoAim", 0), EPP.GetInt("PP_MusicOn", 1), EPP.GetInt("PP_VfxOn", 1), EPP.GetInt("PP_SfxOn", 1) });
+		// The sensitivity knob starts at the left (1); dragged right, it is saved on resuming.
+		Play.Do("mouse 227 53", "mousedown", "wait 1", "mouse 250 53", "wait 1", "mouseup", "wait 1");
 		Assert.DoesNotContain("resumeButton", Play.Do("click optionsBackButton", "click resumeButton", "wait 1", "look"));
 		Assert.Equal(1f, Time.timeScale);
-		Assert.Equal(1f, EPP.GetFloat("PP_MouseSensitivity", 0f));
+		Assert.InRange(EPP.GetFloat("PP_MouseSensitivity", 0f), 2.5f, 3f);
 		Play.Do("key down Escape", "wait 1", "key up Escape", "click quitButton");
 		Assert.Contains("[scene] MainMenu", Play.Do("click buttonYesConfirm", "wait 2"));
 	}

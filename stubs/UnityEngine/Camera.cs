@@ -1,19 +1,22 @@
 // Stand-in for the Unity engine: Camera and Screen. The camera renders nothing; it only projects points between
-// the world and the screen, as a perspective camera filling the whole screen.
+// the world and the screen, as a perspective or orthographic camera filling the whole screen.
 namespace UnityEngine
 {
 	/// <summary>
-	/// A perspective camera looking along its transform's forward (+z) direction, with a vertical field of view of
-	/// 60 degrees over the full Screen. Screen and viewport points have their origin at the bottom left; their z is
-	/// the distance along the view direction. WorldToScreenPoint and ScreenToWorldPoint are each other's inverse,
-	/// and ScreenPointToRay starts at the camera and passes through the world point shown at that screen point.
+	/// A camera looking along its transform's forward (+z) direction over the full Screen: perspective with a
+	/// vertical field of view of 60 degrees, or orthographic with a view orthographicSize world units half-high.
+	/// Screen and viewport points have their origin at the bottom left; their z is the distance along the view
+	/// direction. WorldToScreenPoint and ScreenToWorldPoint are each other's inverse, and ScreenPointToRay starts
+	/// at the camera's plane and passes through the world point shown at that screen point.
 	/// </summary>
 	public class Camera : Behaviour
 	{
-		/// <summary>tan(60° / 2): the half-height of the view at distance 1.</summary>
+		/// <summary>tan(60° / 2): the half-height of the perspective view at distance 1.</summary>
 		const float TanHalfFov = 0.57735027f;
 
 		public int cullingMask = -1;
+		public bool orthographic;
+		public float orthographicSize = 5f;
 
 		internal override void OnAddedInternal()
 		{
@@ -46,7 +49,8 @@ namespace UnityEngine
 		public Vector3 WorldToViewportPoint(Vector3 position)
 		{
 			Vector3 p = transform.InverseTransformPoint(position);
-			return new Vector3(0.5f + p.x / (p.z * TanHalfFov * Aspect) * 0.5f, 0.5f + p.y / (p.z * TanHalfFov) * 0.5f, p.z);
+			float h = HalfHeight(p.z);
+			return new Vector3(0.5f + p.x / (h * Aspect) * 0.5f, 0.5f + p.y / h * 0.5f, p.z);
 		}
 
 		public Vector3 WorldToScreenPoint(Vector3 position)
@@ -58,7 +62,7 @@ namespace UnityEngine
 		public Vector3 ScreenToWorldPoint(Vector3 position)
 		{
 			Vector3 v = ScreenToViewportPoint(position);
-			return transform.TransformPoint(ViewDirection(v) * v.z);
+			return transform.TransformPoint(ViewPoint(v, v.z));
 		}
 
 		public Vector3 ScreenToViewportPoint(Vector3 position)
@@ -78,13 +82,21 @@ namespace UnityEngine
 
 		public Ray ViewportPointToRay(Vector3 position)
 		{
-			return new Ray(transform.position, transform.TransformDirection(ViewDirection(position)).normalized);
+			Vector3 near = ViewPoint(position, 0f);
+			return new Ray(transform.TransformPoint(near), transform.TransformDirection(ViewPoint(position, 1f) - near).normalized);
 		}
 
-		/// <summary>The local direction through a viewport point, scaled so that its z is 1.</summary>
-		static Vector3 ViewDirection(Vector3 viewport)
+		/// <summary>Half the height of the view, in world units, at distance z along it.</summary>
+		float HalfHeight(float z)
 		{
-			return new Vector3((viewport.x - 0.5f) * 2 * TanHalfFov * Aspect, (viewport.y - 0.5f) * 2 * TanHalfFov, 1);
+			return orthographic ? orthographicSize : z * TanHalfFov;
+		}
+
+		/// <summary>The local point shown at a viewport point, at distance z along the view.</summary>
+		Vector3 ViewPoint(Vector3 viewport, float z)
+		{
+			float h = HalfHeight(z);
+			return new Vector3((viewport.x - 0.5f) * 2 * h * Aspect, (viewport.y - 0.5f) * 2 * h, z);
 		}
 	}
 
