@@ -2,6 +2,9 @@ using UnityEngine;
 using Rcon;
 using Xunit;
 
+/// <summary>
+/// The enemies beyond the plain ones, each met in its zone of level 2 (host/EnemyScenes.cs).
+/// </summary>
 [Collection("Engine")]
 public class EnemyTests
 {
@@ -10,40 +13,95 @@ public class EnemyTests
 		Play.Fresh();
 	}
 
-	[Fact]
-	public void Probe()
+	/// <summary>
+	/// Level 2 of an Arcade game with Bob and auto-aim, resumed at the checkpoint of a zone; returns the player.
+	/// </summary>
+	internal static PlayerController StartAt(string zone)
 	{
-		string zone = System.Environment.GetEnvironmentVariable("ZONE") ?? "Bomber";
 		EPP.SetInt("PP_Arcade", 0);
 		EPP.SetInt("PP_Lives", 9);
 		EPP.SetInt("PP_AutoAim", 1);
 		EPP.SetInt("PP_CurrentLevel", 2);
 		EPP.SetInt("PP_CurrentRespawn", Scenes.ZoneRespawn(zone));
 		Play.Start("GamePlay");
-		var log = new System.Text.StringBuilder();
-		log.AppendLine(Play.Do("wait 30", "look"));
-		var ls0 = Play.Find<LevelStatus>(); log.AppendLine("rp=" + (ls0.GetCurrentRespawnPoint() ? ls0.GetCurrentRespawnPoint().name : "-") + " cr=" + EPP.GetInt("PP_CurrentRespawn", -1) + " zr=" + Scenes.ZoneRespawn(zone) + " lvl=" + (GameObject.Find("Level2") != null) + " z=" + (GameObject.Find("Bomber") != null));
-		if (ls0.GetCurrentRespawnPoint().name == "Respawn0") { Play.Find<PlayerController>().TeleportTo(GameObject.Find("Respawn" + zone).transform.position); Play.Find<SimpleFollowCamera>().TeleportTo(GameObject.Find("Respawn" + zone).transform.position); }
-		string cmds = System.Environment.GetEnvironmentVariable("CMDS") ?? "";
-		foreach (string c in cmds.Split(';')) log.AppendLine(Play.Do(c));
-		for (int i = 0; i < 40; i++)
-		{
-			log.AppendLine(Play.Do("wait 10"));
-			var p = Play.Find<PlayerController>();
-			log.AppendLine(i + " " + p.Position + " par=" + (p.transform.parent ? p.transform.parent.name : "-") + " h=" + p.Health + " sh=" + p.Shooting + " w=" + p.CurrentWeapon + "/" + p.WeaponA + " eq=" + p.WeaponEquiped + " c=" + p.IsControllable + " fw=" + p.transform.forward + " np=" + Physics.Particles.Count + " " + Probe2());
-		}
-		log.AppendLine(Play.Do("look"));
-		System.IO.File.WriteAllText("/tmp/h10/probe.txt", log.ToString() + "\n=====\n" + Play.Screen);
+		Play.Do("wait 30");
+		return Play.Find<PlayerController>();
 	}
 
-	static string Probe2()
+	[Fact]
+	public void BomberThrowsABombAtThePlayerAndDiesUnderFire()
 	{
-		string s = "";
-		foreach (string n in (System.Environment.GetEnvironmentVariable("OBJS") ?? "").Split(','))
-		{
-			GameObject g = GameObject.Find(n);
-			s += n + (g ? "@" + g.transform.position + (g.active ? "" : "(off)") + (g.GetComponent(typeof(BaseEnemy)) ? ((BaseEnemy)g.GetComponent(typeof(BaseEnemy))).CurrentState.ToString() + " hp=" + typeof(BaseEnemy).GetField("hitPoints", System.Reflection.BindingFlags.NonPublic|System.Reflection.BindingFlags.Instance).GetValue(g.GetComponent(typeof(BaseEnemy))) : "") : "=gone") + " ";
-		}
-		return s;
+		PlayerController player = StartAt("Bomber");
+		Play.Do("wait 300");
+		Assert.True(player.Health < 600f);
+		string screen = Play.Do("button down Fire Player 1", "wait 150", "look");
+		Assert.Null(GameObject.Find("BomberEnemy"));
+		Assert.Contains("[look] scoreText: 000010", screen);
+	}
+
+	[Fact]
+	public void FlamerSetsThePlayerOnFire()
+	{
+		PlayerController player = StartAt("Flamer");
+		Play.Do("wait 60");
+		Assert.True(player.Health < 600f);
+		string screen = Play.Do("button down Fire Player 1", "wait 150", "look");
+		Assert.Null(GameObject.Find("FlamerEnemy"));
+		Assert.Contains("[look] scoreText: 000010", screen);
+	}
+
+	[Fact]
+	public void FastKamikazeShotDownBeforeItReachesThePlayerScores()
+	{
+		PlayerController player = StartAt("Kamikaze");
+		string screen = Play.Do("button down Fire Player 1", "wait 150", "look");
+		Assert.Null(GameObject.Find("KamikazeFast"));
+		Assert.Equal(600f, player.Health);
+		Assert.Contains("[look] scoreText: 000010", screen);
+	}
+
+	[Fact]
+	public void SurvivalKamikazeBlowsUpOnThePlayerForNoPointsAndFreesItsPoolSlot()
+	{
+		PlayerController player = StartAt("SpawnHouse");
+		Play.Do("wait 60");
+		SurvivalKamikaze kamikaze = Play.Find<SurvivalKamikaze>();
+		string screen = Play.Do("wait 130", "look");
+		Assert.True(player.Health < 600f);
+		Assert.False(kamikaze.gameObject.active);
+		Assert.Contains("[look] scoreText: 000000", screen);
+	}
+
+	[Fact]
+	public void SpawnHouseSendsKamikazesUntilItIsShotDown()
+	{
+		StartAt("SpawnHouse");
+		Play.Do("button down Fire Player 1", "wait 200", "button up Fire Player 1");
+		Assert.Null(Play.Find<SpawnHouse>());
+		Assert.True(GameObject.Find("Ruin").active);
+		Play.Do("wait 400");
+		Assert.Null(Play.Find<SurvivalKamikaze>());
+	}
+
+	[Fact]
+	public void SentryGunShootsBurstsAtThePlayerAndIsShotDown()
+	{
+		PlayerController player = StartAt("Sentry");
+		Play.Do("wait 100");
+		Assert.True(player.Health < 600f);
+		string screen = Play.Do("button down Fire Player 1", "wait 100", "look");
+		Assert.Null(GameObject.Find("SentryGun"));
+		Assert.Contains("[look] scoreText: 000010", screen);
+	}
+
+	[Fact]
+	public void RiverTurretShootsThePlayerOnTheRaftAndIsShotDown()
+	{
+		PlayerController player = StartAt("Raft");
+		Play.Do("axis Forward and Backward P1 1", "wait 20", "axis Forward and Backward P1 0", "wait 100");
+		Assert.True(player.Health < 600f);
+		string screen = Play.Do("button down Fire Player 1", "wait 100", "look");
+		Assert.Null(GameObject.Find("SentryGunRiver"));
+		Assert.Contains("[look] scoreText: 000010", screen);
 	}
 }
