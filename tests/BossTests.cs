@@ -25,9 +25,8 @@ public class BossTests
 	{
 		EPP.SetInt("PP_Arcade", 0);
 		EPP.SetInt("PP_Lives", 9);
-		EPP.SetInt("PP_CurrentLevel", level);
-		Play.Start("GamePlay");
-		Play.Do("wait 30", "mouse 245 320");
+		Play.Level(level);
+		Play.Do("mouse 245 320");
 		return Play.Do(commands);
 	}
 

@@ -21,10 +21,7 @@ public class CameraTests
 	static PlayerController StartLevel(int level)
 	{
 		EPP.SetInt("PP_Lives", 9);
-		EPP.SetInt("PP_CurrentLevel", level);
-		Play.Start("GamePlay");
-		Play.Do("wait 30");
-		return Play.Find<MainController>().PlayerOneController;
+		return Play.Level(level);
 	}
 
 	/// <summary>

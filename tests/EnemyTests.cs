@@ -21,11 +21,8 @@ public class EnemyTests
 		EPP.SetInt("PP_Arcade", 0);
 		EPP.SetInt("PP_Lives", 9);
 		EPP.SetInt("PP_AutoAim", 1);
-		EPP.SetInt("PP_CurrentLevel", 2);
 		EPP.SetInt("PP_CurrentRespawn", Scenes.ZoneRespawn(zone));
-		Play.Start("GamePlay");
-		Play.Do("wait 30");
-		return Play.Find<PlayerController>();
+		return Play.Level(2);
 	}
 
 	[Fact]

@@ -25,7 +25,7 @@ public class PickupTests
 	public void PickupsUpgradeWeaponsScoreMedalsHealAndBoostForAWhile()
 	{
 		EPP.SetFloat("PP_Health", 100f);
-		PlayerController p = PlayerTests.Begin(2);
+		PlayerController p = Play.Level(2);
 		// Right of the start: the three weapons, the medals, the money bag (gone in Arcade), mini health, PowerUpHealth.
 		string screen = Walk("Left and Right P1", 1, 75);
 		Assert.Equal(new[] { Cnst.W_MACHINEGUN_L2, Cnst.W_ROCKET_LAUNCHER_L2, Cnst.W_FLAME_THROWER_L2 }, new[] { p.WeaponA, p.WeaponB, p.WeaponC });
@@ -55,7 +55,7 @@ public class PickupTests
 	{
 		EPP.SetInt("PP_Arcade", 1);
 		EPP.SetInt("PP_AutoAim", 1);
-		PlayerController p = PlayerTests.Begin(2);
+		PlayerController p = Play.Level(2);
 		Assert.Null(GameObject.Find("PickupMachineGun"));
 		string screen = Walk("Left and Right P1", 1, 125);
 		Assert.Contains("[look] scoreText: $000500", screen);
@@ -75,7 +75,7 @@ public class PickupTests
 	public void EveryThirdKillRaisesTheMultiplierBadgeAndAHitResetsIt()
 	{
 		EPP.SetInt("PP_AutoAim", 1);
-		PlayerTests.Begin(2);
+		Play.Level(2);
 		Play.Do("button down Fire Player 1");
 		string screen = "";
 		// Each walk wakes the next kamikaze of the squad, which charges and is shot down at a distance.
@@ -99,7 +99,7 @@ public class PickupTests
 	[Fact]
 	public void ADroppedPowerUpFallsToTheGroundAndUpgradesAWeaponOfWhoPicksItUp()
 	{
-		PlayerController p = PlayerTests.Begin(2);
+		PlayerController p = Play.Level(2);
 		// A boss's weapon drop, as the server sends it in a network game.
 		Play.Find<LevelStatus>().networkView.RPC("DropPowerUpAtPosition", RPCMode.All, (int)AManager.PoolObjectType.PowerUpWeapon, new Vector3(0f, 1.5f, 4f), Vector3.up, 0f);
 		PowerUpDrop drop = Play.Find<PowerUpDrop>();

@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using UnityEngine;
+using Rcon;
 using Xunit;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
@@ -34,6 +35,18 @@ public static class Play
 	public static void Start(string scene)
 	{
 		Engine.LoadFirstScene(scene);
+	}
+
+	/// <summary>
+	/// Starts the level with the prefs set so far, as LevelSelectMenu does (an Arcade game with Bob unless set),
+	/// lets it load, and returns the first player.
+	/// </summary>
+	public static PlayerController Level(int level)
+	{
+		EPP.SetInt("PP_CurrentLevel", level);
+		Start("GamePlay");
+		Do("wait 30");
+		return Find<MainController>().PlayerOneController;
 	}
 
 	/// <summary>

@@ -15,17 +15,6 @@ public class PlayerTests
 	}
 
 	/// <summary>
-	/// Starts the level with the prefs set so far (an Arcade game with Bob unless set) and lets it load.
-	/// </summary>
-	internal static PlayerController Begin(int level)
-	{
-		EPP.SetInt("PP_CurrentLevel", level);
-		Play.Start("GamePlay");
-		Play.Do("wait 30");
-		return Play.Find<MainController>().PlayerOneController;
-	}
-
-	/// <summary>
 	/// Runs frames until done holds or maxFrames have run; whether it holds.
 	/// </summary>
 	internal static bool Until(Func<bool> done, int maxFrames)
@@ -49,7 +38,7 @@ public class PlayerTests
 	[Fact]
 	public void PlayerRegistersMovesOnTheKeysAndPadAndAimsWithTheMouse()
 	{
-		PlayerController p = Begin(1);
+		PlayerController p = Play.Level(1);
 		MainController m = Play.Find<MainController>();
 		Assert.Same(p.transform, AManager.instance.playerList[0]);
 		Play.Do("axis Forward and Backward P1 1", "wait 50", "axis Forward and Backward P1 0");
@@ -78,7 +67,7 @@ public class PlayerTests
 	public void ShootingWithEachWeaponKeyKillsAnEnemyAndTheScoreRises()
 	{
 		EPP.SetInt("PP_AutoAim", 1);
-		PlayerController p = Begin(1);
+		PlayerController p = Play.Level(1);
 		Assert.Equal(new[] { 1, Cnst.W_MACHINEGUN_L1, Cnst.W_ROCKET_LAUNCHER_L1, Cnst.W_FLAME_THROWER_L1 }, new[] { p.CurrentWeapon, p.WeaponA, p.WeaponB, p.WeaponC });
 		Press("Player1 Weapon 2");
 		Assert.Equal(2, p.CurrentWeapon);
@@ -101,7 +90,7 @@ public class PlayerTests
 	{
 		EPP.SetInt("PP_Lives", 1);
 		EPP.SetFloat("PP_Health", 100f);
-		PlayerController p = Begin(1);
+		PlayerController p = Play.Level(1);
 		PlayerUI ui = Play.Find<MainController>().PlayerOneUI;
 		Transform enemy = GameObject.Find("Level1").transform.Find("KamikazeEnemy");
 		Vector3 burn = ui.healthTopBurn.localPosition;
@@ -125,7 +114,7 @@ public class PlayerTests
 	public void InSplitScreenADownedPlayerCrawlsUntilThePartnerRevivesHimAndBothDownDie()
 	{
 		EPP.SetInt("PP_Split_Screen", 1);
-		PlayerController one = Begin(1);
+		PlayerController one = Play.Level(1);
 		PlayerController two = Play.Find<MainController>().PlayerTwoController;
 		// A hit as the enemies' bullets send it.
 		AttackerInfo shot = new AttackerInfo(GameObject.Find("Level1").transform.Find("ShootingEnemy"), 1000f);
