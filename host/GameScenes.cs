@@ -66,7 +66,6 @@ public static partial class Scenes
 	/// </summary>
 	static void BuildGamePlay()
 	{
-		bool survival = EPP.GetInt("PPS_Survival_Mode", 0) == 1;
 		GameObject level = Obj("Level", null, typeof(NetworkView));
 		Script<LevelStatus>(level);
 		Text("CentreText", level.transform, "", false);
@@ -166,9 +165,9 @@ public static partial class Scenes
 			m.cameraAudioSource = cameraAudio.audio;
 			m.SinglePlayer_UI_Parent = single.gameObject;
 			m.COOP_UI_Parent = coop.gameObject;
-			m.PlayerOneUI = BuildPlayerUI("PlayerOneUI", single, -0.7f, atlas, icons, survival);
-			m.CoOpPlayer1UI = BuildPlayerUI("CoOpPlayer1UI", coop, -0.7f, atlas, icons, survival);
-			m.PlayerTwoUI = BuildPlayerUI("PlayerTwoUI", coop, 0.3f, atlas, icons, survival);
+			m.PlayerOneUI = BuildPlayerUI("PlayerOneUI", single, -0.7f, atlas, icons);
+			m.CoOpPlayer1UI = BuildPlayerUI("CoOpPlayer1UI", coop, -0.7f, atlas, icons);
+			m.PlayerTwoUI = BuildPlayerUI("PlayerTwoUI", coop, 0.3f, atlas, icons);
 			m.LeftControlPad = At("LeftControlPad", single, -0.6f, -0.35f, 1f, typeof(BoxCollider)).transform;
 			((BoxCollider)m.LeftControlPad.collider).size = new Vector3(0.25f, 0.25f, 0.01f);
 			m.LeftStick = At("LeftStick", single, -0.6f, -0.35f, 1f).transform;
@@ -234,7 +233,7 @@ public static partial class Scenes
 	/// One player's HUD: weapon slots with their overheat gauges, the health cigar (a MeshFilter), lives, icon, and
 	/// the bonus and boost labels as texts; the GUI atlas and the 64x64 weapon icons are shared.
 	/// </summary>
-	static PlayerUI BuildPlayerUI(string name, Transform parent, float x, Texture2D atlas, Texture2D[] icons, bool survival)
+	static PlayerUI BuildPlayerUI(string name, Transform parent, float x, Texture2D atlas, Texture2D[] icons)
 	{
 		GameObject go = At(name, parent, x, 0.42f, 1f);
 		return Script<PlayerUI>(go, ui =>
@@ -246,9 +245,9 @@ public static partial class Scenes
 			ui.WeaponSlotC = At("WeaponSlotC", go.transform, 0.24f, -0.1f, 0f, typeof(MeshRenderer)).transform;
 			ui.healthCigar = Obj("healthCigar", go.transform, typeof(MeshFilter), typeof(MeshRenderer)).transform;
 			ui.playerLives = Text("playerLives", go.transform, "", false);
-			ui.bonus500Prefab = Text("bonus500Prefab", go.transform, survival ? "+50" : "+500", false).transform;
-			ui.bonus1000Prefab = Text("bonus1000Prefab", go.transform, survival ? "+100" : "+1000", false).transform;
-			ui.bonus2000Prefab = Text("bonus2000Prefab", go.transform, survival ? "+200" : "+2000", false).transform;
+			ui.bonus500Prefab = Text("bonus500Prefab", go.transform, "Bonus", false).transform;
+			ui.bonus1000Prefab = Text("bonus1000Prefab", go.transform, "Bonus", false).transform;
+			ui.bonus2000Prefab = Text("bonus2000Prefab", go.transform, "Bonus", false).transform;
 			ui.boostSpeedPrefab = Text("boostSpeedPrefab", go.transform, "Speed", false).transform;
 			ui.boostDamagePrefab = Text("boostDamagePrefab", go.transform, "Damage", false).transform;
 			ui.boostArmorPrefab = Text("boostArmorPrefab", go.transform, "Armor", false).transform;
@@ -394,8 +393,6 @@ public static partial class Scenes
 		{
 			p.grenadePrefab = Projectile<GrenadeReact>("Grenade");
 			p.arrowPrefab = Projectile<ArrowReact>("Arrow");
-			// Set by FootballManager on the football field; this inert stand-in keeps Fill from making a live boss.
-			p.FootballEnemyCharacter = Add<BossJohnGore>(Engine.Prefab("FootballEnemyCharacter"));
 		});
 	}
 

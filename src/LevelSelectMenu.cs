@@ -123,6 +123,8 @@ public class LevelSelectMenu : MonoBehaviour
 	{
 		EPP.SetInt("PP_CurrentRespawn", 0);
 		EPP.SetFloat("PP_TimeLevel", 0f);
+		EPP.SetInt("PP_Score", 0);
+		EPP.SetFloat("PP_Health", EPP.GetFloat("PP_MaxHealth", 600f));
 		EPP.SetInt("PP_GameInProgress", 1);
 		LevelStatus.otherPlayerFinishedLoading = false;
 		Application.LoadLevel(aLevel);

@@ -1638,6 +1638,10 @@ public class MainController : MonoBehaviour
 			{
 				EPP.SetInt("PP_TotalScore", EPP.GetInt("PPT_TotalScore", 0));
 			}
+			else
+			{
+				EPP.SetInt("PP_Score", 0);
+			}
 		}
 		
 		EPP.SetInt("PP_ScoreMultiplierNew", 1);

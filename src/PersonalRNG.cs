@@ -104,21 +104,7 @@ public class PersonalRNG
 		{
 			
 			int nextInt = Mathf.Abs(LinearCongruentialInt);
-			float finalValue = (float)nextInt;
-			 
-			// Divides once for each decimal digit to bring the result under 1: 43691 has 5 digits
-			// and gives 0.43691.
-			for (int i = nextInt; i > 0; i /= 10)
-			{
-				finalValue /= 10.0f;
-			}
-			
-			// Even numbers that would give values below 0.02 are divided once more.
-			if( (nextInt%2 == 0) && (finalValue*10.0f < 0.2f) )
-			{
-				finalValue /= 10.0f;
-			}
-			
+			float finalValue = (float)nextInt/m;
 			
 			return finalValue;
 		}

@@ -84,8 +84,11 @@ public class PlayerController : MonoBehaviour
 	public int CharacterType;
 	public int TimesDied;
 	public int FoundPowerUps;
+	[HideInInspector]
 	public Transform DeadPlayerBody;
+	[HideInInspector]
 	public Transform DeadPlayerHead;
+	[HideInInspector]
 	public BossJohnGore FootballEnemyCharacter;
 
 	private MainController mainController;
@@ -839,7 +842,7 @@ public class PlayerController : MonoBehaviour
 
 	/// <summary>
 	/// Picks, a few times a second, the nearest of the enemies in sight (AManager.enemyList: on screen and within
-	/// reach) as the auto-aim target.
+	/// reach) as the auto-aim target. A dead or switched-off enemy left in the list is no target.
 	/// </summary>
 	private IEnumerator CheckEnemyTargets()
 	{
@@ -851,7 +854,8 @@ public class PlayerController : MonoBehaviour
 			
 			for (int i=0; i<enemies.Count && !ShootStickMode; i++)
 			{
-				if (enemies[i] && (enemies[i].position-transform.position).sqrMagnitude<nearest)
+				BaseEnemy enemy=enemies[i] ? (BaseEnemy)enemies[i].GetComponent(typeof(BaseEnemy)) : null;
+				if (enemies[i] && enemies[i].gameObject.active && !(enemy && enemy.Dead) && (enemies[i].position-transform.position).sqrMagnitude<nearest)
 				{
 					autoAimTarget=enemies[i];
 					nearest=(enemies[i].position-transform.position).sqrMagnitude;
@@ -884,7 +888,8 @@ public class PlayerController : MonoBehaviour
 
 	private void Bonus(int points, PlayerUI.PowerUpType label)
 	{
-		AManager.instance.ScoreAdd(points, false);
+		// Survival's bonuses are worth a tenth: its textures say 50, 100 and 200.
+		AManager.instance.ScoreAdd(AManager.instance.SurvivalMode ? points/10 : points, false);
 		ShowPowerUp(label, BONUS_LABEL_TIME);
 	}
 

@@ -36,7 +36,12 @@ public class CampaignTests
 		{
 			Assert.Contains("[look] level" + level + ": " + Cnst.LEVEL_NAMES[level - 1] + " | Locked", screen);
 		}
-		screen = Play.Do("click level2", "wait 5", "click level1", "wait 100");
+		// What a checkpoint of an earlier level saved does not carry into a level started from its beginning.
+		EPP.SetInt("PP_Score", 10);
+		EPP.SetFloat("PP_Health", 527f);
+		screen = Play.Do("click level2", "wait 5", "click level1", "wait 100", "look");
+		Assert.Contains("[look] scoreText: 000000", screen);
+		Assert.Equal(Play.Find<PlayerController>().MaxHealth, Play.Find<PlayerController>().Health);
 		Assert.Contains("[scene] GamePlay", screen);
 		Assert.Contains("[scene+] Level1", screen);
 		Assert.DoesNotContain("Level2", screen);

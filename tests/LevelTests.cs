@@ -117,10 +117,13 @@ public class LevelTests
 		StartLevel(1);
 		Die();
 		Assert.Contains("[look] playerLives: 8", Play.Do("wait 120", "look"));
+		// The score a checkpoint saved.
+		EPP.SetInt("PP_Score", 3500);
 		Play.Do("key down Escape", "wait 1", "key up Escape", "click restartButton");
 		string screen = Play.Do("click buttonYesConfirm", "wait 40", "look");
 		Assert.Contains("[scene] GamePlay", screen);
 		Assert.Contains("[look] playerLives: 9", screen);
+		Assert.Contains("[look] scoreText: 000000", screen);
 		PlayerController player = Play.Find<PlayerController>();
 		Assert.Equal(new[] { Cnst.W_MACHINEGUN_L1, Cnst.W_ROCKET_LAUNCHER_L1, 0 }, new[] { player.WeaponA, player.WeaponB, player.WeaponC });
 	}

@@ -29,7 +29,7 @@ public class PickupTests
 		// Right of the start: the three weapons, the medals, the money bag (gone in Arcade), mini health, PowerUpHealth.
 		string screen = Walk("Left and Right P1", 1, 75);
 		Assert.Equal(new[] { Cnst.W_MACHINEGUN_L2, Cnst.W_ROCKET_LAUNCHER_L2, Cnst.W_FLAME_THROWER_L2 }, new[] { p.WeaponA, p.WeaponB, p.WeaponC });
-		Assert.Contains("[look] bonus500Prefab: +500", screen);
+		Assert.Contains("[look] bonus500Prefab: Bonus", screen);
 		screen = Walk("Left and Right P1", 1, 62);
 		Assert.Contains("[look] scoreText: 003500", screen);
 		Assert.Equal(300f, p.Health);

@@ -56,6 +56,36 @@ public class SurvivalTests
 	}
 
 	[Fact]
+	public void AKilledEnemyDropsAPowerUpWhenItsDrawIsBelowTheChance()
+	{
+		StartSurvival(0, 0);
+		PlayerController player = Play.Find<PlayerController>();
+		// Seed 1 draws 43691/131071 next, seed 0 draws 1/131071; the chance is 0.08.
+		foreach (int seed in new[] { 1, 0 })
+		{
+			Assert.Empty(Object.FindObjectsOfType(typeof(PowerUpDrop)));
+			BaseEnemy enemy = Spawned()[0];
+			enemy.PersonalRandomNumber.seed = seed;
+			enemy.SendMessage("ApplyDamage", new AttackerInfo(player.transform, 10000f));
+			Play.Do("wait 200");
+		}
+		Assert.Single(Object.FindObjectsOfType(typeof(PowerUpDrop)));
+	}
+
+	[Fact]
+	public void AMedalPickedUpInSurvivalAddsATenthOfItsCampaignBonus()
+	{
+		StartSurvival(0, 0);
+		// A dropped gold medal, as LevelStatus.DropPowerUpAtPosition shows it, just ahead of the player.
+		Transform medal = GameObject.Find("LevelSurvival").transform.Find("powerUpMedalGold");
+		medal.position = Play.Find<PlayerController>().Position + new Vector3(0f, 0f, 2f);
+		medal.gameObject.SetActiveRecursively(true);
+		string screen = Play.Do("axis Forward and Backward P1 1", "wait 20", "axis Forward and Backward P1 0", "look");
+		Assert.Contains("[look] bonus2000Prefab: Bonus", screen);
+		Assert.Contains("[look] scoreText: 000200", screen);
+	}
+
+	[Fact]
 	public void ShopBuysUpgradesAndEquipsByDragWithTheMoney()
 	{
 		EPP.SetInt("PPWS_Weapon4", 1);
