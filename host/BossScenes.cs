@@ -225,6 +225,7 @@ public static partial class Scenes
 			g.particleBulletsEmitter2 = Gun(g.transform, "Bullets2", 2f);
 		});
 		gore.enemyNetGoal = gore.playerNetGoal = null;
+		Add<NetworkView>(gore.gameObject);
 		gore.gameObject.active = false;
 
 		GameObject clover = Engine.Prefab("Clover");
@@ -236,7 +237,7 @@ public static partial class Scenes
 		Clover picked = Script<Clover>(clover);
 		Object.DestroyImmediate(picked.johnMainController.gameObject);
 		picked.johnMainController = null;
-		CloverField field = Script<CloverField>(Obj("BossCloverField", root, typeof(AudioSource)), f =>
+		CloverField field = Script<CloverField>(Obj("BossCloverField", root, typeof(AudioSource), typeof(NetworkView)), f =>
 		{
 			f.CloverSpawnPositions = new[] { At("CloverSpawn", root, 0f, 0f, 12f).transform };
 			f.CloverPrefab = clover.transform;

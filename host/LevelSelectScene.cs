@@ -5,16 +5,19 @@ using UnityEngine;
 public static partial class Scenes
 {
 	/// <summary>
-	/// LevelSelectMenu: the script with its NetworkView on "LevelSelectMenu", buttons level1 to level8,
-	/// saveSlot1 to saveSlot4 and backButton.
+	/// LevelSelectMenu: the script with its NetworkView and LanBroadcastService on "LevelSelectMenu", buttons
+	/// level1 to level8, saveSlot1 to saveSlot4 and backButton.
 	/// </summary>
 	static void BuildLevelSelectMenuScene()
 	{
 		Camera cam = MenuCamera();
 		GameObject root = Obj("LevelSelectMenu", null, typeof(NetworkView));
 		Transform r = root.transform;
+		LanBroadcastService lan = Add<LanBroadcastService>(root);
+		lan.broadcastAddress = BroadcastAddress;
 		AddFilled<LevelSelectMenu>(root, m =>
 		{
+			m.lanBroadcastService = lan;
 			m.menuCamera = cam;
 			m.levelButtons = new Collider[Cnst.TOTAL_LEVELS + 1];
 			for (int i = 0; i < m.levelButtons.Length; i++)

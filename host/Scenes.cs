@@ -24,7 +24,7 @@ public static partial class Scenes
 	public const string FirstScene = "SplashScreen";
 
 	/// <summary>
-	/// Where the LanBroadcastService of MainMenu sends its announcements (the host's --broadcast).
+	/// Where the LanBroadcastServices of MainMenu and LevelSelectMenu send their announcements (the host's --broadcast).
 	/// </summary>
 	public static string BroadcastAddress = "127.255.255.255";
 

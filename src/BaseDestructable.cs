@@ -151,7 +151,8 @@ public abstract class BaseDestructable : MonoBehaviour
 				if(Network.isServer)
 				{
 					// Both views must be ready before the shared destroy RPC is sent; until then
-					// the object is only flagged in markedForDestruction.
+					// the object is only flagged in markedForDestruction, and LevelStatus destroys
+					// it once both devices run the level.
 					if(networkViewInitializedOnServer && networkViewInitializedOnClient)
 					{
 						if(!levelStatus)

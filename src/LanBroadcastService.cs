@@ -4,7 +4,7 @@ using System.Net.Sockets;
 using System.Text;
 
 /// <summary>
-/// Finds LAN games over UDP broadcast: a host announces strToSend about once a second, and a
+/// Finds LAN games over UDP broadcast: a host announces strToSend four times a second, and a
 /// searching device hears each announcement and hands it, with the sender's address, to its
 /// delegate from Update, on the main thread.
 /// </summary>
@@ -16,7 +16,10 @@ public class LanBroadcastService : MonoBehaviour
 	/// The port announcements are sent to and heard on.
 	/// </summary>
 	public const int BROADCAST_PORT = 22043;
-	private const float ANNOUNCE_INTERVAL = 1.0f;
+	/// <summary>
+	/// Below the shortest time a listener keeps a host it no longer hears (UDPSearcher's 0.5 s).
+	/// </summary>
+	private const float ANNOUNCE_INTERVAL = 0.25f;
 
 	/// <summary>
 	/// Where announcements go: the LAN broadcast address unless the start sets another.

@@ -5,7 +5,8 @@ using Rcon;
 /// The campaign's level select: a button for each level showing whether it is locked, open or
 /// ranked (PP_RankLevel), the football field once unlocked, saving to slots 1 to 4, and back to
 /// MainMenu. An open level becomes PP_CurrentLevel and GamePlay loads; in a LAN game the server
-/// picks and both devices load, after the server's prefs reached the client.
+/// picks and both devices load, after the server's prefs reached the client. A LAN server
+/// announces its game here until the client connects.
 /// </summary>
 [RequireComponent(typeof(NetworkView))]
 public class LevelSelectMenu : MonoBehaviour
@@ -21,6 +22,7 @@ public class LevelSelectMenu : MonoBehaviour
 	/// </summary>
 	public Collider[] saveSlotButtons;
 	public Collider backButton;
+	public LanBroadcastService lanBroadcastService;
 
 	void Start()
 	{
@@ -29,6 +31,23 @@ public class LevelSelectMenu : MonoBehaviour
 		{
 			saveSlotButtons[i].GetComponentInChildren<TextMesh>().text = "Save to slot " + (i + 1);
 		}
+		Utils.SendPrefsFromServerToClient(networkView, Utils.PrefsMode.CampaignEnteringLevelSelectMenu);
+		// Only while no client has joined: the server also comes back here with its client.
+		if (Network.isServer && Network.connections.Length == 0)
+		{
+			// PP_Arcade 0 is arcade, 1 mercenary.
+			lanBroadcastService.strToSend = Utils.ServerInfo(EPP.GetInt("PP_Character", 0), EPP.GetInt("PP_Arcade", 0) == 0 ? MainMenu.GameMode.Arcade : MainMenu.GameMode.Mercenary);
+			lanBroadcastService.StartAnnounceBroadCasting();
+		}
+	}
+
+	/// <summary>
+	/// The client joined from its lobby and waits in MainMenu for the campaign prefs.
+	/// </summary>
+	void OnPlayerConnected(NetworkPlayer player)
+	{
+		lanBroadcastService.StopBroadCasting();
+		Utils.SendPrefsFromServerToClient(networkView, Utils.PrefsMode.CampaignSaveSlot);
 		Utils.SendPrefsFromServerToClient(networkView, Utils.PrefsMode.CampaignEnteringLevelSelectMenu);
 	}
 
@@ -126,6 +145,15 @@ public class LevelSelectMenu : MonoBehaviour
 		EPP.SetInt("PP_GameInProgress", 1);
 		LevelStatus.otherPlayerFinishedLoading = false;
 		Application.LoadLevel(aLevel);
+	}
+
+	/// <summary>
+	/// The client's campaign character, picked in its MainMenu, is player two here.
+	/// </summary>
+	[RPC]
+	void SendPrefsToServerCharacterCampaignRPC(int character)
+	{
+		EPP.SetInt("PP_Character_P2", character);
 	}
 
 	[RPC]

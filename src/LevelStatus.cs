@@ -222,7 +222,8 @@ public class LevelStatus : MonoBehaviour
 	
 	/// <summary>
 	/// In a network game the loading screen stays until the other device has started the level
-	/// too.
+	/// too. Then the destructables' views are ready on both devices, and those the server marked
+	/// for destruction meanwhile go on both.
 	/// </summary>
 	private IEnumerator StartPlaying()
 	{
@@ -233,6 +234,17 @@ public class LevelStatus : MonoBehaviour
 			while (!otherPlayerFinishedLoading)
 			{
 				yield return null;
+			}
+			
+			foreach (BaseDestructable destructable in new List<BaseDestructable>(destructablesDictionary.Values))
+			{
+				destructable.networkViewInitializedOnServer=true;
+				destructable.networkViewInitializedOnClient=true;
+				
+				if (destructable.markedForDestruction)
+				{
+					destructable.NetworkDestroy();
+				}
 			}
 		}
 		

@@ -2378,7 +2378,7 @@ public class MainMenu : MonoBehaviour
 		void ProcessHostData(HostInfo hostInfo, string inputString)
 		{
 			#region parse string with data
-		    // Announcements are split on '~' in the order StartBroadCastingServerInfo writes them:
+		    // Announcements are split on '~' in the order Utils.ServerInfo writes them:
 		    // name, character, game mode, difficulty, highest level, score or money, survival
 		    // time, wave, port and game version. If there are fewer than ten fields, or any number
 		    // fails to parse, hostInfo is left unchanged, so a new entry keeps the HostInfo
@@ -2588,51 +2588,8 @@ public class MainMenu : MonoBehaviour
 			// OnServerInitialized, and again from OnPlayerDisconnected when the game is announced
 			// again.
 			serverInitialized = true;
-			int totalScoreArcadeOrMoney = 0;
-			switch (serverCreatedGameMode)
-			{
-			case GameMode.Arcade:
-			case GameMode.Mercenary:
-					totalScoreArcadeOrMoney = EPP.GetInt("PP_TotalScore", 0);
-					break;
-			case GameMode.SurvivalClassic:
-			case GameMode.SurvivalWave:
-					totalScoreArcadeOrMoney = EPP.GetInt("PPS_Score", 0);
-					break;
-			}
-					
-			int maxLevelUnlocked = 0;
-			int completeLevelDetecter = 0;
 			timeSurvivalLevelInProgress = EPP.GetFloat("PPS_TimeLevel", 0f);
-			int currentWave = EPP.GetInt("PPS_CurrentWave", 1);
-				// maxLevelUnlocked ends as the highest level from 1 to 7 whose PP_RankLevel is not
-				// 5, or 0 if all seven are 5. Example: ranks 5,5,0,5,5,5,5 give 3.
-				for(int i = 1; i <= 7; i++)
-				{
-					completeLevelDetecter = EPP.GetInt("PP_RankLevel" + i, 0);
-					if(completeLevelDetecter != 5)
-					{
-						maxLevelUnlocked = i;
-					}
-				}
-			int difficulty = EPP.GetInt("PP_Difficulty", 0);			
-			
-			string ipAddress = Network.player.ipAddress;
-			ipAddress = Utils.DeviceName;
-				// The field order here must match the indices ProcessHostData reads. The last
-				// field is the game version, and LobbyUpdate checks hosts against the same 14, so
-				// the two must change together.
-				lanBroadcastService.strToSend =(
-			 ipAddress + 
-				"~" + playerOneCharacter +
-				"~" + (int) serverCreatedGameMode + 
-				"~" + difficulty +
-				"~" + maxLevelUnlocked + 
-				"~" + totalScoreArcadeOrMoney + 
-				"~" + timeSurvivalLevelInProgress +
-				"~" + currentWave + 
-				"~" + Network.player.port +
-				"~" + 14);				
+			lanBroadcastService.strToSend = Utils.ServerInfo(playerOneCharacter, serverCreatedGameMode);
 				
 				lanBroadcastService.StartAnnounceBroadCasting();
 		}

@@ -447,6 +447,57 @@ class Utils
             nv.RPC("CS_LoadLevel", RPCMode.All, levelToLoad);
         }
     }
+
+    /// <summary>
+    /// What a LAN server announces of its game (LanBroadcastService.strToSend), fields split on '~'.
+    /// </summary>
+    public static string ServerInfo(int character, MainMenu.GameMode gameMode)
+    {
+        int totalScoreArcadeOrMoney = 0;
+        switch (gameMode)
+        {
+            case MainMenu.GameMode.Arcade:
+            case MainMenu.GameMode.Mercenary:
+                totalScoreArcadeOrMoney = EPP.GetInt("PP_TotalScore", 0);
+                break;
+            case MainMenu.GameMode.SurvivalClassic:
+            case MainMenu.GameMode.SurvivalWave:
+                totalScoreArcadeOrMoney = EPP.GetInt("PPS_Score", 0);
+                break;
+        }
+
+        int maxLevelUnlocked = 0;
+        int completeLevelDetecter = 0;
+        float timeSurvivalLevelInProgress = EPP.GetFloat("PPS_TimeLevel", 0f);
+        int currentWave = EPP.GetInt("PPS_CurrentWave", 1);
+        // maxLevelUnlocked ends as the highest level from 1 to 7 whose PP_RankLevel is not
+        // 5, or 0 if all seven are 5. Example: ranks 5,5,0,5,5,5,5 give 3.
+        for (int i = 1; i <= 7; i++)
+        {
+            completeLevelDetecter = EPP.GetInt("PP_RankLevel" + i, 0);
+            if (completeLevelDetecter != 5)
+            {
+                maxLevelUnlocked = i;
+            }
+        }
+        int difficulty = EPP.GetInt("PP_Difficulty", 0);
+
+        string ipAddress = Network.player.ipAddress;
+        ipAddress = DeviceName;
+        // The field order here must match the indices MainMenu.ProcessHostData reads. The last
+        // field is the game version, and LobbyUpdate checks hosts against the same 14, so
+        // the two must change together.
+        return ipAddress +
+            "~" + character +
+            "~" + (int)gameMode +
+            "~" + difficulty +
+            "~" + maxLevelUnlocked +
+            "~" + totalScoreArcadeOrMoney +
+            "~" + timeSurvivalLevelInProgress +
+            "~" + currentWave +
+            "~" + Network.player.port +
+            "~" + 14;
+    }
     #endregion
 
     public static void ShowTip(Transform[] tips, int tipNumber)

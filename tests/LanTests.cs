@@ -3,10 +3,12 @@ using System.Net.Sockets;
 using System.Text;
 using System.Threading;
 using UnityEngine;
+using Rcon;
 using Xunit;
 
 /// <summary>
-/// LAN discovery: announcements over UDP on this machine.
+/// LAN discovery and joining: announcements over UDP on this machine, and what a joining client's messages do to
+/// the host.
 /// </summary>
 [Collection("Engine")]
 public class LanTests
@@ -103,11 +105,8 @@ public class LanTests
 	[Fact]
 	public void HostingAnnouncesTheGameThenLevelSelectLoads()
 	{
-		using (UdpClient ear = new UdpClient())
+		using (UdpClient ear = Ear())
 		{
-			ear.Client.SetSocketOption(SocketOptionLevel.Socket, SocketOptionName.ReuseAddress, true);
-			ear.Client.Bind(new IPEndPoint(IPAddress.Any, LanBroadcastService.BROADCAST_PORT));
-			ear.Client.ReceiveTimeout = 3000;
 			Play.Start("MainMenu");
 			Play.Do("wait 30", "click buttonMultiPlayer", "wait 30", "click buttonLocalWiFi", "wait 30", "click buttonNewGame", "wait 30",
 				"click boundsMercenary", "wait 5", "click boundsMercenary", "wait 10", "click characterSanta", "wait 20", "click boundsHard", "wait 30");
@@ -116,5 +115,66 @@ public class LanTests
 			IPEndPoint from = null;
 			Assert.Equal(Utils.DeviceName + "~6~2~1~1~0~0~1~25000~14", Encoding.UTF8.GetString(ear.Receive(ref from)));
 		}
+	}
+
+	/// <summary>
+	/// A socket hearing the announcements made on this machine.
+	/// </summary>
+	static UdpClient Ear()
+	{
+		UdpClient ear = new UdpClient();
+		ear.Client.SetSocketOption(SocketOptionLevel.Socket, SocketOptionName.ReuseAddress, true);
+		ear.Client.Bind(new IPEndPoint(IPAddress.Any, LanBroadcastService.BROADCAST_PORT));
+		ear.Client.ReceiveTimeout = 3000;
+		return ear;
+	}
+
+	/// <summary>
+	/// How many times the ear hears the announcement while the game runs that many frames.
+	/// </summary>
+	static int Heard(UdpClient ear, int frames, string announcement)
+	{
+		Play.Do("wait " + frames);
+		Thread.Sleep(100);
+		int heard = 0;
+		IPEndPoint from = null;
+		while (ear.Available > 0)
+		{
+			heard += Encoding.UTF8.GetString(ear.Receive(ref from)) == announcement ? 1 : 0;
+		}
+		return heard;
+	}
+
+	/// <summary>
+	/// A campaign host waiting in LevelSelectMenu (Mercenary, John, $700) is announced more often than its
+	/// listeners' shortest time-out (0.5 s, 25 frames) until the client connects.
+	/// </summary>
+	[Fact]
+	public void CampaignHostAnnouncesFromLevelSelectUntilTheClientConnects()
+	{
+		EPP.SetInt("PP_Arcade", 1);
+		EPP.SetInt("PP_Character", 1);
+		EPP.SetInt("PP_TotalScore", 700);
+		Network.InitializeServer(32, 25002, false);
+		using (UdpClient ear = Ear())
+		{
+			Play.Start("LevelSelectMenu");
+			string announcement = Utils.DeviceName + "~1~2~0~7~700~0~1~25002~14";
+			Assert.Equal(2, Heard(ear, 25, announcement));
+			Play.Find<LevelSelectMenu>().SendMessage("OnPlayerConnected", Network.player);
+			Assert.Equal(0, Heard(ear, 50, announcement));
+		}
+	}
+
+	/// <summary>
+	/// The client's campaign character, sent from its MainMenu while the host is in LevelSelectMenu.
+	/// </summary>
+	[Fact]
+	public void CampaignHostTakesTheClientsCharacterAsPlayerTwo()
+	{
+		Network.InitializeServer(32, 25000, false);
+		Play.Start("LevelSelectMenu");
+		Play.Find<LevelSelectMenu>().networkView.RPC("SendPrefsToServerCharacterCampaignRPC", RPCMode.All, 6);
+		Assert.Equal(6, EPP.GetInt("PP_Character_P2", 0));
 	}
 }

@@ -10,19 +10,33 @@ namespace UnityEngine
 		public static GUISkin skin { get; set; } = new GUISkin();
 
 		/// <summary>
-		/// Called by the engine before each OnGUI pass; the controls keep nothing between frames, so there is nothing to reset.
+		/// Where the left mouse button last went down, in GUI coordinates.
+		/// </summary>
+		static Vector2 pressedAt;
+
+		/// <summary>
+		/// Called by the engine before each OnGUI pass: notes where a press begins.
 		/// </summary>
 		internal static void BeginFrame()
 		{
+			if (Input.GetMouseButtonDown(0))
+			{
+				pressedAt = MouseInGUI();
+			}
 		}
 
 		/// <summary>
-		/// True in the frame the left mouse button comes up over the button.
+		/// True in the frame the left mouse button comes up over the button, the press having begun on it.
 		/// </summary>
 		public static bool Button(Rect position, string text)
 		{
+			return Input.GetMouseButtonUp(0) && position.Contains(pressedAt) && position.Contains(MouseInGUI());
+		}
+
+		static Vector2 MouseInGUI()
+		{
 			Vector3 mouse = Input.mousePosition;
-			return Input.GetMouseButtonUp(0) && position.Contains(new Vector2(mouse.x, Screen.height - mouse.y));
+			return new Vector2(mouse.x, Screen.height - mouse.y);
 		}
 
 		public static void Label(Rect position, string text)

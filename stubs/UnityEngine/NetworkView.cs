@@ -40,10 +40,12 @@ namespace UnityEngine
 		}
 
 		/// <summary>
-		/// Calls the method of that name taking that many arguments, at any access level, on each MonoBehaviour of the object.
+		/// Calls the method of that name taking that many arguments, at any access level, on each MonoBehaviour of the object;
+		/// logs an error, as Unity does, when none has it.
 		/// </summary>
 		void Call(string name, object[] args)
 		{
+			bool found = false;
 			foreach (MonoBehaviour c in gameObject.components.OfType<MonoBehaviour>().ToArray())
 			{
 				for (Type t = c.GetType(); t != typeof(MonoBehaviour); t = t.BaseType)
@@ -53,9 +55,14 @@ namespace UnityEngine
 					if (m != null)
 					{
 						m.Invoke(c, args);
+						found = true;
 						break;
 					}
 				}
+			}
+			if (!found)
+			{
+				Debug.LogError("RPC call failed because the function '" + name + "' does not exist in any script attached to '" + gameObject.name + "'");
 			}
 		}
 	}
