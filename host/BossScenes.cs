@@ -257,5 +257,8 @@ public static partial class Scenes
 		});
 		// No title card, and so no freeze while it shows.
 		cut.CutsceneGUITexture = null;
+		// The end of the level, past the plain level's end: played as John Gore (character 1), it wins the level
+		// and unlocks the football level.
+		Script<TriggerWinLevel>(Box("TriggerWinLevel", root, 0f, 84f, new Vector3(20f, 4f, 2f), true));
 	}
 }

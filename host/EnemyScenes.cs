@@ -56,20 +56,14 @@ public static partial class Scenes
 	}
 
 	/// <summary>
-	/// A placed enemy of each kind ahead of its zone's checkpoint: the bomber with its bomb (the ring "bombAO" with
-	/// the bomb as its child), the flamer with its flame emitter, the fast kamikaze, the sentry gun; and the spawn
-	/// house (a damage receiver) that sends the survival kamikazes of the level's pool toward the checkpoint.
+	/// A placed enemy of each kind ahead of its zone's checkpoint: the bomber, the flamer, the fast kamikaze, the
+	/// sentry gun; and the spawn house (a damage receiver) that sends the survival kamikazes of the level's pool
+	/// toward the checkpoint.
 	/// </summary>
 	static void BuildEnemies(Transform root)
 	{
-		BomberEnemy bomber = Ahead<BomberEnemy>(root, "Bomber", 14f, 100);
-		Add<MeshRenderer>(bomber.bombAO.gameObject);
-		Obj("Bomb", bomber.bombAO, typeof(MeshRenderer));
-
-		FlamerEnemy flamer = Ahead<FlamerEnemy>(root, "Flamer", 14f, 101);
-		flamer.particleFlamerEmitter.transform.localPosition = new Vector3(0f, 1f, 0.6f);
-		Add<FireParticle>(flamer.particleFlamerEmitter.gameObject);
-
+		Ahead<BomberEnemy>(root, "Bomber", 14f, 100);
+		Ahead<FlamerEnemy>(root, "Flamer", 14f, 101);
 		Ahead<KamikazeFast>(root, "Kamikaze", 14f, 102);
 
 		Sentry(root, "Sentry", 10f, 103);

@@ -53,6 +53,8 @@ public static partial class Scenes
 			f.DeadHead_JohnGore = johnHead;
 			f.footballEnemyJohnGore = boss;
 		});
+		// Respawn0's invisible wall, 3 m behind the start, would cross the field: it stands behind the bottom wall.
+		root.Find("Respawn0").GetChild(0).localPosition = new Vector3(0f, 1f, -10f);
 		foreach (Vector3 wall in new[] { new Vector3(0f, 0f, 9f), new Vector3(0f, 0f, -9f), new Vector3(14f, 0f, 0f), new Vector3(-14f, 0f, 0f) })
 		{
 			BoxCollider box = Add<BoxCollider>(At("FieldWall", root, wall.x, 0f, wall.z));

@@ -62,7 +62,8 @@ public static partial class Scenes
 	/// GamePlay: "/Level" (LevelStatus, NetworkView, the centre text "CentreText"), "Collider_Ground" (layer 22),
 	/// the "Main Camera" (SimpleFollowCamera, music AudioSource, AudioListener, the child "GUICamera" and the HUD),
 	/// "AManager" with its pools, "VoiceManager", and "MainController" (named and tagged so) with every reference
-	/// its code reads: HUD, sticks, pause camera and screens, cursors, and the network player prefab.
+	/// its code reads: HUD, sticks, pause camera and screens, cursors, and the network player prefab; its input
+	/// device for both players is InputDevice.
 	/// </summary>
 	static void BuildGamePlay()
 	{
@@ -78,7 +79,9 @@ public static partial class Scenes
 
 		GameObject camera = Obj("Main Camera", null, typeof(Camera), typeof(AudioSource), typeof(AudioListener));
 		camera.tag = "MainCamera";
-		camera.transform.position = new Vector3(0f, 6.5f, -4.8f);
+		// 12 m above and 8.8 m behind the player, looking down at 54 degrees: the ground is on screen from 7.5 m
+		// behind the player to 18 m ahead of him, beyond the enemies' shooting range (12 m, give or take 3).
+		camera.transform.position = new Vector3(0f, 12f, -8.8f);
 		camera.transform.rotation = Quaternion.Euler(54f, 0f, 0f);
 		camera.camera.cullingMask = ~PauseLayers;
 		Camera guiCamera = Obj("GUICamera", camera.transform, typeof(Camera)).camera;
@@ -88,6 +91,8 @@ public static partial class Scenes
 		Script<SimpleFollowCamera>(camera, f =>
 		{
 			f.GUICamera = guiCamera;
+			f.height = 12f;
+			f.distance = 8.8f;
 			f.collidersPlayerFront = Obj("collidersPlayerFront", null).transform;
 			Obj("collidersPlayerFrontChild", f.collidersPlayerFront);
 			f.collidersPlayerBack = Obj("collidersPlayerBack", null).transform;
@@ -120,7 +125,9 @@ public static partial class Scenes
 			{
 				Transform parent = Obj(pool, manager.transform).transform;
 				typeof(AManager).GetField(pool).SetValue(a, parent);
-				for (int i = 0; i < 3; i++)
+				// The oldest bag is reused first: 20 keep the bags of Wave Attack's first two waves (6 + 8 kills)
+				// on the ground until picked up.
+				for (int i = 0; i < (pool == "poolBootyParent" ? 20 : 3); i++)
 				{
 					GameObject item = Obj(pool + i, parent);
 					if (pool == "poolScoreTextParent")
@@ -163,6 +170,7 @@ public static partial class Scenes
 		{
 			m.mainCamera = camera.camera;
 			m.pauseCamera = pauseCamera.camera;
+			m.inputDeviceP1 = m.inputDeviceP2 = InputDevice;
 			m.cameraAudioSource = cameraAudio.audio;
 			m.SinglePlayer_UI_Parent = single.gameObject;
 			m.COOP_UI_Parent = coop.gameObject;
@@ -428,8 +436,9 @@ public static partial class Scenes
 	/// "Respawn0" at the origin; for the campaign the checkpoint "Respawn1" at z 30, "ShootingEnemy" at (-3, 0, 55)
 	/// and "KamikazeEnemy" at (3, 0, 60) (asleep until a player comes within 40), and the win trigger
 	/// "CheckDeadEnemies" at z 80 listing both; "HealthPickup" at (4, 0, 10); "SpawnPoints" and the pools
-	/// "PoolEnemyShooting" and "PoolEnemyDemolition" for survival; and LevelLoadNotifier with the drop templates,
-	/// added last so that it starts the level once the rest is in place.
+	/// "PoolEnemyShooting", "PoolEnemyDemolition", "PoolEnemyBomber" and "PoolEnemyFlamer" for survival, whose
+	/// kills pay 150 (shooters, kamikazes) or 200 (bombers, flamers); and LevelLoadNotifier with the drop
+	/// templates, added last so that it starts the level once the rest is in place.
 	/// </summary>
 	static void BuildLevel(string sceneName)
 	{
@@ -458,15 +467,20 @@ public static partial class Scenes
 		At("SpawnPoint2", spawnPoints, 0f, 0f, 20f);
 		Transform shooters = Obj("Pool" + BaseDestructable.SpawnEnemyType.EnemyShooting, root.transform).transform;
 		Transform demolition = Obj("Pool" + BaseDestructable.SpawnEnemyType.EnemyDemolition, root.transform).transform;
-		Action<BaseEnemy> pooled = e =>
+		Transform bombers = Obj("Pool" + BaseDestructable.SpawnEnemyType.EnemyBomber, root.transform).transform;
+		Transform flamers = Obj("Pool" + BaseDestructable.SpawnEnemyType.EnemyFlamer, root.transform).transform;
+		Action<BaseEnemy, int> pooled = (e, points) =>
 		{
 			e.spawnMode = BaseEnemy.SpawnMode.Spawnable;
+			e.scorePoints = points;
 			e.gameObject.SetActiveRecursively(false);
 		};
 		for (int i = 0; i < 3; i++)
 		{
-			pooled(Enemy<ShootingEnemy>(shooters, "PooledShooter" + i, Vector3.zero, 10 + i));
-			pooled(Enemy<SurvivalKamikaze>(demolition, "PooledKamikaze" + i, Vector3.zero, 20 + i));
+			pooled(Enemy<ShootingEnemy>(shooters, "PooledShooter" + i, Vector3.zero, 10 + i), 150);
+			pooled(Enemy<SurvivalKamikaze>(demolition, "PooledKamikaze" + i, Vector3.zero, 20 + i), 150);
+			pooled(Enemy<BomberEnemy>(bombers, "PooledBomber" + i, Vector3.zero, 50 + i), 200);
+			pooled(Enemy<FlamerEnemy>(flamers, "PooledFlamer" + i, Vector3.zero, 60 + i), 200);
 		}
 
 		LevelPieces(sceneName, root.transform);
@@ -528,8 +542,9 @@ public static partial class Scenes
 	}
 
 	/// <summary>
-	/// An enemy on layer 11: AudioSource, CharacterController, Animation, the renderer child "Model", and for a
-	/// ShootingEnemy the child emitter "Bullets" with BulletParticleHitPlayer. It has no raft.
+	/// An enemy on layer 11: AudioSource, CharacterController, Animation, the renderer child "Model"; for a
+	/// ShootingEnemy the child emitter "Bullets" with BulletParticleHitPlayer (it has no raft), for a BomberEnemy
+	/// its bomb (the ring "bombAO" with the bomb as its child), for a FlamerEnemy its flame emitter.
 	/// </summary>
 	static T Enemy<T>(Transform parent, string name, Vector3 position, int networkID) where T : BaseEnemy
 	{
@@ -555,6 +570,18 @@ public static partial class Scenes
 		{
 			Object.DestroyImmediate(placed.Raft.gameObject);
 			placed.Raft = null;
+		}
+		BomberEnemy bomber = enemy as BomberEnemy;
+		if (bomber)
+		{
+			Add<MeshRenderer>(bomber.bombAO.gameObject);
+			Obj("Bomb", bomber.bombAO, typeof(MeshRenderer));
+		}
+		FlamerEnemy flamer = enemy as FlamerEnemy;
+		if (flamer)
+		{
+			flamer.particleFlamerEmitter.transform.localPosition = new Vector3(0f, 1f, 0.6f);
+			Add<FireParticle>(flamer.particleFlamerEmitter.gameObject);
 		}
 		return enemy;
 	}

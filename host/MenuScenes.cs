@@ -160,8 +160,8 @@ public static partial class Scenes
 			m.CharacterTextJohn = Text("CharacterTextJohn", m.characterMiniGore.transform, "", false);
 			m.CharacterTextScottish = Text("CharacterTextScottish", m.characterScottish.transform, "", false);
 			m.CharacterTextSanta = Text("CharacterTextSanta", m.characterSanta.transform, "", false);
-			m.CharacterTextJohnLocked = Text("CharacterTextJohnLocked", r, "Locked", false);
-			m.SelectPlayerOneTwoText = Text("SelectPlayerOneTwoText", r, "", false);
+			m.CharacterTextJohnLocked = Text("CharacterTextJohnLocked", chars, "Locked", false);
+			m.SelectPlayerOneTwoText = Text("SelectPlayerOneTwoText", chars, "", false);
 
 			// Difficulty (any click but Hard and Back chooses Easy).
 			m.DifficultySelectMenuGroup = Group("DifficultySelectMenuGroup", r, false);

@@ -81,8 +81,10 @@ public static partial class Scenes
 	/// <summary>
 	/// The canyon: the trigger before it 4 m ahead of the checkpoint (whose invisible wall the excavator goes
 	/// through), with its cut scene camera; the excavator 25 m behind the checkpoint, asleep until the trigger
-	/// fires: it drives to the canyon's mouth by its own waypoints, then through the canyon, its cup before it
-	/// sweeping away the debris (layer 16) on its way; and a rock a player can smash, 3 m ahead of the trigger.
+	/// fires: it drives to the canyon's mouth by its own waypoints, then straight through the canyon (it does
+	/// not steer for its last waypoint, which so lies straight ahead) to a stop 25 m ahead of the checkpoint, its
+	/// cup before it sweeping away the debris (layer 16) on its way; and a rock a player can smash, 3 m ahead of
+	/// the trigger.
 	/// </summary>
 	static void BuildCanyon(Transform zone)
 	{
@@ -96,7 +98,7 @@ public static partial class Scenes
 			c.networkID = 106;
 			c.excavatorTracks = Obj("Tracks", excavator.transform, typeof(MeshRenderer)).transform;
 			c.invisibleWallBeforeCanyon = zone.Find("RespawnCanyon").GetChild(0).collider;
-			c.waypoints = new[] { At("CanyonWaypoint0", zone, 0f, 0f, 10f).transform, At("CanyonWaypoint1", zone, 3f, 0f, 20f).transform, At("CanyonWaypoint2", zone, 3f, 0f, 40f).transform };
+			c.waypoints = new[] { At("CanyonWaypoint0", zone, 0f, 0f, 10f).transform, At("CanyonWaypoint1", zone, 0f, 0f, 20f).transform, At("CanyonWaypoint2", zone, 0f, 0f, 25f).transform };
 		});
 		canyon.enabled = false;
 		Script<ExcavatorWaypoints>(excavator, w =>

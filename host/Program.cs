@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
 using System.Threading;
@@ -19,11 +20,14 @@ public static class Program
 	public static bool RealTime;
 
 	/// <summary>
-	/// Usage: Host.exe [FILE] [--broadcast ADDRESS]
+	/// Usage: Host.exe [FILE] [--broadcast ADDRESS] [--input Keys|XBox|iPhone] [--debug-tools]. --input is the
+	/// input device of the platform's GamePlay scene; --debug-tools adds the debug tools to each scene loaded in
+	/// place of the others. The end of the input quits as `quit` does.
 	/// </summary>
 	public static int Main(string[] args)
 	{
 		TextReader input = Console.In;
+		bool debugTools = false;
 		for (int i = 0; i < args.Length; i++)
 		{
 			if (args[i] == "--broadcast" && i + 1 < args.Length)
@@ -31,25 +35,49 @@ public static class Program
 				Scenes.BroadcastAddress = args[++i];
 				RealTime = true;
 			}
+			else if (args[i] == "--input" && i + 1 < args.Length)
+			{
+				Scenes.InputDevice = (MainController.InputDevice)Enum.Parse(typeof(MainController.InputDevice), args[++i], true);
+			}
+			else if (args[i] == "--debug-tools")
+			{
+				debugTools = true;
+			}
 			else
 			{
 				input = File.OpenText(args[i]);
 			}
 		}
 		Engine.SceneBuilder = Scenes.Build;
+		if (debugTools)
+		{
+			Engine.SceneBuilder = name =>
+			{
+				Scenes.Build(name);
+				if (Scenes.Current == name)
+				{
+					Scenes.BuildDebugTools();
+				}
+			};
+		}
 		Engine.LoadFirstScene(Scenes.FirstScene);
 		string line;
 		while (!Engine.QuitRequested && (line = input.ReadLine()) != null)
 		{
 			Run(line);
 		}
+		if (!Engine.QuitRequested)
+		{
+			Application.Quit();
+		}
 		return 0;
 	}
 
 	/// <summary>
 	/// Runs one input command: key down|up KEYCODE, button down|up NAME, axis NAME VALUE, mouse X Y, mousedown,
-	/// mouseup, click NAME, touch X Y, type TEXT, wait N, look, quit. Blank lines and lines starting with # are
-	/// skipped. Only click, touch, type and wait run frames. A line it cannot read is reported and skipped.
+	/// mouseup, click NAME, touch down|move ID X Y, touch up ID, type TEXT, wait N, look, quit. Blank lines and
+	/// lines starting with # are skipped. Only click, type and wait run frames. A line it cannot read is reported
+	/// and skipped.
 	/// </summary>
 	public static void Run(string line)
 	{
@@ -101,7 +129,7 @@ public static class Program
 				Click(rest);
 				break;
 			case "touch":
-				Touch(new Vector2(Number(Arg(p, 0)), Number(Arg(p, 1))));
+				Finger(p);
 				break;
 			case "type":
 				Input.AddTyped(rest);
@@ -114,7 +142,7 @@ public static class Program
 				Look();
 				break;
 			case "quit":
-				Engine.QuitRequested = true;
+				Application.Quit();
 				break;
 			default:
 				Console.WriteLine("[host] bad command: " + line);
@@ -131,6 +159,7 @@ public static class Program
 		{
 			Stopwatch clock = Stopwatch.StartNew();
 			Engine.Step();
+			HoldFingers();
 			int rest = 20 - (int)clock.ElapsedMilliseconds;
 			if (RealTime && rest > 0)
 			{
@@ -193,24 +222,70 @@ public static class Program
 	}
 
 	/// <summary>
-	/// A one-frame tap: the touch begins in one frame and ends in the next.
+	/// A finger on the screen: touch down ID X Y puts it there (Began in the next frame), touch move ID X Y moves
+	/// it (Moved), touch up ID lifts it (Ended in the next frame). The fingers are the touches of Input.
 	/// </summary>
-	static void Touch(Vector2 position)
+	static void Finger(string[] p)
 	{
-		foreach (TouchPhase phase in new[] { TouchPhase.Began, TouchPhase.Ended })
+		int id = int.Parse(Arg(p, 1));
+		List<Touch> touches = new List<Touch>();
+		for (int i = 0; i < Input.touchCount; i++)
 		{
-			UnityEngine.Touch t = new UnityEngine.Touch();
-			t.fingerId = 0;
-			t.phase = phase;
-			t.position = position;
-			Input.SetTouches(new[] { t });
-			Frames(1);
+			touches.Add(Input.GetTouch(i));
 		}
-		Input.SetTouches(new UnityEngine.Touch[0]);
+		int at = touches.FindIndex(t => t.fingerId == id);
+		Touch touch = at < 0 ? new Touch { fingerId = id } : touches[at];
+		switch (p[0])
+		{
+			case "down":
+				touch.phase = TouchPhase.Began;
+				touch.position = new Vector2(Number(Arg(p, 2)), Number(Arg(p, 3)));
+				break;
+			case "move":
+				if (touch.phase != TouchPhase.Began)
+				{
+					touch.phase = TouchPhase.Moved;
+				}
+				touch.position = new Vector2(Number(Arg(p, 2)), Number(Arg(p, 3)));
+				break;
+			case "up":
+				touch.phase = TouchPhase.Ended;
+				break;
+			default:
+				throw new FormatException();
+		}
+		if (at < 0)
+		{
+			touches.Add(touch);
+		}
+		else
+		{
+			touches[at] = touch;
+		}
+		Input.SetTouches(touches.ToArray());
 	}
 
 	/// <summary>
-	/// Prints the scene name and every shown TextMesh and GUIText text, newlines shown as " | ".
+	/// After a frame the fingers that began or moved are held still (Stationary) and the lifted ones are gone.
+	/// </summary>
+	static void HoldFingers()
+	{
+		List<Touch> held = new List<Touch>();
+		for (int i = 0; i < Input.touchCount; i++)
+		{
+			Touch t = Input.GetTouch(i);
+			if (t.phase != TouchPhase.Ended)
+			{
+				t.phase = TouchPhase.Stationary;
+				held.Add(t);
+			}
+		}
+		Input.SetTouches(held.ToArray());
+	}
+
+	/// <summary>
+	/// Prints the scene name, every shown TextMesh and GUIText text (newlines shown as " | "), each player's
+	/// position and health and each live enemy's position.
 	/// </summary>
 	static void Look()
 	{
@@ -227,6 +302,17 @@ public static class Program
 			if (t.text != "" && t.enabled)
 			{
 				Console.WriteLine("[look] " + t.name + ": " + t.text.TrimEnd('\n').Replace("\n", " | "));
+			}
+		}
+		foreach (PlayerController p in Object.FindObjectsOfType(typeof(PlayerController)))
+		{
+			Console.WriteLine("[look] player " + p.name + ": " + p.Position + " health " + p.Health);
+		}
+		foreach (BaseEnemy e in Object.FindObjectsOfType(typeof(BaseEnemy)))
+		{
+			if (!e.Dead)
+			{
+				Console.WriteLine("[look] enemy " + e.name + ": " + e.transform.position);
 			}
 		}
 	}

@@ -29,6 +29,12 @@ public static partial class Scenes
 	public static string BroadcastAddress = "127.255.255.255";
 
 	/// <summary>
+	/// The input device that the platform's build of GamePlay gives MainController for both players (the
+	/// host's --input).
+	/// </summary>
+	public static MainController.InputDevice InputDevice = MainController.InputDevice.Keys;
+
+	/// <summary>
 	/// The scene last loaded in place of the others (additive loads leave it), for `look`.
 	/// </summary>
 	public static string Current;

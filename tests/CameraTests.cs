@@ -53,8 +53,8 @@ public class CameraTests
 		Play.Do("axis Forward and Backward P1 0", "wait 100");
 		Transform camera = Camera.main.transform;
 		Assert.InRange(p.Position.z, 11f, 13f);
-		Assert.InRange(camera.position.z, p.Position.z - 5f, p.Position.z - 4.6f);
-		Assert.InRange(camera.position.y, 6.4f, 6.6f);
+		Assert.InRange(camera.position.z, p.Position.z - 9f, p.Position.z - 8.6f);
+		Assert.InRange(camera.position.y, 11.9f, 12.1f);
 	}
 
 	[Fact]
@@ -67,7 +67,7 @@ public class CameraTests
 		Play.Do("axis Forward and Backward P1 1", "axis Forward and Backward P2 1", "wait 100", "axis Forward and Backward P1 0",
 			"axis Forward and Backward P2 0", "axis Left and Right P2 1", "wait 100", "axis Left and Right P2 0", "wait 50");
 		Vector3 one = m.PlayerOneController.Position, two = m.PlayerTwoController.Position, camera = Camera.main.transform.position;
-		Assert.InRange(camera.z, one.z - 5f, one.z - 4.6f);
+		Assert.InRange(camera.z, one.z - 9f, one.z - 8.6f);
 		Assert.InRange(camera.x, one.x + 1f, two.x - 1f);
 	}
 

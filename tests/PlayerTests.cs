@@ -56,11 +56,14 @@ public class PlayerTests
 		Assert.Equal(-6f, p.Position.x, 0);
 
 		m.inputDeviceP1 = MainController.InputDevice.iPhone;
-		// A tap on the right of the left pad: one frame's walk to the right.
+		// A finger held on the right of the left pad walks the player right, moved to the left of it walks him
+		// back, lifted stops him.
 		Vector3 pad = Camera.main.WorldToScreenPoint(m.LeftControlPad.position);
 		float x = p.Position.x;
-		Play.Do("touch " + (pad.x + 10f) + " " + pad.y);
-		Assert.Equal(x + 0.12f, p.Position.x, 2);
+		Play.Do("touch down 3 " + (pad.x + 10f) + " " + pad.y, "wait 50");
+		Assert.Equal(x + 6f, p.Position.x, 0);
+		Play.Do("touch move 3 " + (pad.x - 10f) + " " + pad.y, "wait 25", "touch up 3", "wait 25");
+		Assert.Equal(x + 3f, p.Position.x, 0);
 	}
 
 	[Fact]
