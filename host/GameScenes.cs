@@ -189,7 +189,8 @@ public static partial class Scenes
 			m.CO_RightStick = At("CO_RightStick", coop, 0.6f, -0.35f, 1f).transform;
 			m.CO_PauseButton = At("CO_PauseButton", coop, 0f, 0.5f, 1f).transform;
 			m.AttackStick = At("AttackStick", hud, 0.6f, -0.35f, 1f, typeof(MeshRenderer)).transform;
-			m.ReviveButton = Text("ReviveButton", hud, "Revive").transform;
+			// Under the GUI camera, which the results switch off.
+			m.ReviveButton = Text("ReviveButton", guiCamera.transform, "Revive").transform;
 			m.ReviveButton.localPosition = new Vector3(0f, -0.3f, 1f);
 			m.ShopEnterButton = Text("ShopEnterButton", hud, "Shop").gameObject;
 			m.ShopEnterButton.transform.localPosition = new Vector3(0.5f, 0.5f, 1f);

@@ -292,7 +292,7 @@ public static class Program
 		Console.WriteLine("[look] scene " + Scenes.Current);
 		foreach (TextMesh t in Object.FindObjectsOfType(typeof(TextMesh)))
 		{
-			if (t.text != "" && (!t.renderer || t.renderer.enabled))
+			if (t.text != "" && (!t.renderer || t.renderer.enabled) && CameraOn(t.transform))
 			{
 				Console.WriteLine("[look] " + t.name + ": " + t.text.TrimEnd('\n').Replace("\n", " | "));
 			}
@@ -315,6 +315,21 @@ public static class Program
 				Console.WriteLine("[look] enemy " + e.name + ": " + e.transform.position);
 			}
 		}
+	}
+
+	/// <summary>
+	/// Whether the camera that a text stands under, if any, is on (the revive button stands under the GUI camera).
+	/// </summary>
+	static bool CameraOn(Transform t)
+	{
+		for (; t; t = t.parent)
+		{
+			if (t.camera)
+			{
+				return t.camera.enabled;
+			}
+		}
+		return true;
 	}
 
 	/// <summary>

@@ -86,6 +86,16 @@ public class PlayerTests
 		Play.Do("button down Fire Player 1", "axis Forward and Backward P1 1");
 		Assert.True(Until(() => AManager.instance.Score > 0, 1000));
 		Assert.Contains("[look] scoreText: " + AManager.instance.Score.ToString("000000"), Play.Do("look"));
+
+		// A pooled enemy that wakes in sight is in the target list twice: once the nearer of two is killed, auto-aim
+		// turns to the live one.
+		Play.Do("button up Fire Player 1", "axis Forward and Backward P1 0");
+		LevelStatus level = Play.Find<LevelStatus>();
+		Transform near = level.SpawnEnemyAtPosition(p.Position + new Vector3(-3f, 0f, 8f), BaseDestructable.SpawnEnemyType.EnemyShooting);
+		Transform far = level.SpawnEnemyAtPosition(p.Position + new Vector3(4f, 0f, 12f), BaseDestructable.SpawnEnemyType.EnemyShooting);
+		Play.Do("wait 15");
+		near.SendMessage("ApplyDamage", new AttackerInfo(p.transform, 10000f));
+		Assert.True(Until(() => Vector3.Dot(p.transform.forward, (far.position - p.Position).normalized) > 0.99f, 20));
 	}
 
 	[Fact]
