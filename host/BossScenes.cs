@@ -25,7 +25,7 @@ public static partial class Scenes
 		body.center = new Vector3(0f, 1f, 0f);
 		body.radius = 0.8f;
 		GameObject model = Obj("Model", go.transform, typeof(MeshRenderer));
-		return Script<T>(go, b =>
+		return AddFilled<T>(go, b =>
 		{
 			b.networkID = networkID;
 			b.childRootWithMaterial = model.transform;
@@ -83,7 +83,7 @@ public static partial class Scenes
 			b.bombAO = At("bombAO", b.transform, 0.3f, 1.5f, 0f, typeof(MeshRenderer)).transform;
 			Obj("Bomb", b.bombAO, typeof(MeshRenderer));
 		});
-		Script<FortDestructable>(fort, f =>
+		AddFilled<FortDestructable>(fort, f =>
 		{
 			f.networkID = 103;
 			f.hitPoints = 400f;
@@ -115,7 +115,7 @@ public static partial class Scenes
 			GameObject rocket = Obj("Rocket" + i, rockets, typeof(SphereCollider), typeof(AudioSource));
 			Add<Rigidbody>(rocket).useGravity = false;
 			((SphereCollider)rocket.collider).radius = 0.2f;
-			Script<RocketEnemyReact>(rocket, r => r.explosionDamage = 40f);
+			AddFilled<RocketEnemyReact>(rocket, r => r.explosionDamage = 40f);
 			rocket.active = false;
 		}
 		return Boss<BossRocket>(root, "BossRocket", position, networkID, 800f, b =>
@@ -159,7 +159,7 @@ public static partial class Scenes
 			{
 				GameObject flames = At("Flames" + side, e.transform, side / 60f, 1f, 0f, typeof(ParticleEmitter));
 				flames.transform.localRotation = Quaternion.Euler(0f, side, 0f);
-				Script<FireParticle>(flames, f => f.hitPoints = 5f);
+				AddFilled<FireParticle>(flames, f => f.hitPoints = 5f);
 				if (side < 0f)
 				{
 					e.flamesLeft = flames.particleEmitter;
@@ -171,14 +171,14 @@ public static partial class Scenes
 			}
 		});
 		excavator.enabled = false;
-		Script<ExcavatorBossCutScene>(excavator.gameObject, c =>
+		AddFilled<ExcavatorBossCutScene>(excavator.gameObject, c =>
 		{
 			c.excavatorTracks = excavator.excavatorTracks;
 			c.excavatorBossBehaviour = excavator;
 			c.waypoints = new[] { At("ExcavatorWay0", root, 0f, 0f, 32f).transform, At("ExcavatorWay1", root, 0f, 0f, 20f).transform };
 		});
 		excavator.gameObject.active = false;
-		Script<ChangeCameraAngle>(CameraTrigger("ExcavatorBossTrigger", root, 0f, 10f, typeof(AudioSource)), c =>
+		AddFilled<ChangeCameraAngle>(CameraTrigger("ExcavatorBossTrigger", root, 0f, 10f, typeof(AudioSource)), c =>
 		{
 			c.triggerType = ChangeCameraAngle.CanyonTriggerType.EndBoss;
 			c.MainCamera = (SimpleFollowCamera)GameObject.Find("/Main Camera").GetComponent(typeof(SimpleFollowCamera));
@@ -195,7 +195,7 @@ public static partial class Scenes
 	/// </summary>
 	static void BuildJohnGoreBoss(Transform root)
 	{
-		UIClovers ui = Script<UIClovers>(Obj("UIClovers", root), u =>
+		UIClovers ui = AddFilled<UIClovers>(Obj("UIClovers", root), u =>
 		{
 			u.GUI_SinglePlayerMiniGoreHead = Text("GUI_SinglePlayerMiniGoreHead", u.transform, "Mini Gore").gameObject;
 			u.SinglePlayerCloverGore1 = Text("SinglePlayerCloverGore1", u.transform, "Gore clover").gameObject;
@@ -234,10 +234,10 @@ public static partial class Scenes
 		reach.isTrigger = true;
 		reach.center = new Vector3(0f, 0.5f, 0f);
 		// Left unset, as each clover finds the boss in its Start.
-		Clover picked = Script<Clover>(clover);
+		Clover picked = AddFilled<Clover>(clover);
 		Object.DestroyImmediate(picked.johnMainController.gameObject);
 		picked.johnMainController = null;
-		CloverField field = Script<CloverField>(Obj("BossCloverField", root, typeof(AudioSource), typeof(NetworkView)), f =>
+		CloverField field = AddFilled<CloverField>(Obj("BossCloverField", root, typeof(AudioSource), typeof(NetworkView)), f =>
 		{
 			f.CloverSpawnPositions = new[] { At("CloverSpawn", root, 0f, 0f, 12f).transform };
 			f.CloverPrefab = clover.transform;
@@ -247,7 +247,7 @@ public static partial class Scenes
 		});
 		field.enabled = false;
 
-		CameraCutSceneMiniGore cut = Script<CameraCutSceneMiniGore>(CameraTrigger("JohnGoreTrigger", root, 0f, 8f, typeof(AudioSource)), c =>
+		CameraCutSceneMiniGore cut = AddFilled<CameraCutSceneMiniGore>(CameraTrigger("JohnGoreTrigger", root, 0f, 8f, typeof(AudioSource)), c =>
 		{
 			c.CutSceneCamera = CutSceneCamera("JohnGoreCutSceneCamera", root, 0f);
 			c.zoomPosition = new Vector3(0f, 6f, 6f);
@@ -260,6 +260,6 @@ public static partial class Scenes
 		cut.CutsceneGUITexture = null;
 		// The end of the level, past the plain level's end: played as John Gore (character 1), it wins the level
 		// and unlocks the football level.
-		Script<TriggerWinLevel>(Box("TriggerWinLevel", root, 0f, 84f, new Vector3(20f, 4f, 2f), true));
+		AddFilled<TriggerWinLevel>(Box("TriggerWinLevel", root, 0f, 84f, new Vector3(20f, 4f, 2f), true));
 	}
 }

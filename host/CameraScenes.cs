@@ -27,7 +27,7 @@ public static partial class Scenes
 		Add<ShakeCameraComponent>(switchCamera);
 		GameObject boss = Enemy<ShootingEnemy>(root, "SwitchCameraBoss", new Vector3(-15f, 0f, 24f), 40).gameObject;
 		boss.active = false;
-		SwitchCamera cut = Script<SwitchCamera>(CameraTrigger("SwitchCamera", root, -15f, 8f), s =>
+		SwitchCamera cut = AddFilled<SwitchCamera>(CameraTrigger("SwitchCamera", root, -15f, 8f), s =>
 		{
 			s.CutSceneCamera = switchCamera;
 			s.boss = boss;
@@ -35,14 +35,14 @@ public static partial class Scenes
 		// No end point to move to: the cut-scene camera holds still for CutSceneTime, then shows the title card.
 		Object.DestroyImmediate(cut.cameraPointMoveEnd.gameObject);
 
-		Script<ChangeCameraConstraints>(CameraTrigger("ChangeCameraConstraints", root, -8f, 6f));
+		AddFilled<ChangeCameraConstraints>(CameraTrigger("ChangeCameraConstraints", root, -8f, 6f));
 
-		Script<TurnDownMusicTrigger>(CameraTrigger("TurnDownMusicTrigger", root, 8f, 6f));
-		Script<VfxTrigger>(CameraTrigger("VfxTrigger", root, 8f, 12f), v => v.vfxToPlay = VfxFixedEvents.vfx_lets_do_it_quick);
+		AddFilled<TurnDownMusicTrigger>(CameraTrigger("TurnDownMusicTrigger", root, 8f, 6f));
+		AddFilled<VfxTrigger>(CameraTrigger("VfxTrigger", root, 8f, 12f), v => v.vfxToPlay = VfxFixedEvents.vfx_lets_do_it_quick);
 
 		GameObject black = Obj("BlackScreen", root, typeof(GUITexture));
 		black.active = false;
-		Script<FadeToBlackTrigger>(CameraTrigger("FadeToBlackTrigger", root, 15f, 8f), f => f.blackGUI = black.guiTexture);
+		AddFilled<FadeToBlackTrigger>(CameraTrigger("FadeToBlackTrigger", root, 15f, 8f), f => f.blackGUI = black.guiTexture);
 	}
 
 	/// <summary>
@@ -55,7 +55,7 @@ public static partial class Scenes
 		GameObject chainsaw = Enemy<ShootingEnemy>(root, "NightBossChainsaw", new Vector3(-13f, 0f, 24f), 42).gameObject;
 		boss.active = false;
 		chainsaw.active = false;
-		Script<CameraCutSceneNightBosses>(CameraTrigger("CameraCutSceneNightBosses", root, -15f, 8f), c =>
+		AddFilled<CameraCutSceneNightBosses>(CameraTrigger("CameraCutSceneNightBosses", root, -15f, 8f), c =>
 		{
 			c.CutSceneCamera = CutSceneCamera("NightCutSceneCamera", root, -15f);
 			c.boss1 = boss;

@@ -20,11 +20,11 @@ public static partial class Scenes
 		GameObject shown = Obj("TransformsShow", root);
 		Obj("Waypoint0", shown.transform).tag = "Waypoint";
 		Obj("Point1", shown.transform);
-		Script<TransformsShow>(shown);
+		AddFilled<TransformsShow>(shown);
 		Animation anim = Add<Animation>(Obj("AnimationDebug", root));
 		anim.Play("run");
 		anim["idle"].weight = 0.5f;
-		Script<AnimationDebug>(anim.gameObject, a => a.animationTarget = anim);
+		AddFilled<AnimationDebug>(anim.gameObject, a => a.animationTarget = anim);
 		if (GameObject.FindWithTag("MainController"))
 		{
 			// The script's class is not public: added by name, its type set by reflection.
@@ -36,7 +36,7 @@ public static partial class Scenes
 				area.name += type.GetValue(area);
 			}
 		}
-		LanBroadcastService lan = Script<LanBroadcastService>(Obj("LanBroadcastService", root), l => l.broadcastAddress = BroadcastAddress);
-		Script<UDPSearcher>(Obj("UDPSearcher", root), u => u.lanBroadcastService = lan);
+		LanBroadcastService lan = AddFilled<LanBroadcastService>(Obj("LanBroadcastService", root), l => l.broadcastAddress = BroadcastAddress);
+		AddFilled<UDPSearcher>(Obj("UDPSearcher", root), u => u.lanBroadcastService = lan);
 	}
 }

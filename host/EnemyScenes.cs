@@ -71,7 +71,7 @@ public static partial class Scenes
 		GameObject house = At("SpawnHouse", root.Find("SpawnHouse"), 0f, 0f, 14f, typeof(AudioSource), typeof(BoxCollider));
 		((BoxCollider)house.collider).size = new Vector3(4f, 3f, 4f);
 		house.layer = Cnst.LAYER_DAMAGE_RECEIVER;
-		Script<SpawnHouse>(house, h =>
+		AddFilled<SpawnHouse>(house, h =>
 		{
 			h.networkID = 104;
 			h.spawnEnemyType = BaseDestructable.SpawnEnemyType.EnemyDemolition;

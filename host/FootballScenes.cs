@@ -42,7 +42,7 @@ public static partial class Scenes
 		}
 
 		GameObject controller = Obj("FootballController", root, typeof(AudioSource));
-		FootballManager manager = Script<FootballManager>(controller, f =>
+		FootballManager manager = AddFilled<FootballManager>(controller, f =>
 		{
 			f.audioSource = controller.audio;
 			f.Score = Text("FootballScore", At("ScoreBoard", root, 0f, 4f, 8f).transform, "");

@@ -5,7 +5,7 @@
 // The world is the x/z plane with y up; a level runs along +z from its start at the origin. The HUD hangs in front
 // of the main camera (its children are what MainController measures on screen); the pause, results and loading
 // screens stand in front of the pause camera, far off at x = PauseX, each button a box collider as in the menus.
-// Scripts are added with Script, so that under a scene load they wake when the builder returns: MainController
+// Scripts are added with AddFilled, so that under a scene load they wake when the builder returns: MainController
 // and AManager look each other up in Awake, and both must exist by then, as in a Unity scene.
 using System;
 using Rcon;
@@ -23,21 +23,6 @@ public static partial class Scenes
 	/// The layers the pause camera renders (menus, loading screen, shop, error messages) and the main camera not.
 	/// </summary>
 	const int PauseLayers = 1 << Cnst.LAYER_GUI_MAIN | 1 << Cnst.LAYER_GUI_LOADING_SCREEN | 1 << Cnst.LAYER_GUI_WEAPONS_SHOP | 1 << Cnst.LAYER_GUI_ERROR_MESSAGES;
-
-	/// <summary>
-	/// Adds a game script, lets setup set the references it knows and fills the rest (Fill). The object's active
-	/// state is left alone, so during a scene load the script wakes when the builder has returned.
-	/// </summary>
-	static T Script<T>(GameObject go, Action<T> setup = null) where T : Component
-	{
-		T c = Add<T>(go);
-		if (setup != null)
-		{
-			setup(c);
-		}
-		Fill(c);
-		return c;
-	}
 
 	static void SetLayer(Transform t, int layer)
 	{
@@ -68,7 +53,7 @@ public static partial class Scenes
 	static void BuildGamePlay()
 	{
 		GameObject level = Obj("Level", null, typeof(NetworkView));
-		Script<LevelStatus>(level);
+		AddFilled<LevelStatus>(level);
 		Text("CentreText", level.transform, "", false);
 
 		BoxCollider ground = Add<BoxCollider>(Obj("Collider_Ground", null));
@@ -87,7 +72,7 @@ public static partial class Scenes
 		guiCamera.cullingMask = 1 << Cnst.LAYER_GUI_MAIN;
 		GameObject cameraAudio = Obj("CameraAudioSource", camera.transform, typeof(AudioSource));
 		cameraAudio.tag = "CameraAudioSource";
-		Script<SimpleFollowCamera>(camera, f =>
+		AddFilled<SimpleFollowCamera>(camera, f =>
 		{
 			f.GUICamera = guiCamera;
 			f.height = 12f;
@@ -112,7 +97,7 @@ public static partial class Scenes
 		}
 
 		GameObject manager = Obj("AManager", null, typeof(NetworkView));
-		Script<AManager>(manager, a =>
+		AddFilled<AManager>(manager, a =>
 		{
 			a.cameraAudioSource = cameraAudio.audio;
 			ScoreTexts(single, a, false);
@@ -138,23 +123,23 @@ public static partial class Scenes
 					else if (pool == "poolBootyParent")
 					{
 						Add<SphereCollider>(item).isTrigger = true;
-						Script<Booty>(item);
+						AddFilled<Booty>(item);
 					}
 					else if (pool == "poolFireAreaTriggerParent")
 					{
 						Add<BoxCollider>(item).isTrigger = true;
 						((BoxCollider)item.collider).size = new Vector3(3f, 1f, 3f);
-						Script<FireAreaTrigger>(item);
+						AddFilled<FireAreaTrigger>(item);
 					}
 					item.active = false;
 				}
 			}
-			a.bottleHealthSinglePlayer = Script<BottleHealth>(At("bottleHealthSinglePlayer", single, 0f, -0.45f, 1f, typeof(MeshRenderer)));
-			a.bottleHealthCoOp = Script<BottleHealth>(At("bottleHealthCoOp", coop, 0f, -0.45f, 1f, typeof(MeshRenderer)));
+			a.bottleHealthSinglePlayer = AddFilled<BottleHealth>(At("bottleHealthSinglePlayer", single, 0f, -0.45f, 1f, typeof(MeshRenderer)));
+			a.bottleHealthCoOp = AddFilled<BottleHealth>(At("bottleHealthCoOp", coop, 0f, -0.45f, 1f, typeof(MeshRenderer)));
 			a.bottleHealthSinglePlayer.gameObject.active = false;
 			a.bottleHealthCoOp.gameObject.active = false;
 		});
-		Script<VoiceManager>(Obj("VoiceManager", null));
+		AddFilled<VoiceManager>(Obj("VoiceManager", null));
 
 		GameObject pauseCamera = Obj("PauseCamera", null, typeof(Camera));
 		pauseCamera.transform.position = new Vector3(PauseX, 0f, -10f);
@@ -165,7 +150,7 @@ public static partial class Scenes
 
 		GameObject main = Obj("MainController", null);
 		main.tag = "MainController";
-		Script<MainController>(main, m =>
+		AddFilled<MainController>(main, m =>
 		{
 			m.mainCamera = camera.camera;
 			m.pauseCamera = pauseCamera.camera;
@@ -200,14 +185,14 @@ public static partial class Scenes
 			m.mouseCursor3D = Obj("mouseCursor3D", null, typeof(Animation)).transform;
 			m.mouseCursor3DBase = Obj("mouseCursor3DBase", m.mouseCursor3D).transform;
 			m.mouseCursor3DCross = Obj("mouseCursor3DCross", m.mouseCursor3D).transform;
-			m.ReviveBanner = Script<TriangleTarget>(Obj("ReviveBanner", null));
+			m.ReviveBanner = AddFilled<TriangleTarget>(Obj("ReviveBanner", null));
 			m.ReviveBanner.gameObject.active = false;
 			BuildPauseScreens(m);
 			// The shop kept out of the scene (ShopScenes.cs); both players' slots are on the one prefab.
 			m.weaponsShopPrefab_1P = m.weaponsShopPrefab_2P = (WeaponsShop)BuildWeaponsShopPrefab().GetComponent(typeof(WeaponsShop));
 			GameObject net = Engine.Prefab("NetPlayer");
 			BuildPlayerObject(net);
-			Script<NetworkPlayerStatesSync>(net);
+			AddFilled<NetworkPlayerStatesSync>(net);
 			m.NetPlayerPrefabBob = m.NetPlayerPrefabJohn = m.NetPlayerPrefabScottish = m.NetPlayerPrefabSanta = net.transform;
 		});
 		SetLayer(hud, Cnst.LAYER_GUI_MAIN);
@@ -245,7 +230,7 @@ public static partial class Scenes
 	static PlayerUI BuildPlayerUI(string name, Transform parent, float x, Texture2D atlas, Texture2D[] icons)
 	{
 		GameObject go = At(name, parent, x, 0.42f, 1f);
-		return Script<PlayerUI>(go, ui =>
+		return AddFilled<PlayerUI>(go, ui =>
 		{
 			ui.GuiAtlas = atlas;
 			ui.WeaponTextures = icons;
@@ -376,8 +361,8 @@ public static partial class Scenes
 		Add<NetworkView>(go);
 		Add<Animation>(go);
 		Add<AudioSource>(go);
-		Script<PlayerHitRocks>(go).enabled = false;
-		Script<PlayerHitGore>(go).enabled = false;
+		AddFilled<PlayerHitRocks>(go).enabled = false;
+		AddFilled<PlayerHitGore>(go).enabled = false;
 		GameObject revive = Obj("ReviveTrigger", go.transform, typeof(SphereCollider), typeof(ReviveTrigger));
 		SphereCollider reach = (SphereCollider)revive.collider;
 		reach.isTrigger = true;
@@ -388,17 +373,17 @@ public static partial class Scenes
 		{
 			if (type != BulletParticle.BulletType.EnemyBullet)
 			{
-				Script<BulletParticle>(At("Bullets" + type, go.transform, 0f, 1f, 0.6f, typeof(ParticleEmitter)), b => b.bulletType = type);
+				AddFilled<BulletParticle>(At("Bullets" + type, go.transform, 0f, 1f, 0.6f, typeof(ParticleEmitter)), b => b.bulletType = type);
 			}
 		}
 		foreach (FireParticle.FireParticleType type in Enum.GetValues(typeof(FireParticle.FireParticleType)))
 		{
 			if (type != FireParticle.FireParticleType.EnemyFire)
 			{
-				Script<FireParticle>(At("Flames" + type, go.transform, 0f, 1f, 0.6f, typeof(ParticleEmitter)), f => f.fireParticleType = type);
+				AddFilled<FireParticle>(At("Flames" + type, go.transform, 0f, 1f, 0.6f, typeof(ParticleEmitter)), f => f.fireParticleType = type);
 			}
 		}
-		return Script<PlayerController>(go, p =>
+		return AddFilled<PlayerController>(go, p =>
 		{
 			p.grenadePrefab = Projectile<GrenadeReact>("Grenade");
 			p.arrowPrefab = Projectile<ArrowReact>("Arrow");
@@ -417,7 +402,7 @@ public static partial class Scenes
 		Add<Rigidbody>(go);
 		Add<SphereCollider>(go).radius = 0.2f;
 		Add<AudioSource>(go);
-		return Script<T>(go);
+		return AddFilled<T>(go);
 	}
 
 	/// <summary>
@@ -454,7 +439,7 @@ public static partial class Scenes
 			end.isTrigger = true;
 			end.size = new Vector3(20f, 4f, 2f);
 			end.center = new Vector3(0f, 1f, 0f);
-			Script<CheckDeadEnemies>(end.gameObject, c => c.checkList = new[] { shooter.gameObject, kamikaze.gameObject });
+			AddFilled<CheckDeadEnemies>(end.gameObject, c => c.checkList = new[] { shooter.gameObject, kamikaze.gameObject });
 		}
 		Transform health = At("HealthPickup", root.transform, 4f, 0f, 10f).transform;
 		PickupObject(health, Pickup.PickupType.Health, false).center = new Vector3(0f, 1f, 0f);
@@ -482,12 +467,12 @@ public static partial class Scenes
 		}
 
 		LevelPieces(sceneName, root.transform);
-		Script<LevelLoadNotifier>(root, n =>
+		AddFilled<LevelLoadNotifier>(root, n =>
 		{
 			Func<string, Pickup.PickupType, Transform> drop = (name, type) =>
 			{
 				GameObject d = Obj(name, root.transform);
-				Script<PowerUpDrop>(d, p => p.collisionMask = 1 << 22);
+				AddFilled<PowerUpDrop>(d, p => p.collisionMask = 1 << 22);
 				PickupObject(d.transform, type, true);
 				d.SetActiveRecursively(false);
 				return d.transform;
@@ -519,7 +504,7 @@ public static partial class Scenes
 		GameObject wall = At("InvisibleWall", go.transform, 0f, 1f, -3f, typeof(BoxCollider));
 		((BoxCollider)wall.collider).size = new Vector3(20f, 2f, 0.5f);
 		wall.active = false;
-		Script<Respawn>(go, r => r.invisibleWall = wall.transform);
+		AddFilled<Respawn>(go, r => r.invisibleWall = wall.transform);
 	}
 
 	/// <summary>
@@ -531,7 +516,7 @@ public static partial class Scenes
 		GameObject go = Obj("Pickup", parent, typeof(SphereCollider), typeof(AudioSource), typeof(Animation));
 		SphereCollider sphere = (SphereCollider)go.collider;
 		sphere.isTrigger = true;
-		Script<Pickup>(go, p =>
+		AddFilled<Pickup>(go, p =>
 		{
 			p.pickupType = type;
 			p.droppable = droppable;
@@ -551,7 +536,7 @@ public static partial class Scenes
 		go.layer = Cnst.LAYER_ENEMIES;
 		((CharacterController)go.collider).center = new Vector3(0f, 1f, 0f);
 		GameObject model = Obj("Model", go.transform, typeof(MeshRenderer));
-		T enemy = Script<T>(go, e =>
+		T enemy = AddFilled<T>(go, e =>
 		{
 			e.networkID = networkID;
 			e.childRootWithMaterial = model.transform;

@@ -21,7 +21,7 @@ public static partial class Scenes
 		}
 		GameObject health = Obj("Pickup", At("PowerUpHealth", root, 18f, 0f, 0f).transform, typeof(SphereCollider), typeof(AudioSource));
 		health.collider.isTrigger = true;
-		Script<PowerUpHealth>(health);
+		AddFilled<PowerUpHealth>(health);
 		float[] squad = { 41f, 47f, 52f };
 		for (int i = 0; i < squad.Length; i++)
 		{

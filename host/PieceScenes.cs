@@ -16,9 +16,9 @@ public static partial class Scenes
 
 		GameObject teleport = Box("TeleportTrigger", root.Find("Teleport"), 0f, 5f, new Vector3(6f, 4f, 2f), true);
 		At("Destination", teleport.transform, 0f, 0f, 10f);
-		Script<TeleportPlayerTrigger>(teleport);
+		AddFilled<TeleportPlayerTrigger>(teleport);
 
-		Script<ProjectileCatcherTrigger>(Box("ProjectileCatcher", root.Find("Catcher"), 0f, 6f, new Vector3(6f, 4f, 2f), true));
+		AddFilled<ProjectileCatcherTrigger>(Box("ProjectileCatcher", root.Find("Catcher"), 0f, 6f, new Vector3(6f, 4f, 2f), true));
 		Box("Wall", root.Find("Catcher"), 0f, 8f, new Vector3(6f, 4f, 0.5f), false).layer = Cnst.LAYER_ENVIRONMENT;
 
 		Ahead<KamikazeFast>(root, "FireArea", 16f, 110);
@@ -26,7 +26,7 @@ public static partial class Scenes
 		GameObject barrel = Box("ExplosiveObject", root.Find("Explosive"), 0f, 8f, new Vector3(1f, 1.5f, 1f), false);
 		barrel.layer = Cnst.LAYER_DAMAGE_RECEIVER;
 		Add<MeshRenderer>(barrel);
-		Script<ExplosiveObject>(barrel, e => e.networkID = 111);
+		AddFilled<ExplosiveObject>(barrel, e => e.networkID = 111);
 		SentryGun turret = Sentry(root, "Explosive", 9f, 112);
 		turret.transform.position += Vector3.right * 1.5f;
 		turret.originalFullHitPoints = 60f;
@@ -57,7 +57,7 @@ public static partial class Scenes
 		GameObject back = Box("RaftColliderBack", raft.transform, 0f, -2f, new Vector3(4f, 2f, 0.5f), false);
 		back.active = false;
 		GameObject bridge = Box("BridgeEnd", zone, 0f, 30f, new Vector3(6f, 2f, 0.5f), false);
-		RaftWater water = Script<RaftWater>(raft, w =>
+		RaftWater water = AddFilled<RaftWater>(raft, w =>
 		{
 			w.speed = 4f;
 			w.raftColliderBack = back;
@@ -66,7 +66,7 @@ public static partial class Scenes
 		});
 		water.enabled = false;
 		GameObject trigger = Box("RaftTrigger", zone, 0f, 3f, new Vector3(4f, 4f, 1f), true);
-		Script<RaftTrigger>(trigger, t =>
+		AddFilled<RaftTrigger>(trigger, t =>
 		{
 			t.raft = raft.transform;
 			t.raftColliderBack = back;
@@ -93,7 +93,7 @@ public static partial class Scenes
 		body.radius = 1f;
 		body.center = new Vector3(0f, 1f, 0f);
 		Transform cup = At("ExcavatorCup", excavator.transform, 0f, 0f, 2.5f).transform;
-		ExcavatorCanyon canyon = Script<ExcavatorCanyon>(excavator, c =>
+		ExcavatorCanyon canyon = AddFilled<ExcavatorCanyon>(excavator, c =>
 		{
 			c.networkID = 106;
 			c.excavatorTracks = Obj("Tracks", excavator.transform, typeof(MeshRenderer)).transform;
@@ -101,12 +101,12 @@ public static partial class Scenes
 			c.waypoints = new[] { At("CanyonWaypoint0", zone, 0f, 0f, 10f).transform, At("CanyonWaypoint1", zone, 0f, 0f, 20f).transform, At("CanyonWaypoint2", zone, 0f, 0f, 25f).transform };
 		});
 		canyon.enabled = false;
-		Script<ExcavatorWaypoints>(excavator, w =>
+		AddFilled<ExcavatorWaypoints>(excavator, w =>
 		{
 			w.excavatorCanyonBehaviour = canyon;
 			w.waypoints = new[] { At("ExcavatorWaypoint0", zone, 0f, 0f, -20f).transform };
 		});
-		Script<ExcavatorCup>(excavator);
+		AddFilled<ExcavatorCup>(excavator);
 		excavator.SetActiveRecursively(false);
 		Box("Debris", zone, 0f, -14f, Vector3.one, false).layer = 16;
 		Box("Rock", zone, 0f, 7f, new Vector3(2f, 2f, 1f), false).tag = "Destroyable";
@@ -114,7 +114,7 @@ public static partial class Scenes
 		GameObject cutSceneCamera = Obj("CutSceneCamera", zone, typeof(Camera), typeof(AudioListener));
 		GameObject before = Box("BeforeCanyon", zone, 0f, 4f, new Vector3(6f, 4f, 1f), true);
 		Add<AudioSource>(before);
-		Script<ChangeCameraAngle>(before, c =>
+		AddFilled<ChangeCameraAngle>(before, c =>
 		{
 			c.MainCamera = (SimpleFollowCamera)Object.FindObjectOfType(typeof(SimpleFollowCamera));
 			c.triggerType = ChangeCameraAngle.CanyonTriggerType.BeforeCanyon;
@@ -132,16 +132,16 @@ public static partial class Scenes
 	{
 		GameObject timer = Obj("ChallengeTimer", zone, typeof(GUIText));
 		GameObject center = At("SandbagCenter", zone, 0f, 0f, 11f, typeof(AudioSource));
-		SandbagCenter sandbagCenter = Script<SandbagCenter>(center, c =>
+		SandbagCenter sandbagCenter = AddFilled<SandbagCenter>(center, c =>
 		{
 			c.hitPoints = 300f;
-			c.timerGUI = Script<Timer>(timer);
+			c.timerGUI = AddFilled<Timer>(timer);
 		});
 		for (int i = 0; i < 3; i++)
 		{
 			GameObject bag = Box("Sandbag" + i, zone, 2f * i - 2f, 10f, new Vector3(2f, 1.2f, 1f), false);
 			bag.layer = Cnst.LAYER_SANDBAGS;
-			Script<SandbagDamage>(bag, s =>
+			AddFilled<SandbagDamage>(bag, s =>
 			{
 				s.sandbagCenter = sandbagCenter;
 				s.sandbagMeshRenderer = Add<MeshRenderer>(bag);

@@ -133,19 +133,6 @@ public static partial class Scenes
 	}
 
 	/// <summary>
-	/// count placeholders carrying T, named name0, name1, ..., under parent.
-	/// </summary>
-	public static T[] Objs<T>(Transform parent, string name, int count) where T : Component
-	{
-		T[] a = new T[count];
-		for (int i = 0; i < count; i++)
-		{
-			a[i] = (T)Blank(typeof(T), name + i, parent, 0);
-		}
-		return a;
-	}
-
-	/// <summary>
 	/// Gives every inspector reference of c (public instance fields of a UnityEngine.Object type, not
 	/// HideInInspector) that is null a blank placeholder: a child object named after the field carrying the
 	/// component type, an empty object for GameObject and Transform, a new blank asset otherwise. Arrays that

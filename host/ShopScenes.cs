@@ -34,7 +34,7 @@ public static partial class Scenes
 			t.transform.localPosition = new Vector3(x, y, 0f);
 			return t;
 		};
-		WeaponsShop shop = Script<WeaponsShop>(go, s =>
+		WeaponsShop shop = AddFilled<WeaponsShop>(go, s =>
 		{
 			s.WeaponIconTextures = new Texture[25];
 			for (int i = 0; i < s.WeaponIconTextures.Length; i++)

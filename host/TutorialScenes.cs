@@ -21,7 +21,7 @@ public static partial class Scenes
 		cam.camera.cullingMask = 1 << Cnst.LAYER_GUI_MAIN;
 		cam.camera.enabled = false;
 		Transform screen = At("TutorialScreen", root, TutorialX, 0f, 0f).transform;
-		Script<TutorialPopups>(Obj("TutorialPopups", root), t =>
+		AddFilled<TutorialPopups>(Obj("TutorialPopups", root), t =>
 		{
 			t.tutorialCamera = cam.camera;
 			t.textMoveP1 = TutorialText("textMoveP1", screen, -3f, 3f, "移动");
@@ -48,7 +48,7 @@ public static partial class Scenes
 			box.center = new Vector3(0f, 1f, 0f);
 			target.animation.clip = new AnimationClip { name = "down" };
 			target.animation.wrapMode = WrapMode.ClampForever;
-			targets[i] = Script<ShootingRangeTarget>(target);
+			targets[i] = AddFilled<ShootingRangeTarget>(target);
 		}
 		cell = 0;
 		GameObject menu = Obj("AutoAimMenuGroup", screen);
@@ -63,7 +63,7 @@ public static partial class Scenes
 		SetLayer(screen, Cnst.LAYER_GUI_MAIN);
 		menu.SetActiveRecursively(false);
 		background.active = false;
-		Script<ShootingRangeStatus>(Obj("ShootingRangeStatus", root, typeof(AudioSource)), s =>
+		AddFilled<ShootingRangeStatus>(Obj("ShootingRangeStatus", root, typeof(AudioSource)), s =>
 		{
 			s.gatesOpen = gates.transform;
 			s.ShootSigns = targets;

@@ -84,17 +84,17 @@ public class FootballManager : MonoBehaviour
 		// still handed to the player and enemy below.
 		switch(mainController.PlayerOneController.CharacterType)
 		{
-			case (int)Characters.Bob:
+			case Cnst.CHARACTER_BOB:
 				// Spawned far off at x = -100 so they stay out of view until they are used.
 				deadPlayerBody = (Transform) Instantiate(DeadBody_Bob, new Vector3(-100, 0, 0), Quaternion.identity); 
 				deadPlayerHead = (Transform) Instantiate(DeadHead_Bob, new Vector3(-100, 0, 0), Quaternion.identity);
 				break;
-			case (int)Characters.McHammer:
-			case (int)Characters.Harry:
+			case Cnst.CHARACTER_SCOTSMAN:
+			case Cnst.CHARACTER_GORE:
 				deadPlayerBody = (Transform) Instantiate(DeadBody_Scottish, new Vector3(-100, 0, 0), Quaternion.identity); 
 				deadPlayerHead = (Transform) Instantiate(DeadHead_Scottish, new Vector3(-100, 0, 0), Quaternion.identity);
 				break;
-			case (int)Characters.Santa:
+			case Cnst.CHARACTER_SANTA:
 				deadPlayerBody = (Transform) Instantiate(DeadBody_Santa, new Vector3(-100, 0, 0), Quaternion.identity); 
 				deadPlayerHead = (Transform) Instantiate(DeadHead_Santa, new Vector3(-100, 0, 0), Quaternion.identity);
 				break;

@@ -815,10 +815,7 @@ public class LevelStatus : MonoBehaviour
 	{
 		BaseDestructable destructable=FindDestructable(networkID);
 		
-		if (destructable)
-		{
-			destructable.gameObject.SetActiveRecursively(value);
-		}
+		destructable.gameObject.SetActiveRecursively(value);
 	}
 	
 	[RPC]
@@ -826,10 +823,7 @@ public class LevelStatus : MonoBehaviour
 	{
 		BaseDestructable destructable=FindDestructable(networkID);
 		
-		if (destructable)
-		{
-			destructable.gameObject.active=value;
-		}
+		destructable.gameObject.active=value;
 	}
 	
 	/// <summary>
@@ -840,15 +834,12 @@ public class LevelStatus : MonoBehaviour
 	{
 		BaseDestructable destructable=FindDestructable(networkID);
 		
-		if (destructable)
+		destructable.gameObject.active=value;
+		
+		if (value)
 		{
-			destructable.gameObject.active=value;
-			
-			if (value)
-			{
-				destructable.Activate();
-				destructable.SendMessage("CutSceneThreat", SendMessageOptions.DontRequireReceiver);
-			}
+			destructable.Activate();
+			destructable.SendMessage("CutSceneThreat", SendMessageOptions.DontRequireReceiver);
 		}
 	}
 	
@@ -857,10 +848,7 @@ public class LevelStatus : MonoBehaviour
 	{
 		BaseDestructable destructable=FindDestructable(networkID);
 		
-		if (destructable)
-		{
-			destructable.ClientMarkedForDestruction=true;
-		}
+		destructable.ClientMarkedForDestruction=true;
 	}
 	
 	[RPC]
@@ -868,11 +856,8 @@ public class LevelStatus : MonoBehaviour
 	{
 		BaseDestructable destructable=FindDestructable(networkID);
 		
-		if (destructable)
-		{
-			destructablesDictionary.Remove(networkID);
-			Destroy(destructable.gameObject);
-		}
+		destructablesDictionary.Remove(networkID);
+		Destroy(destructable.gameObject);
 	}
 	
 	[RPC]
@@ -880,10 +865,7 @@ public class LevelStatus : MonoBehaviour
 	{
 		BaseDestructable destructable=FindDestructable(networkID);
 		
-		if (destructable)
-		{
-			destructable.Kill();
-		}
+		destructable.Kill();
 	}
 	
 	/// <summary>
@@ -898,45 +880,33 @@ public class LevelStatus : MonoBehaviour
 	[RPC]
 	public void C_SyncEnemyAttackSpeed(int networkID, float attackSpeed)
 	{
-		BaseEnemy enemy=FindDestructable(networkID) as BaseEnemy;
+		BaseEnemy enemy=(BaseEnemy)FindDestructable(networkID);
 		
-		if (enemy)
-		{
-			enemy.attackSpeed=attackSpeed;
-		}
+		enemy.attackSpeed=attackSpeed;
 	}
 	
 	[RPC]
 	public void C_SyncEnemyAttackShootDistance(int networkID, float attackShootDistance)
 	{
-		BaseEnemy enemy=FindDestructable(networkID) as BaseEnemy;
+		BaseEnemy enemy=(BaseEnemy)FindDestructable(networkID);
 		
-		if (enemy)
-		{
-			enemy.attackShootDistance=attackShootDistance;
-		}
+		enemy.attackShootDistance=attackShootDistance;
 	}
 	
 	[RPC]
 	public void C_SyncEnemyShootRate(int networkID, float shootRateSeconds)
 	{
-		ShootingEnemy enemy=FindDestructable(networkID) as ShootingEnemy;
+		ShootingEnemy enemy=(ShootingEnemy)FindDestructable(networkID);
 		
-		if (enemy)
-		{
-			enemy.shootRateSeconds=shootRateSeconds;
-		}
+		enemy.shootRateSeconds=shootRateSeconds;
 	}
 	
 	[RPC]
 	public void CS_SynchronizeEnemyState(int networkID, int enemyState)
 	{
-		BaseEnemy enemy=FindDestructable(networkID) as BaseEnemy;
+		BaseEnemy enemy=(BaseEnemy)FindDestructable(networkID);
 		
-		if (enemy)
-		{
-			enemy.CurrentState=(BaseEnemy.EnemyState)enemyState;
-		}
+		enemy.CurrentState=(BaseEnemy.EnemyState)enemyState;
 	}
 	
 	/// <summary>
@@ -945,28 +915,22 @@ public class LevelStatus : MonoBehaviour
 	[RPC]
 	public void CS_SynchronizeEnemyCurrentTarget(int networkID, int playerIndex)
 	{
-		BaseEnemy enemy=FindDestructable(networkID) as BaseEnemy;
+		BaseEnemy enemy=(BaseEnemy)FindDestructable(networkID);
 		
-		if (enemy)
+		enemy.CurrentTarget=AManager.instance.playerList[playerIndex];
+		
+		if (Network.isClient)
 		{
-			enemy.CurrentTarget=AManager.instance.playerList[playerIndex];
-			
-			if (Network.isClient)
-			{
-				TargetList.SetMostAggressivePlayerForClient(playerIndex);
-			}
+			TargetList.SetMostAggressivePlayerForClient(playerIndex);
 		}
 	}
 	
 	[RPC]
 	public void CS_ReparentBombOnNetworkByID(int networkID)
 	{
-		BomberEnemy bomber=FindDestructable(networkID) as BomberEnemy;
+		BomberEnemy bomber=(BomberEnemy)FindDestructable(networkID);
 		
-		if (bomber)
-		{
-			bomber.ReparentBombAndHideIt();
-		}
+		bomber.ReparentBombAndHideIt();
 	}
 	
 	/// <summary>

@@ -3,15 +3,17 @@ using Rcon;
 using System.Collections;
 
 /// <summary>
-/// One player character, on the player object (tag "Player", layer 12, with a CharacterController). It registers with
-/// MainController, moves and turns by the directions MainController gives it, fires the weapon of its current slot
-/// through the weapon scripts, and keeps its health, lives, power-ups and, in co-op, the crawl, revive and death.
+/// One player character, on the player object (tag "Player", layer 12, with a CharacterController).
+/// It registers with MainController, moves and turns by the directions MainController gives it,
+/// fires the weapon of its current slot through the weapon scripts, and keeps its health, lives,
+/// power-ups and, in co-op, the crawl, revive and death.
 /// </summary>
 [RequireComponent(typeof(CharacterController))]
 public class PlayerController : MonoBehaviour
 {
 	/// <summary>
-	/// A slot number (None = no weapon, GunA to GunC = slots 1 to 3) or, from currentWeaponMode, the kind of weapon held.
+	/// A slot number (None = no weapon, GunA to GunC = slots 1 to 3) or, from currentWeaponMode,
+	/// the kind of weapon held.
 	/// </summary>
 	public enum WeaponMode
 	{
@@ -19,7 +21,8 @@ public class PlayerController : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Character ids as saved in PP_Character; each Dead value names that character's dead head icon.
+	/// Character ids as saved in PP_Character; each Dead value names that character's dead head
+	/// icon.
 	/// </summary>
 	public enum PlayerCharacter
 	{
@@ -42,8 +45,8 @@ public class PlayerController : MonoBehaviour
 	private const float POWERUP_BLINK_TIME = 3.0f;
 	private const float BONUS_LABEL_TIME = 2.0f;
 	/// <summary>
-	/// Seconds of firing that fill a slot's overheat gauge, and seconds of rest that empty it again; a full gauge
-	/// blocks that slot until it is empty.
+	/// Seconds of firing that fill a slot's overheat gauge, and seconds of rest that empty it
+	/// again; a full gauge blocks that slot until it is empty.
 	/// </summary>
 	private const float OVERHEAT_TIME = 8.0f;
 	private const float COOL_TIME = 3.0f;
@@ -63,12 +66,13 @@ public class PlayerController : MonoBehaviour
 		0.4f, 0.35f, 1.2f, 1.0f, 1.2f, 0.15f, 0.12f, 0.6f, 0.45f, 1.0f, 0.8f, 0.1f, 0.08f, 0.9f, 0.8f };
 
 	/// <summary>
-	/// Template kept out of the scene, as a prefab (Rigidbody, Collider, AudioSource), cloned for rockets, grenades,
-	/// bombs and molotovs.
+	/// Template kept out of the scene, as a prefab (Rigidbody, Collider, AudioSource), cloned for
+	/// rockets, grenades, bombs and molotovs.
 	/// </summary>
 	public GrenadeReact grenadePrefab;
 	/// <summary>
-	/// Template kept out of the scene, as a prefab (Rigidbody, Collider, AudioSource), cloned for the sticky bow's arrows.
+	/// Template kept out of the scene, as a prefab (Rigidbody, Collider, AudioSource), cloned for
+	/// the sticky bow's arrows.
 	/// </summary>
 	public ArrowReact arrowPrefab;
 	public GameObject CircleBlue;
@@ -210,7 +214,8 @@ public class PlayerController : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Health and lives come from the saved keys of the mode: survival has its own health and no spare life.
+	/// Health and lives come from the saved keys of the mode: survival has its own health and no
+	/// spare life.
 	/// </summary>
 	private void Awake()
 	{
@@ -244,7 +249,8 @@ public class PlayerController : MonoBehaviour
 	}
 
 	/// <summary>
-	/// A player under control moves, turns and animates; the weapons heat, cool and fire in any case.
+	/// A player under control moves, turns and animates; the weapons heat, cool and fire in any
+	/// case.
 	/// </summary>
 	private void Update()
 	{
@@ -284,7 +290,8 @@ public class PlayerController : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Heats the ranged slot being fired and cools the others, and fires the current weapon at its rate.
+	/// Heats the ranged slot being fired and cools the others, and fires the current weapon at its
+	/// rate.
 	/// </summary>
 	private void UpdateWeapons()
 	{
@@ -317,8 +324,9 @@ public class PlayerController : MonoBehaviour
 	}
 
 	/// <summary>
-	/// One shot: bullets and flames are particles of the child emitters, explosives and arrows are thrown clones,
-	/// melee hits what is in reach. The damage power-up doubles the particles or the damage.
+	/// One shot: bullets and flames are particles of the child emitters, explosives and arrows are
+	/// thrown clones, melee hits what is in reach. The damage power-up doubles the particles or the
+	/// damage.
 	/// </summary>
 	private void Fire(int weapon)
 	{
@@ -401,7 +409,8 @@ public class PlayerController : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Child emitters carry BulletParticle or FireParticle, which send the damage of their type to what they hit.
+	/// Child emitters carry BulletParticle or FireParticle, which send the damage of their type to
+	/// what they hit.
 	/// </summary>
 	private void EmitBullets(BulletParticle.BulletType type, int count)
 	{
@@ -426,7 +435,8 @@ public class PlayerController : MonoBehaviour
 	}
 
 	/// <summary>
-	/// The template's type and shooter are set before cloning, since GrenadeReact reads them in Awake.
+	/// The template's type and shooter are set before cloning, since GrenadeReact reads them in
+	/// Awake.
 	/// </summary>
 	private void Throw(GrenadeReact.GrenadeType type, float damage, float speed)
 	{
@@ -444,9 +454,9 @@ public class PlayerController : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Clones a projectile template in front of the player at chest height, turns it on and sends it forward and a
-	/// little up, so that gravity brings it down at about its range; the clone is destroyed after a while, since the
-	/// projectile scripts only deactivate themselves.
+	/// Clones a projectile template in front of the player at chest height, turns it on and sends
+	/// it forward and a little up, so that gravity brings it down at about its range; the clone is
+	/// destroyed after a while, since the projectile scripts only deactivate themselves.
 	/// </summary>
 	private Component Launch(Component template, float speed)
 	{
@@ -486,8 +496,8 @@ public class PlayerController : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Fills the slots with weapon ids (0 = empty) and takes startWeapon as the current slot, or the first filled
-	/// one when that slot is empty.
+	/// Fills the slots with weapon ids (0 = empty) and takes startWeapon as the current slot, or
+	/// the first filled one when that slot is empty.
 	/// </summary>
 	public void InitWeaponSlots(int weaponA, int weaponB, int weaponC, int startWeapon)
 	{
@@ -584,8 +594,8 @@ public class PlayerController : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Each weapon family has its slot: a weapon of the family goes up one level (up to lastLevel), anything else
-	/// is replaced by the family's first level. An unarmed player takes it in hand.
+	/// Each weapon family has its slot: a weapon of the family goes up one level (up to lastLevel),
+	/// anything else is replaced by the family's first level. An unarmed player takes it in hand.
 	/// </summary>
 	private void UpgradeSlot(int slot, int firstLevel, int lastLevel)
 	{
@@ -605,8 +615,8 @@ public class PlayerController : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Damage from any source; fire from the partner's own weapons is ignored, and the defence power-up halves it.
-	/// At no health the player goes down.
+	/// Damage from any source; fire from the partner's own weapons is ignored, and the defence
+	/// power-up halves it. At no health the player goes down.
 	/// </summary>
 	public void ApplyDamage(AttackerInfo attackerInfo)
 	{
@@ -659,8 +669,9 @@ public class PlayerController : MonoBehaviour
 	}
 
 	/// <summary>
-	/// On the football field the body and head replace the player and the enemy kicks the head; in co-op the
-	/// player crawls, and dies with the partner if the partner is down too; alone the player dies.
+	/// On the football field the body and head replace the player and the enemy kicks the head; in
+	/// co-op the player crawls, and dies with the partner if the partner is down too; alone the
+	/// player dies.
 	/// </summary>
 	private void GoDown()
 	{
@@ -698,8 +709,9 @@ public class PlayerController : MonoBehaviour
 	}
 
 	/// <summary>
-	/// After the death pose either a spare life is spent and the player comes back at the respawn point with full
-	/// health, or the game ends: survival shows its results, the campaign loads GameOver.
+	/// After the death pose either a spare life is spent and the player comes back at the respawn
+	/// point with full health, or the game ends: survival shows its results, the campaign loads
+	/// GameOver.
 	/// </summary>
 	private IEnumerator Die(bool respawn)
 	{
@@ -745,8 +757,8 @@ public class PlayerController : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Called by this player's ReviveTrigger when the partner comes into or leaves reach; it matters only while
-	/// this player crawls.
+	/// Called by this player's ReviveTrigger when the partner comes into or leaves reach; it
+	/// matters only while this player crawls.
 	/// </summary>
 	public void SetRevivePossible(bool possible)
 	{
@@ -778,7 +790,8 @@ public class PlayerController : MonoBehaviour
 	}
 
 	/// <summary>
-	/// A shove (sent by PlayerHitByExcavator): the player is pushed by impact units a second for a moment.
+	/// A shove (sent by PlayerHitByExcavator): the player is pushed by impact units a second for a
+	/// moment.
 	/// </summary>
 	public void ImpactMove(Vector3 impact)
 	{
@@ -813,7 +826,8 @@ public class PlayerController : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Auto-aim turns the player to the enemies near it instead of following the shoot stick or the mouse.
+	/// Auto-aim turns the player to the enemies near it instead of following the shoot stick or the
+	/// mouse.
 	/// </summary>
 	public void SetAutoAimModeSimple(bool autoAim)
 	{
@@ -841,8 +855,9 @@ public class PlayerController : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Picks, a few times a second, the nearest of the enemies in sight (AManager.enemyList: on screen and within
-	/// reach) as the auto-aim target. A dead or switched-off enemy left in the list is no target.
+	/// Picks, a few times a second, the nearest of the enemies in sight (AManager.enemyList: on
+	/// screen and within reach) as the auto-aim target. A dead or switched-off enemy left in the
+	/// list is no target.
 	/// </summary>
 	private IEnumerator CheckEnemyTargets()
 	{
@@ -954,7 +969,8 @@ public class PlayerController : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Writes this player's weapons, current weapon (if any) and, for player one, health to the keys of the mode.
+	/// Writes this player's weapons, current weapon (if any) and, for player one, health to the
+	/// keys of the mode.
 	/// </summary>
 	public void SavePPStats()
 	{

@@ -2,8 +2,8 @@ using UnityEngine;
 using System.Collections;
 
 /// <summary>
-/// The pooled score pop-up: AManager places it where points were scored, shows it and sends it the value; it hides
-/// itself again after a moment, since nothing else returns it to the pool.
+/// The pooled score pop-up: AManager places it where points were scored, shows it and sends it the
+/// value; it hides itself again after a moment, since nothing else returns it to the pool.
 /// </summary>
 public class ScoreTextPopUp : MonoBehaviour
 {

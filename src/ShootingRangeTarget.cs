@@ -13,11 +13,7 @@ public class ShootingRangeTarget : MonoBehaviour
 		if(!down)
 		{
 			GoDown();
-			ShootingRangeStatus shootingRangeStatus = (ShootingRangeStatus)FindObjectOfType(typeof(ShootingRangeStatus));
-			if(shootingRangeStatus)
-			{
-				shootingRangeStatus.TargetDestroyed();
-			}
+			((ShootingRangeStatus)FindObjectOfType(typeof(ShootingRangeStatus))).TargetDestroyed();
 		}
 	}
 
@@ -32,10 +28,7 @@ public class ShootingRangeTarget : MonoBehaviour
 	private void GoDown()
 	{
 		down = true;
-		if(animation)
-		{
-			animation.Play();
-		}
+		animation.Play();
 		collider.enabled = false;
 	}
 }
