@@ -42,9 +42,9 @@ namespace UnityEngine
 	public class AudioClip : Object
 	{
 		/// <summary>
-		/// In seconds; a placeholder clip lasts one second, and the host may set another length.
+		/// In seconds; a placeholder clip lasts one second.
 		/// </summary>
-		public float length { get; set; } = 1f;
+		public float length { get; } = 1f;
 	}
 
 	/// <summary>

@@ -28,12 +28,6 @@ namespace UnityEngine
 			set { go.name = value; }
 		}
 
-		public string tag
-		{
-			get { return go.tag; }
-			set { go.tag = value; }
-		}
-
 		public Renderer renderer { get { return go.renderer; } }
 
 		public AudioSource audio { get { return go.audio; } }
@@ -84,19 +78,14 @@ namespace UnityEngine
 			return go.GetComponentInChildren<T>();
 		}
 
-		public Component[] GetComponentsInChildren(Type type, bool includeInactive = false)
+		public Component[] GetComponentsInChildren(Type type)
 		{
-			return go.GetComponentsInChildren(type, includeInactive);
+			return go.GetComponentsInChildren(type);
 		}
 
-		public T[] GetComponentsInChildren<T>(bool includeInactive = false) where T : Component
+		public T[] GetComponentsInChildren<T>() where T : Component
 		{
-			return go.GetComponentsInChildren<T>(includeInactive);
-		}
-
-		public void SendMessage(string methodName)
-		{
-			go.SendMessage(methodName);
+			return go.GetComponentsInChildren<T>();
 		}
 
 		public void SendMessage(string methodName, object value)
@@ -117,11 +106,6 @@ namespace UnityEngine
 		public void SendMessageUpwards(string methodName, object value, SendMessageOptions options)
 		{
 			go.SendMessageUpwards(methodName, value, options);
-		}
-
-		public void BroadcastMessage(string methodName, object value, SendMessageOptions options)
-		{
-			go.BroadcastMessage(methodName, value, options);
 		}
 	}
 

@@ -207,27 +207,27 @@ namespace UnityEngine
 			return GetComponentInChildren(typeof(T)) as T;
 		}
 
-		public Component[] GetComponentsInChildren(Type type, bool includeInactive = false)
+		public Component[] GetComponentsInChildren(Type type)
 		{
 			List<Component> found = new List<Component>();
-			CollectInChildren(type, includeInactive, found);
+			CollectInChildren(type, found);
 			return found.ToArray();
 		}
 
-		public T[] GetComponentsInChildren<T>(bool includeInactive = false) where T : Component
+		public T[] GetComponentsInChildren<T>() where T : Component
 		{
-			return GetComponentsInChildren(typeof(T), includeInactive).Cast<T>().ToArray();
+			return GetComponentsInChildren(typeof(T)).Cast<T>().ToArray();
 		}
 
-		void CollectInChildren(Type type, bool includeInactive, List<Component> found)
+		void CollectInChildren(Type type, List<Component> found)
 		{
-			if (includeInactive || IsLive)
+			if (IsLive)
 			{
 				found.AddRange(components.Where(c => type.IsInstanceOfType(c) && !c.destroyed));
 			}
 			foreach (Transform child in transform)
 			{
-				child.gameObject.CollectInChildren(type, includeInactive, found);
+				child.gameObject.CollectInChildren(type, found);
 			}
 		}
 
@@ -250,11 +250,6 @@ namespace UnityEngine
 		public Component AddComponent(string className)
 		{
 			return AddComponent(TypeNamed(className));
-		}
-
-		public T AddComponent<T>() where T : Component
-		{
-			return (T)AddComponent(typeof(T));
 		}
 
 		/// <summary>
@@ -300,11 +295,6 @@ namespace UnityEngine
 			return found;
 		}
 
-		public void SendMessage(string methodName)
-		{
-			SendMessage(methodName, null, SendMessageOptions.RequireReceiver);
-		}
-
 		public void SendMessage(string methodName, object value)
 		{
 			SendMessage(methodName, value, SendMessageOptions.RequireReceiver);
@@ -338,24 +328,6 @@ namespace UnityEngine
 			{
 				Debug.LogError("SendMessage " + methodName + " has no receiver!");
 			}
-		}
-
-		public void BroadcastMessage(string methodName, object value, SendMessageOptions options)
-		{
-			if (!Broadcast(methodName, value) && options == SendMessageOptions.RequireReceiver)
-			{
-				Debug.LogError("BroadcastMessage " + methodName + " has no receiver!");
-			}
-		}
-
-		bool Broadcast(string methodName, object value)
-		{
-			bool received = Receive(methodName, value);
-			foreach (Transform child in transform)
-			{
-				received |= child.gameObject.Broadcast(methodName, value);
-			}
-			return received;
 		}
 
 		bool Receive(string methodName, object value)

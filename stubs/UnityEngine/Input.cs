@@ -11,22 +11,9 @@ namespace UnityEngine
 	public enum KeyCode
 	{
 		Escape,
-		JoystickButton0,
-		JoystickButton1,
-		JoystickButton2,
-		JoystickButton3,
-		JoystickButton4,
-		JoystickButton5,
-		JoystickButton6,
-		JoystickButton7,
-		JoystickButton8,
 		JoystickButton9,
-		JoystickButton10,
-		JoystickButton11,
-		JoystickButton12,
 		JoystickButton13,
 		JoystickButton14,
-		JoystickButton15,
 		JoystickButton16,
 		JoystickButton17,
 		JoystickButton18,
@@ -102,11 +89,6 @@ namespace UnityEngine
 		public static bool GetKeyDown(KeyCode key)
 		{
 			return keysDown.Contains(key);
-		}
-
-		public static bool GetKeyUp(KeyCode key)
-		{
-			return keysUp.Contains(key);
 		}
 
 		public static bool GetButton(string name)

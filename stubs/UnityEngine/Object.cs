@@ -78,12 +78,6 @@ namespace UnityEngine
 		/// A copy of a GameObject's hierarchy (or of the hierarchy of a component's GameObject, returning the copied
 		/// component), placed at the root of the scene. See <see cref="Copy"/>.
 		/// </summary>
-		public static Object Instantiate(Object original)
-		{
-			Transform t = original is GameObject go ? go.transform : original is Component c ? c.transform : null;
-			return t is null ? Copy(original, Vector3.zero, Quaternion.identity) : Copy(original, t.position, t.rotation);
-		}
-
 		public static Object Instantiate(Object original, Vector3 position, Quaternion rotation)
 		{
 			return Copy(original, position, rotation);

@@ -12,11 +12,6 @@ namespace UnityEngine
 		public Vector3 normal;
 		public float distance;
 		public Collider collider;
-
-		public Transform transform
-		{
-			get { return collider.transform; }
-		}
 	}
 
 	/// <summary>

@@ -53,12 +53,6 @@ namespace UnityEngine
 			Set(key, value);
 		}
 
-		public static bool HasKey(string key)
-		{
-			Load();
-			return values.ContainsKey(key);
-		}
-
 		public static void DeleteKey(string key)
 		{
 			Load();
