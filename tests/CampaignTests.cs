@@ -3,8 +3,8 @@ using Rcon;
 using Xunit;
 
 /// <summary>
-/// The campaign loop (issue 7): from MainMenu to LevelSelectMenu, a level played and won, saving to a
-/// slot and loading it back, resuming the autosave.
+/// The campaign loop (issue 7): picking a level in LevelSelectMenu, saving to a slot and loading it back,
+/// resuming the autosave.
 /// </summary>
 [Collection("Engine")]
 public class CampaignTests
@@ -27,10 +27,8 @@ public class CampaignTests
 	[Fact]
 	public void ANewArcadeGameOpensOnlyTheFirstLevelAndPicksIt()
 	{
-		Play.Start("MainMenu");
-		string screen = Play.Do("wait 30", "click buttonSinglePlayer", "wait 20", "click boundsArcade", "wait 5", "click boundsArcade", "wait 5",
-			"click characterBob", "wait 5", "click boundsEasy", "wait 5",
-			"click loadingScreen", "click loadingScreen", "click loadingScreen", "click loadingScreen", "wait 5", "look");
+		NewGameAtLevelSelect();
+		string screen = Play.Do("wait 5", "look");
 		Assert.Contains("[look] level1: " + Cnst.LEVEL_NAMES[0] + "\n", screen);
 		for (int level = 2; level <= 7; level++)
 		{
@@ -46,20 +44,6 @@ public class CampaignTests
 		Assert.Contains("[scene+] Level1", screen);
 		Assert.DoesNotContain("Level2", screen);
 		Assert.Equal(1, EPP.GetInt("PP_GameInProgress", 0));
-	}
-
-	[Fact]
-	public void WinningALevelOpensTheNext()
-	{
-		NewGameAtLevelSelect();
-		Play.Do("click level1", "wait 100");
-		// The win that CheckDeadEnemies starts once the level's enemies are dead.
-		Play.Find<MainController>().StartWinLevelCoroutine();
-		string screen = Play.Do("wait 300", "mousedown", "mouseup", "wait 5", "look");
-		Assert.Contains("[scene] LevelSelectMenu", screen);
-		Assert.Matches(@"\[look\] level1: " + Cnst.LEVEL_NAMES[0] + @" \| " + Text.RANK + @" [ABC]\n", screen);
-		Assert.Contains("[look] level2: " + Cnst.LEVEL_NAMES[1] + "\n", screen);
-		Assert.Contains("[look] level3: " + Cnst.LEVEL_NAMES[2] + " | Locked", screen);
 	}
 
 	[Fact]

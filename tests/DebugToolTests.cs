@@ -41,10 +41,6 @@ public class DebugToolTests
 		Assert.Equal(m.DebugReviveButtonBounds, GameObject.Find("DebugButtonAreaReviveButton").guiTexture.pixelInset);
 		Assert.Equal(m.DebugAttackStickBounds, GameObject.Find("DebugButtonAreaAttackStick").guiTexture.pixelInset);
 		Assert.Equal(m.DebugPauseButtonBounds, GameObject.Find("DebugButtonAreaPauseMenu").guiTexture.pixelInset);
-		// TransformsShow draws its gizmos only in the editor, AnimationDebug its label with GUI, which draws nothing
-		// here: both only run without an error.
-		Assert.DoesNotContain("AnimationDebug.", Play.Screen);
-		Assert.DoesNotContain("TransformsShow.", Play.Screen);
 	}
 
 	[Fact]

@@ -82,8 +82,10 @@ public class LevelPieceTests
 	[Fact]
 	public void SandbagChallengeTimerRunsAndStopsWhenTheSandbagsAreDestroyed()
 	{
+		// A minute played in the level before the autosave it resumes.
+		EPP.SetFloat("PP_TimeLevel", 60f);
 		EnemyTests.StartAt("Sandbags");
-		Assert.Contains("[look] ChallengeTimer: 00:01", Play.Do("wait 50", "look"));
+		Assert.Contains("[look] ChallengeTimer: 01:01", Play.Do("wait 50", "look"));
 		string screen = Play.Do("button down Fire Player 1", "wait 150", "button up Fire Player 1", "look");
 		Assert.Contains("CrystalUnityBasic: challenge result", screen);
 		string stopped = screen.Substring(screen.IndexOf("[look] ChallengeTimer"));

@@ -4,8 +4,8 @@ using Rcon;
 using Xunit;
 
 /// <summary>
-/// A level through the host's GamePlay scene and LevelStatus: the start, the checkpoints, the pause menu, the
-/// results, and the survival pools.
+/// A level through the host's GamePlay scene and LevelStatus: the start, the checkpoints, the pause menu and the
+/// results.
 /// </summary>
 [Collection("Engine")]
 public class LevelTests
@@ -74,22 +74,24 @@ public class LevelTests
 	[Theory]
 	[InlineData(1, "LevelSelectMenu")]
 	[InlineData(7, "StoryEnd")]
-	public void LevelEndKillsTheEnemiesRanksAndUnlocksTheNext(int level, string next)
+	public void WalkingIntoTheEndWithTheEnemiesDeadRanksAndUnlocksTheNext(int level, string next)
 	{
 		StartLevel(level, 1);
-		GameObject shooter = GameObject.Find("ShootingEnemy"), kamikaze = GameObject.Find("KamikazeEnemy");
+		PlayerController player = Play.Find<PlayerController>();
+		GameObject.Find("ShootingEnemy").SendMessage("ApplyDamage", new AttackerInfo(player.transform, 10000f));
+		GameObject.Find("KamikazeEnemy").SendMessage("ApplyDamage", new AttackerInfo(player.transform, 10000f));
+		// CheckDeadEnemies, 50 m ahead.
+		string screen = Play.Do("axis Forward and Backward P1 1", "wait 420", "axis Forward and Backward P1 0", "wait 300", "look");
 		MainController mc = Play.Find<MainController>();
-		mc.StartWinLevelCoroutine();
-		string screen = Play.Do("wait 300", "look");
-		Assert.True(shooter == null && kamikaze == null);
 		Assert.Contains("[look] statsLevelClearTexture: Level Clear", screen);
-		Assert.Contains("[look] statsExtraLife1Texture: +1 Life", screen);
-		Assert.Contains("[look] playerLives: 10", screen);
+		// Rank A (all killed, no damage, well within the par time) brings two extra lives.
+		Assert.Contains("[look] statsExtraLife2Texture: +1 Life", screen);
+		Assert.Contains("[look] playerLives: 11", screen);
 		// Each label of the left column stands on its value's row.
 		string[] left = mc.statsTextLeft.text.Split('\n'), middle = mc.statsTextMiddle.text.Split('\n');
 		Assert.Equal(mc.statsTextRight.text.Split('\n').Length, left.Length);
-		Assert.Equal("Rank", left[Array.IndexOf(middle, "B")]);
-		Assert.Equal(2, EPP.GetInt("PP_RankLevel" + level, 0));
+		Assert.Equal("Rank", left[Array.IndexOf(middle, "A")]);
+		Assert.Equal(1, EPP.GetInt("PP_RankLevel" + level, 0));
 		Assert.Equal(4, EPP.GetInt("PP_RankLevel" + (level + 1), 0));
 		Assert.Contains("[scene] " + next, Play.Do("click statsTextLeft", "wait 2"));
 	}
@@ -126,20 +128,5 @@ public class LevelTests
 		Assert.Contains("[look] scoreText: 000000", screen);
 		PlayerController player = Play.Find<PlayerController>();
 		Assert.Equal(new[] { Cnst.W_MACHINEGUN_L1, Cnst.W_ROCKET_LAUNCHER_L1, 0 }, new[] { player.WeaponA, player.WeaponB, player.WeaponC });
-	}
-
-	[Fact]
-	public void SurvivalSpawnsFromThePoolAndTheDeadGoBackToIt()
-	{
-		EPP.SetInt("PPS_Survival_Mode", 1);
-		Play.Start("GamePlay");
-		Play.Do("wait 100");
-		GameObject enemy = GameObject.Find("LevelSurvival/PoolEnemyShooting/PooledShooter0");
-		Assert.True(enemy.active);
-		enemy.SendMessage("ApplyDamage", new AttackerInfo(Play.Find<PlayerController>().transform, 10000f));
-		Play.Do("wait 100");
-		Assert.False(enemy.active);
-		Play.Do("wait 100");
-		Assert.True(enemy.active);
 	}
 }

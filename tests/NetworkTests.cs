@@ -68,19 +68,31 @@ public class NetworkTests
 	[Fact]
 	public void TriggerAndDestructableRPCsActOnTheObjectWithThatNetworkId()
 	{
+		// The level's win trigger synced and its enemies with their views, as in a network level.
+		Engine.SceneBuilder = name =>
+		{
+			Scenes.Build(name);
+			if (name == "Level1")
+			{
+				CheckDeadEnemies end = (CheckDeadEnemies)GameObject.Find("CheckDeadEnemies").GetComponent(typeof(CheckDeadEnemies));
+				end.shouldSyncOnNetwork = true;
+				end.networkID = 90;
+				foreach (GameObject enemy in end.checkList)
+				{
+					enemy.AddComponent(typeof(NetworkView));
+				}
+			}
+		};
 		LevelStatus level = HostLevel();
 		ClientJoins(level);
-		// A synced level-end trigger whose enemies are gone.
-		Scenes.AddFilled<CheckDeadEnemies>(Scenes.Obj("CoOpLevelEnd", null, typeof(BoxCollider)), c =>
-		{
-			c.shouldSyncOnNetwork = true;
-			c.networkID = 90;
-			c.checkList = new GameObject[1];
-		});
 		Play.Do("wait 1");
 		level.networkView.RPC("CS_CallDieOnBaseDestructable", RPCMode.All, 1);
 		Assert.True(((BaseEnemy)level.DestructablesDictionary[1]).Dead);
 		Assert.False(((BaseEnemy)level.DestructablesDictionary[2]).Dead);
+		level.networkView.RPC("CS_CallDieOnBaseDestructable", RPCMode.All, 2);
+		// The client's copies have died too: the host may remove its own.
+		level.networkView.RPC("S_ClientMarkedTheEnemyForDeactivation", RPCMode.All, 1);
+		level.networkView.RPC("S_ClientMarkedTheEnemyForDeactivation", RPCMode.All, 2);
 		level.networkView.RPC("CS_TriggerActivatedByClient", RPCMode.All, 90, true);
 		Assert.Contains("[look] statsLevelClearTexture: Level Clear", Play.Do("wait 200", "look"));
 	}
