@@ -415,13 +415,13 @@ public static partial class Scenes
 	}
 
 	/// <summary>
-	/// The one plain environment, under a root named after the scene: the ground, the start checkpoint
-	/// "Respawn0" at the origin; for the campaign the checkpoint "Respawn1" at z 30, "ShootingEnemy" at (-3, 0, 55)
-	/// and "KamikazeEnemy" at (3, 0, 60) (asleep until a player comes within 40), and the win trigger
-	/// "CheckDeadEnemies" at z 80 listing both; "HealthPickup" at (4, 0, 10); "SpawnPoints" and the pools
-	/// "PoolEnemyShooting", "PoolEnemyDemolition", "PoolEnemyBomber" and "PoolEnemyFlamer" for survival, whose
-	/// kills pay 150 (shooters, kamikazes) or 200 (bombers, flamers); and LevelLoadNotifier with the drop
-	/// templates, added last so that it starts the level once the rest is in place.
+	/// The one plain environment, under a root named after the scene: the ground, the start checkpoint "Respawn0" at
+	/// the origin; for the campaign the checkpoint "Respawn1" at z 30, "ShootingEnemy" at (-3, 0, 55) and
+	/// "KamikazeEnemy" at (3, 0, 60) (asleep until a player comes within 40), and the win trigger "CheckDeadEnemies" at
+	/// z 80 listing both (synced in a network game, id 90); "HealthPickup" at (4, 0, 10); "SpawnPoints" and the pools
+	/// "PoolEnemyShooting", "PoolEnemyDemolition", "PoolEnemyBomber" and "PoolEnemyFlamer" for survival, whose kills
+	/// pay 150 (shooters, kamikazes) or 200 (bombers, flamers); and LevelLoadNotifier with the drop templates, added
+	/// last so that it starts the level once the rest is in place.
 	/// </summary>
 	static void BuildLevel(string sceneName)
 	{
@@ -439,7 +439,12 @@ public static partial class Scenes
 			end.isTrigger = true;
 			end.size = new Vector3(20f, 4f, 2f);
 			end.center = new Vector3(0f, 1f, 0f);
-			AddFilled<CheckDeadEnemies>(end.gameObject, c => c.checkList = new[] { shooter.gameObject, kamikaze.gameObject });
+			AddFilled<CheckDeadEnemies>(end.gameObject, c =>
+			{
+				c.checkList = new[] { shooter.gameObject, kamikaze.gameObject };
+				c.shouldSyncOnNetwork = true;
+				c.networkID = 90;
+			});
 		}
 		Transform health = At("HealthPickup", root.transform, 4f, 0f, 10f).transform;
 		PickupObject(health, Pickup.PickupType.Health, false).center = new Vector3(0f, 1f, 0f);
@@ -525,13 +530,13 @@ public static partial class Scenes
 	}
 
 	/// <summary>
-	/// An enemy on layer 11: AudioSource, CharacterController, Animation, the renderer child "Model"; for a
-	/// ShootingEnemy the child emitter "Bullets" with BulletParticleHitPlayer (it has no raft), for a BomberEnemy
-	/// its bomb (the ring "bombAO" with the bomb as its child), for a FlamerEnemy its flame emitter.
+	/// An enemy on layer 11: AudioSource, CharacterController, Animation, NetworkView, the renderer child "Model"; for
+	/// a ShootingEnemy the child emitter "Bullets" with BulletParticleHitPlayer (it has no raft), for a BomberEnemy its
+	/// bomb (the ring "bombAO" with the bomb as its child), for a FlamerEnemy its flame emitter.
 	/// </summary>
 	static T Enemy<T>(Transform parent, string name, Vector3 position, int networkID) where T : BaseEnemy
 	{
-		GameObject go = Obj(name, parent, typeof(AudioSource), typeof(CharacterController), typeof(Animation));
+		GameObject go = Obj(name, parent, typeof(AudioSource), typeof(CharacterController), typeof(Animation), typeof(NetworkView));
 		go.transform.position = position;
 		go.layer = Cnst.LAYER_ENEMIES;
 		((CharacterController)go.collider).center = new Vector3(0f, 1f, 0f);

@@ -68,21 +68,6 @@ public class NetworkTests
 	[Fact]
 	public void TriggerAndDestructableRPCsActOnTheObjectWithThatNetworkId()
 	{
-		// The level's win trigger synced and its enemies with their views, as in a network level.
-		Engine.SceneBuilder = name =>
-		{
-			Scenes.Build(name);
-			if (name == "Level1")
-			{
-				CheckDeadEnemies end = (CheckDeadEnemies)GameObject.Find("CheckDeadEnemies").GetComponent(typeof(CheckDeadEnemies));
-				end.shouldSyncOnNetwork = true;
-				end.networkID = 90;
-				foreach (GameObject enemy in end.checkList)
-				{
-					enemy.AddComponent(typeof(NetworkView));
-				}
-			}
-		};
 		LevelStatus level = HostLevel();
 		ClientJoins(level);
 		Play.Do("wait 1");
@@ -115,7 +100,6 @@ public class NetworkTests
 
 		// The host owns the enemies: the sync of its copy sends the enemy's x and z for the client's copy to follow.
 		Transform kamikaze = level.DestructablesDictionary[2].transform;
-		kamikaze.gameObject.AddComponent(typeof(NetworkView));
 		stream = new BitStream { isWriting = true };
 		Serialize(kamikaze.gameObject.AddComponent(typeof(NetworkEnemySync)), stream);
 		stream.isWriting = false;
