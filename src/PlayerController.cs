@@ -869,11 +869,20 @@ public class PlayerController : MonoBehaviour
 			
 			for (int i=0; i<enemies.Count && !ShootStickMode; i++)
 			{
-				BaseEnemy enemy=enemies[i] ? (BaseEnemy)enemies[i].GetComponent(typeof(BaseEnemy)) : null;
-				if (enemies[i] && enemies[i].gameObject.active && !(enemy && enemy.Dead) && (enemies[i].position-transform.position).sqrMagnitude<nearest)
+				Transform target=enemies[i];
+				
+				if (!target || !target.gameObject.active)
 				{
-					autoAimTarget=enemies[i];
-					nearest=(enemies[i].position-transform.position).sqrMagnitude;
+					continue;
+				}
+				
+				BaseEnemy enemy=(BaseEnemy)target.GetComponent(typeof(BaseEnemy));
+				float distance=(target.position-transform.position).sqrMagnitude;
+				
+				if (!(enemy && enemy.Dead) && distance<nearest)
+				{
+					autoAimTarget=target;
+					nearest=distance;
 				}
 			}
 			
