@@ -138,11 +138,10 @@ public class ChangeCameraAngle : BaseTrigger
             case CanyonTriggerType.BeforeCanyon:
                 if (Utils.IsNetworkGame)
                 {
-                    // In a network game only the server sends the RPC, to the other peers. The
-                    // server's own copy is not toggled in this branch.
+                    // In a network game only the server sends the RPC, to both devices.
                     if (Network.isServer)
                     {
-                        Utils.LevelStatusSingleton.networkView.RPC("CS_SetActiveRecursivelyOnNetwork", RPCMode.Others,
+                        Utils.LevelStatusSingleton.networkView.RPC("CS_SetActiveRecursivelyOnNetwork", RPCMode.All,
                                                                    (int)excavator.GetComponent<BaseDestructable>().NetworkID, true);
                     }
                 }
@@ -171,7 +170,7 @@ public class ChangeCameraAngle : BaseTrigger
                 {
                     if (Network.isServer)
                     {
-                        Utils.LevelStatusSingleton.networkView.RPC("CS_SetActiveRecursivelyOnNetwork", RPCMode.Others,
+                        Utils.LevelStatusSingleton.networkView.RPC("CS_SetActiveRecursivelyOnNetwork", RPCMode.All,
                                                                    (int)excavator.GetComponent<BaseDestructable>().NetworkID, true);
                     }
                 }
@@ -315,7 +314,7 @@ public class ChangeCameraAngle : BaseTrigger
         {
             if (Network.isServer)
             {
-                Utils.LevelStatusSingleton.networkView.RPC("CS_SetActiveRecursivelyOnNetwork", RPCMode.Others,
+                Utils.LevelStatusSingleton.networkView.RPC("CS_SetActiveRecursivelyOnNetwork", RPCMode.All,
                                                            (int)excavator.GetComponent<BaseDestructable>().NetworkID, false);
             }
         }

@@ -145,7 +145,8 @@ public class LevelStatus : MonoBehaviour
 			respawnPoints[i]=respawns[i].transform;
 		}
 		
-		foreach (BaseDestructable destructable in levelRoot.GetComponentsInChildren(typeof(BaseDestructable)))
+		// The inactive ones too: pooled enemies, and bosses that wait for their cut scene.
+		foreach (BaseDestructable destructable in levelRoot.GetComponentsInChildren(typeof(BaseDestructable), true))
 		{
 			destructablesDictionary[destructable.networkID]=destructable;
 		}
@@ -158,18 +159,12 @@ public class LevelStatus : MonoBehaviour
 		if (PoolBossParent)
 		{
 			enemyPools[(int)BaseDestructable.SpawnEnemyType.EnemyBoss]=PoolBossParent;
-		}
-		
-		// Pooled enemies are inactive, so the search above does not see them.
-		foreach (Transform pool in enemyPools)
-		{
-			if (pool)
+			
+			// The boss pool need not be under levelRoot.
+			foreach (Transform enemy in PoolBossParent)
 			{
-				foreach (Transform enemy in pool)
-				{
-					BaseDestructable destructable=(BaseDestructable)enemy.GetComponent(typeof(BaseDestructable));
-					destructablesDictionary[destructable.networkID]=destructable;
-				}
+				BaseDestructable destructable=(BaseDestructable)enemy.GetComponent(typeof(BaseDestructable));
+				destructablesDictionary[destructable.networkID]=destructable;
 			}
 		}
 		

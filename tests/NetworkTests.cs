@@ -17,14 +17,15 @@ public class NetworkTests
 	}
 
 	/// <summary>
-	/// Level 1 of a LAN co-op game hosted here, resumed at its checkpoint (z 30, the two enemies awake).
+	/// A level of a LAN co-op game hosted here, by default level 1 resumed at its checkpoint (z 30, the two enemies
+	/// awake).
 	/// </summary>
-	static LevelStatus HostLevel()
+	static LevelStatus HostLevel(int levelNumber = 1, int respawn = 1)
 	{
 		EPP.SetInt("PP_Arcade", 0);
 		EPP.SetInt("PP_Lives", 9);
-		EPP.SetInt("PP_CurrentLevel", 1);
-		EPP.SetInt("PP_CurrentRespawn", 1);
+		EPP.SetInt("PP_CurrentLevel", levelNumber);
+		EPP.SetInt("PP_CurrentRespawn", respawn);
 		EPP.SetInt("PP_COOP", 1);
 		Network.InitializeServer(1, 25000, false);
 		Play.Start("GamePlay");
@@ -112,5 +113,17 @@ public class NetworkTests
 		Assert.Equal(host.Position, client.Position);
 		Assert.Equal(new Vector2(0f, 1f), client.MovementDirection);
 		Assert.True(client.Shooting);
+	}
+
+	/// <summary>
+	/// Level 7's cut scene at z 8 wakes the mini Gore, inactive until then, through his network id on the host too.
+	/// </summary>
+	[Fact]
+	public void CutSceneWakesItsInactiveBossOnTheHost()
+	{
+		ClientJoins(HostLevel(7, 0));
+		string screen = Play.Do("axis Forward and Backward P1 1", "wait 80", "axis Forward and Backward P1 0", "wait 250", "look");
+		Assert.DoesNotContain("Exception", screen);
+		Assert.Contains("[look] enemy JohnGore:", screen);
 	}
 }

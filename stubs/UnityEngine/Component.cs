@@ -78,9 +78,9 @@ namespace UnityEngine
 			return go.GetComponentInChildren<T>();
 		}
 
-		public Component[] GetComponentsInChildren(Type type)
+		public Component[] GetComponentsInChildren(Type type, bool includeInactive = false)
 		{
-			return go.GetComponentsInChildren(type);
+			return go.GetComponentsInChildren(type, includeInactive);
 		}
 
 		public T[] GetComponentsInChildren<T>() where T : Component

@@ -207,10 +207,10 @@ namespace UnityEngine
 			return GetComponentInChildren(typeof(T)) as T;
 		}
 
-		public Component[] GetComponentsInChildren(Type type)
+		public Component[] GetComponentsInChildren(Type type, bool includeInactive = false)
 		{
 			List<Component> found = new List<Component>();
-			CollectInChildren(type, found);
+			CollectInChildren(type, includeInactive, found);
 			return found.ToArray();
 		}
 
@@ -219,15 +219,15 @@ namespace UnityEngine
 			return GetComponentsInChildren(typeof(T)).Cast<T>().ToArray();
 		}
 
-		void CollectInChildren(Type type, List<Component> found)
+		void CollectInChildren(Type type, bool includeInactive, List<Component> found)
 		{
-			if (IsLive)
+			if (IsLive || includeInactive && !destroyed)
 			{
 				found.AddRange(components.Where(c => type.IsInstanceOfType(c) && !c.destroyed));
 			}
 			foreach (Transform child in transform)
 			{
-				child.gameObject.CollectInChildren(type, found);
+				child.gameObject.CollectInChildren(type, includeInactive, found);
 			}
 		}
 
