@@ -258,8 +258,8 @@ public static partial class Scenes
 		});
 		// No title card, and so no freeze while it shows.
 		cut.CutsceneGUITexture = null;
-		// The end of the level, past the plain level's end: played as John Gore (character 1), it wins the level
-		// and unlocks the football level.
-		AddFilled<TriggerWinLevel>(Box("TriggerWinLevel", root, 0f, 84f, new Vector3(20f, 4f, 2f), true));
+		// On the way to the plain level's end (z 80): played as John Gore (character 1), it wins the level and
+		// unlocks the football level.
+		AddFilled<TriggerWinLevel>(Box("TriggerWinLevel", root, 0f, 76f, new Vector3(20f, 4f, 2f), true));
 	}
 }

@@ -71,11 +71,16 @@ public class LevelTests
 		Assert.Equal(new Vector3(0f, 0f, 30f), Play.Find<PlayerController>().Position);
 	}
 
+	/// <summary>
+	/// Played as John Gore (character 1), level 7's TriggerWinLevel before the plain end wins it and unlocks football.
+	/// </summary>
 	[Theory]
-	[InlineData(1, "LevelSelectMenu")]
-	[InlineData(7, "StoryEnd")]
-	public void WalkingIntoTheEndWithTheEnemiesDeadRanksAndUnlocksTheNext(int level, string next)
+	[InlineData(1, 0, "LevelSelectMenu")]
+	[InlineData(7, 0, "StoryEnd")]
+	[InlineData(7, 1, "StoryEnd")]
+	public void WalkingIntoTheEndWithTheEnemiesDeadRanksAndUnlocksTheNext(int level, int character, string next)
 	{
+		EPP.SetInt("PP_Character", character);
 		StartLevel(level, 1);
 		PlayerController player = Play.Find<PlayerController>();
 		GameObject.Find("ShootingEnemy").SendMessage("ApplyDamage", new AttackerInfo(player.transform, 10000f));
@@ -93,6 +98,7 @@ public class LevelTests
 		Assert.Equal("Rank", left[Array.IndexOf(middle, "A")]);
 		Assert.Equal(1, EPP.GetInt("PP_RankLevel" + level, 0));
 		Assert.Equal(4, EPP.GetInt("PP_RankLevel" + (level + 1), 0));
+		Assert.Equal(character, EPP.GetInt("PP_FootballLevelUnlocked", 0));
 		Assert.Contains("[scene] " + next, Play.Do("click statsTextLeft", "wait 2"));
 	}
 
