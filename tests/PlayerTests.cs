@@ -108,11 +108,16 @@ public class PlayerTests
 		Transform enemy = GameObject.Find("Level1").transform.Find("KamikazeEnemy");
 		Vector3 burn = ui.healthTopBurn.localPosition;
 		Assert.False(enemy.gameObject.active);
-		// Walking up the level wakes the kamikaze (within 40 m), which runs at the player.
+		// Walking up the level 5 m right of its way wakes the kamikaze (within 40 m), which runs at the player at a slant
+		// and blows up on him.
+		Play.Do("axis Left and Right P1 1", "wait 60", "axis Left and Right P1 0");
 		Play.Do("axis Forward and Backward P1 1", "wait 330", "axis Forward and Backward P1 0", "wait 20");
 		Assert.True(enemy.gameObject.active);
 		Assert.True(enemy.position.z < 60f);
-		Assert.True(Until(() => p.Health < 100f, 500));
+		Assert.True(Until(() => !enemy.gameObject, 500));
+		Assert.True(p.Health < 100f);
+		// Back on the way the shooter wakes and finishes him.
+		Play.Do("axis Left and Right P1 -1", "wait 60", "axis Left and Right P1 0");
 		Assert.True(ui.healthTopBurn.localPosition.x < burn.x);
 		Assert.True(Until(() => p.Dead, 1000));
 		Assert.True(Until(() => !p.Dead, 200));

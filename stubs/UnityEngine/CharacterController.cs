@@ -21,6 +21,20 @@ namespace UnityEngine
 			get { return new Vector3(radius * 2, Mathf.Max(height, radius * 2), radius * 2); }
 		}
 
+		/// <summary>
+		/// Upright, as Unity's capsule: the box does not turn with the object, so its footprint is the same whatever
+		/// way it faces. The radius takes the larger of the x and z scales.
+		/// </summary>
+		internal override void GetBox(out Vector3 min, out Vector3 max)
+		{
+			Vector3 s = transform.lossyScale;
+			float across = Mathf.Max(Mathf.Abs(s.x), Mathf.Abs(s.z));
+			Vector3 e = Vector3.Scale(Size * 0.5f, new Vector3(across, Mathf.Abs(s.y), across));
+			Vector3 c = transform.TransformPoint(center);
+			min = c - e;
+			max = c + e;
+		}
+
 		/// <summary>The velocity of the last move: the distance actually moved over that frame's deltaTime.</summary>
 		public Vector3 velocity
 		{

@@ -43,7 +43,7 @@ namespace UnityEngine
 		}
 
 		/// <summary>The world box: the local box's three half-axes are carried through the transform and summed.</summary>
-		internal void GetBox(out Vector3 min, out Vector3 max)
+		internal virtual void GetBox(out Vector3 min, out Vector3 max)
 		{
 			Transform t = transform;
 			Vector3 h = Size * 0.5f;

@@ -58,7 +58,7 @@ namespace UnityEngine
 		/// <summary>
 		/// The scale in the world, as the product of the local scales (rotations ignored).
 		/// </summary>
-		Vector3 lossyScale
+		public Vector3 lossyScale
 		{
 			get { return parentTransform is null ? localScale : Vector3.Scale(parentTransform.lossyScale, localScale); }
 		}
