@@ -4,7 +4,9 @@
 // The field lies across the level's start: the player starts at x = -3.2 (MainController's fixed start), John
 // Gore stands at x = 6 facing him. The player's net ("PlayerNet", where John scores) is at x = -12, John's net
 // ("JohnNet", where the player scores) at x = 12, the out lines at z = -7 and z = 7; each is a FootballTrigger.
-// Walls 20 m high close the field (x = -14 and 14, z = -9 and 9), so that John and the heads stay on it.
+// Walls 20 m high close the field (x = -14 and 14, z = -9 and 9), so that John and the heads stay on it. Beside
+// each net's mouth (|z| > 3.5) a block fills the field from the goal line to the end wall, so that the net is a
+// pocket that keeps a head once it is in, and the field's end outside it is flat, with no corner to hold a head.
 // A head that dies is a ball: a sphere with a Rigidbody, John's ("JohnGore_DeadHead") waiting hidden in the
 // field, the player's cloned by FootballManager from DeadHead_* and kept off the field at x = -100.
 using UnityEngine;
@@ -55,10 +57,11 @@ public static partial class Scenes
 		});
 		// Respawn0's invisible wall, 3 m behind the start, would cross the field: it stands behind the bottom wall.
 		root.Find("Respawn0").GetChild(0).localPosition = new Vector3(0f, 1f, -10f);
-		foreach (Vector3 wall in new[] { new Vector3(0f, 0f, 9f), new Vector3(0f, 0f, -9f), new Vector3(14f, 0f, 0f), new Vector3(-14f, 0f, 0f) })
+		foreach (Vector3 wall in new[] { new Vector3(0f, 0f, 9f), new Vector3(0f, 0f, -9f), new Vector3(14f, 0f, 0f), new Vector3(-14f, 0f, 0f),
+			new Vector3(12.75f, 0f, 6f), new Vector3(12.75f, 0f, -6f), new Vector3(-12.75f, 0f, 6f), new Vector3(-12.75f, 0f, -6f) })
 		{
 			BoxCollider box = Add<BoxCollider>(At("FieldWall", root, wall.x, 0f, wall.z));
-			box.size = wall.z != 0f ? new Vector3(30f, 20f, 1f) : new Vector3(1f, 20f, 20f);
+			box.size = wall.z == 0f ? new Vector3(1f, 20f, 20f) : wall.x == 0f ? new Vector3(30f, 20f, 1f) : new Vector3(2.5f, 20f, 5f);
 			box.center = new Vector3(0f, 10f, 0f);
 		}
 		foreach (FootballTrigger t in new[] { playerNet, johnNet, FootballLine(root, "OutTop", 0f, 7f, new Vector3(26f, 20f, 1f), true, false),

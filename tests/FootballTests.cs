@@ -60,6 +60,8 @@ public class FootballTests
 	public void TheFifthGoalWinsAndTheTallyStartsOver()
 	{
 		StartField(4);
+		// A step down the field, so that John's head goes into the net at a slant.
+		Play.Do("axis Forward and Backward P1 -1", "wait 30", "axis Forward and Backward P1 0");
 		Hit(Play.Find<BossJohnGore>(), Play.Find<PlayerController>());
 		string screen = Play.Do("wait 10", "look", "wait 300", "look", "wait 150", "look");
 		Assert.Contains("CentreText: Kick the head!", screen);
