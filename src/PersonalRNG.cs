@@ -36,9 +36,9 @@ public class PersonalRNG
 	{
 		get
 		{
-			// a*Xi is done in int: with Xi below m, 43690 * 131070 fits, but a large starting seed
-			// such as the default can overflow and wrap first.
-			Xi = (a*Xi + c)%m;
+			// a*Xi is done in long, since 43690 * 131070 and the default seed's product pass int's
+			// range.
+			Xi = (int)(((long)a*Xi + c)%m);
 			// Debug to know when to put a new seed (at each play attempt)
 			randomUsages++;
 			// This resets to 0 after 200,000,000 draws, so it stays a positive count.

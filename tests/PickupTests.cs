@@ -109,4 +109,19 @@ public class PickupTests
 		// The rocket launcher or the flame thrower, one level up.
 		Assert.Equal(Cnst.W_ROCKET_LAUNCHER_L1 + Cnst.W_FLAME_THROWER_L1 + 1, p.WeaponB + p.WeaponC);
 	}
+
+	/// <summary>
+	/// The enemies' generator, which decides their drops, from its default seed: every state
+	/// stays in 0 to 131070.
+	/// </summary>
+	[Fact]
+	public void TheDropGeneratorsStatesStayInItsRange()
+	{
+		PersonalRNG rng = new PersonalRNG();
+		for (int i = 0; i < 1000; i++)
+		{
+			Assert.InRange(rng.value, 0f, 1f);
+			Assert.InRange(rng.seed, 0, 131070);
+		}
+	}
 }
