@@ -1828,10 +1828,9 @@ public class MainMenu : MonoBehaviour
 				{
 					yield return StartCoroutine(BA_MainMenu_Crystal());	
 				}
-				else if(buttonLeaderboards == c)
+				else if(buttonLeaderboards && buttonLeaderboards == c)
 				{
-					yield return StartCoroutine(PlayButtonClickedAnimation(buttonLeaderboards));
-					Application.Quit();
+					yield return StartCoroutine(BA_MainMenu_Leaderboards());
 				}
       			
 				break;

@@ -24,6 +24,18 @@ public class MenuTests
 	}
 
 	/// <summary>
+	/// A main menu whose leaderboards button is left unassigned: a click on empty space quits nothing.
+	/// </summary>
+	[Fact]
+	public void AClickOnEmptySpaceLeavesTheMainMenuOpen()
+	{
+		Play.Start("MainMenu");
+		Play.Find<MainMenu>().buttonLeaderboards = null;
+		Play.Do("wait 30", "mouse 2 2", "mousedown", "wait 1", "mouseup", "wait 30");
+		Assert.False(Engine.QuitRequested);
+	}
+
+	/// <summary>
 	/// MainMenu, then a click on each named object in turn, 30 frames apart.
 	/// </summary>
 	static void Menu(params string[] clicks)
