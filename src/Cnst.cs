@@ -101,7 +101,7 @@ public class Cnst
 	public const string P2_WEAPON_PURCHASED = "PPW_Weapon_P2";
 	public const string P2_TOTAL_SCORE = "PP_TotalScore_P2";
 
-	public const string P2_TEMP_TOTAL_SCORE = "PPT_TotalScore";
+	public const string P2_TEMP_TOTAL_SCORE = "PPT_TotalScore_P2";
 
 	public const string P2_TEMP_WEAPON_A = "PPT_WeaponA_P2";
 	public const string P2_TEMP_WEAPON_B = "PPT_WeaponB_P2";

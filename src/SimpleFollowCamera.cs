@@ -257,7 +257,7 @@ public class SimpleFollowCamera : MonoBehaviour
 		float audioVolume = audio.volume;
 		audio.volume = 0;
 		audio.Play();
-		while (audio.volume <= audioVolume)
+		while (audio.volume < audioVolume)
 		{
 			audio.volume = audio.volume + Time.deltaTime * fadeTime;
 			yield return null;
