@@ -13,7 +13,7 @@ public class AnimationDebug : MonoBehaviour
         GUI.skin.font = null;
 
         float max = 0;
-        foreach (AnimationState animState in animation)
+        foreach (AnimationState animState in animationTarget)
         {
             if (animState.weight > max)
             {

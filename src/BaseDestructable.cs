@@ -89,7 +89,7 @@ public abstract class BaseDestructable : MonoBehaviour
 		{
 			if(Network.isClient)
 			{
-				levelStatus.networkView.RPC("S_ClientMarkedTheEnemyForDeactivation", RPCMode.All, networkID);
+				levelStatus.networkView.RPC("S_ClientMarkedTheEnemyForDeactivation", RPCMode.Server, networkID);
 			}
 			else if(clientMarkedForDestruction)
 			{

@@ -434,7 +434,7 @@ public class BaseEnemy : BaseDestructable {
 
 				targetDir = currentWaypoint.position - xForm.position;
 				
-				if(characterController.velocity.sqrMagnitude < (attackSpeed * attackSpeed * 0.5f)) {
+				if(characterController.velocity.sqrMagnitude < (runSpeed * runSpeed * 0.5f)) {
 					blockedTimer += Time.deltaTime;
 				}
 				
@@ -480,8 +480,8 @@ public class BaseEnemy : BaseDestructable {
 		float minDotRight = 1000.0f;
 		float minDotLeft = 1000.0f;
 		
-		bestTransformRight = currentWaypoint;
-		bestTransformLeft = currentWaypoint;
+		bestTransformRight = AManager.instance.playerList.GetMostAggressivePlayerCloseToEnemy(xForm.position, attackDistance);
+		bestTransformLeft = bestTransformRight;
 		bestTransform = null;
 		
 		tempTransform = null;
@@ -491,7 +491,7 @@ public class BaseEnemy : BaseDestructable {
 			
 			// The lowest dot with the left vector is the waypoint lying furthest to the right of
 			// the hit normal, and the reverse for the left side. If the obstacle has no tagged
-			// waypoint children, both sides fall back to currentWaypoint.
+			// waypoint children, both sides fall back to the most aggressive player close by.
 			dotTemp = Vector3.Dot(vectorToTheLeft, (tempTransform.position - xForm.position).normalized);
 			if(dotTemp < minDotRight) {
 				minDotRight = dotTemp;

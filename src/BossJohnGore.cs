@@ -683,8 +683,8 @@ public class BossJohnGore : BaseBoss
             if (AManager.instance.COOP)
             {
                 // This reduction applies when the attacker is within about 60 degrees of the
-                // boss's forward axis (dot above 0.5).
-                if ((Vector3.Dot(xForm.forward, (ai.Transform.position - xForm.position).normalized) > 0.5f))
+                // boss's backward axis (dot below -0.5).
+                if ((Vector3.Dot(xForm.forward, (ai.Transform.position - xForm.position).normalized) < -0.5f))
                 {
                     damage *= 0.3f;
                 }

@@ -118,7 +118,6 @@ public class Clover : MonoBehaviour
 						johnMainController.AddCloverPlayerTwo();
 					}
 					
-					Utils.PlayClipAtPoint(soundPickup, transform.position);
 					Disappear();
 				}
 			}

@@ -398,8 +398,7 @@ public class ExcavatorBoss : BaseBoss
 		StartCoroutine(base.ApplyDamage(ai));
 
 		float damage = ai.Damage;
-		// This yield does not return, so damage handling continues even when already dead.
-		if (hitPoints <= 0 || dead) yield return null;
+		if (hitPoints <= 0 || dead) yield break;
 
 		// PREVENT WEIRD FIRE HITS, FIRE EFFECT PLAYS, BUT NO DAMAGE.
 		Vector3 TargetDirection = ai.Transform.position - xForm.position;

@@ -127,13 +127,13 @@ public class FortDestructable : BaseDestructable
 			// than they have, so they die.
 			if (EnemyBomber1) {
 				EnemyBomber1.AddForceAtPosition (transform.TransformDirection (
-					Vector3.down * bombersThrowMultiplier), position - EnemyBomber1.transform.position, ForceMode.VelocityChange);
+					Vector3.down * bombersThrowMultiplier), position, ForceMode.VelocityChange);
 				// kill him
 				EnemyBomber1.SendMessage("ApplyDamage", new AttackerInfo(transform, 30000), SendMessageOptions.DontRequireReceiver);
 			}
 			if (EnemyBomber2) {
 				EnemyBomber2.AddForceAtPosition (transform.TransformDirection (
-					Vector3.down * bombersThrowMultiplier), position - EnemyBomber2.transform.position, ForceMode.VelocityChange);
+					Vector3.down * bombersThrowMultiplier), position, ForceMode.VelocityChange);
 				// kill him
 				EnemyBomber2.SendMessage("ApplyDamage", new AttackerInfo(transform, 30000), SendMessageOptions.DontRequireReceiver);	
 			}

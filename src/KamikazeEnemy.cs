@@ -190,7 +190,7 @@ public class KamikazeEnemy : BaseEnemy {
 		
 		if( hitPoints <= 0 || dead )
 		{
-			yield return null;
+			yield break;
 		}
 		
 		if(!fireDamage)

@@ -2150,8 +2150,8 @@ public class MainController : MonoBehaviour
 		mouseCursor3D.animation["locked"].speed=0.6f;
 		mouseCursor3D.animation["open"].speed=0.6f;		
 		
-		// Split screen, survival mode and the saved level time are all read from prefs before
-		// InitUIControlsBounds, which depends on the first two.
+		// Split screen, survival mode, the saved level time and the level are all read from prefs
+		// before InitUIControlsBounds, which depends on all but the time.
 		splitScreen=EPP.GetInt("PP_Split_Screen", DebugSplitScreenMode)==1;
 		
 		if (!mainCamera)
@@ -2177,6 +2177,11 @@ public class MainController : MonoBehaviour
 			levelTimeOnLoad=EPP.GetFloat("PP_TimeLevel", 0.0f);
 		}
 		
+		currentLevel=EPP.GetInt("PP_CurrentLevel", 1);
+		// The football field is level 8. It skips the respawn-point spawn and uses fixed start
+		// positions.
+		footballField=currentLevel==8;
+		
 		// The stick centre positions below are read after this call, because it moves the sticks
 		// and pads.
 		InitUIControlsBounds();
@@ -2194,11 +2199,6 @@ public class MainController : MonoBehaviour
 		{
 			ShootStickMode=EPP.GetInt("PP_AutoAim", 0)==0;
 		}
-		
-		currentLevel=EPP.GetInt("PP_CurrentLevel", 1);
-		// The football field is level 8. It skips the respawn-point spawn and uses fixed start
-		// positions.
-		footballField=currentLevel==8;
 		
 		// Resting local positions of the two sticks. The touch handlers offset the stick graphics
 		// from these.

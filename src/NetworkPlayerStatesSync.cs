@@ -34,13 +34,13 @@ public class NetworkPlayerStatesSync : MonoBehaviour
     }
 
     /// <summary>
-    /// Returns the stored direction when nothing is buffered; otherwise lerps from the newest
-    /// toward the previous buffered state by the frame time, so statesBack is never read.
+    /// Returns the stored direction when fewer than two states are buffered; otherwise lerps from
+    /// the newest toward the previous buffered state by the frame time, so statesBack is never read.
     /// </summary>
     private Vector3 AverageLookingDirection(int statesBack)
     {
         Vector3 result;
-        if (m_TimestampCount <= 0)
+        if (m_TimestampCount <= 1)
         {
             result = lookingDirection;
         }
@@ -60,7 +60,7 @@ public class NetworkPlayerStatesSync : MonoBehaviour
     private Vector3 AverageMovingDirection(int statesBack)
     {
         Vector3 result;
-        if (m_TimestampCount <= 0)
+        if (m_TimestampCount <= 1)
         {
             result = movementDirection;
         }
@@ -111,9 +111,8 @@ public class NetworkPlayerStatesSync : MonoBehaviour
             stream.Serialize(ref movementDirection);
             stream.Serialize(ref lookingDirection);
             stream.Serialize(ref isShooting);
-            // Only a count above zero with a timestamp newer than slot 1 is buffered; since
-            // m_TimestampCount starts at 0 in Awake, this branch is never entered from here.
-            if (m_TimestampCount > 0 && info.timestamp > m_BufferedState[1].timestamp)
+            // The first state is buffered, and after it only one newer than the newest.
+            if (m_TimestampCount == 0 || info.timestamp > m_BufferedState[0].timestamp)
             {
                 NetworkState newState = new NetworkState()
                 {
@@ -124,8 +123,8 @@ public class NetworkPlayerStatesSync : MonoBehaviour
                     isShooting = isShooting
                 };
                 // Shifts older states one slot back, starting from the oldest; a full buffer of 20
-                // would write to index 20, one past the end.
-                for (int i = m_TimestampCount; i >= 1; i--)
+                // drops its oldest.
+                for (int i = Mathf.Min(m_TimestampCount, m_BufferedState.Length - 1); i >= 1; i--)
                 {
                     m_BufferedState[i] = m_BufferedState[i - 1];
                 }

@@ -142,8 +142,7 @@ public class PlayerUI : MonoBehaviour
     }
 
     /// <summary>
-    /// Bonus labels are hidden only if the shared flag is set; boost labels are checked by their
-    /// own active state.
+    /// Each label is hidden, and the shared flag cleared, only while that label is shown.
     /// </summary>
     public void HidePowerUp(PlayerUI.PowerUpType powerUpType)
     {
@@ -151,7 +150,7 @@ public class PlayerUI : MonoBehaviour
         {
             case PowerUpType.Bonus500:
                 {
-                    if (HUDText)
+                    if (bonus500Prefab.gameObject.active)
                     {
                         bonus500Prefab.gameObject.active = false;
                         HUDText = false;
@@ -160,7 +159,7 @@ public class PlayerUI : MonoBehaviour
                 }
             case PowerUpType.Bonus1000:
                 {
-                    if (HUDText)
+                    if (bonus1000Prefab.gameObject.active)
                     {
                         bonus1000Prefab.gameObject.active = false;
                         HUDText = false;
@@ -169,7 +168,7 @@ public class PlayerUI : MonoBehaviour
                 }
             case PowerUpType.Bonus2000:
                 {
-                    if (HUDText)
+                    if (bonus2000Prefab.gameObject.active)
                     {
                         bonus2000Prefab.gameObject.active = false;
                         HUDText = false;

@@ -404,9 +404,9 @@ public class TargetList
         if (crawlingPlayerIndex == -1)
         {
             Transform mPlayer = this[GetMostAggressivePlayerIndex()];
-            // A squared distance is compared with attackDistance itself, so an attackDistance of 4
-            // accepts players within 2 units.
-            if ((mPlayer.position - aPosition).sqrMagnitude <= attackDistance)
+            // Squared distances are compared, so an attackDistance of 4 accepts players within 4
+            // units.
+            if ((mPlayer.position - aPosition).sqrMagnitude <= attackDistance * attackDistance)
             {
                 return (GetMostAggressivePlayerIndex());
             }

@@ -45,17 +45,16 @@ public class VfxTrigger : BaseTrigger
                     VoiceManager.instance.PlayFixedAction(vfxToPlay, playerCharacterType);
             }
             else
-                StartCoroutine(PlayDelayedSound());
+                StartCoroutine(PlayDelayedSound(playerCharacterType));
         }	
 	}
 	
 	/// <summary>
-	/// The delayed path ignores useRandomV2 and the player's character type, so it always plays
-	/// vfxToPlay with the default type.
+	/// The delayed path picks the line as the direct one does, for the character that entered.
 	/// </summary>
-	IEnumerator PlayDelayedSound()
+	IEnumerator PlayDelayedSound(int playerCharacterType)
     {
 		yield return new WaitForSeconds(vfxDelay);
-		VoiceManager.instance.PlayFixedAction(vfxToPlay);
+		VoiceManager.instance.PlayFixedAction(useRandomV2 && Random.value < 0.5f ? vfxToPlay_RandomB : vfxToPlay, playerCharacterType);
 	}
 }

@@ -45,6 +45,10 @@ public class VoiceManager : MonoBehaviour
 	/// </summary>
 	private bool vfxPlayingFixed = false;  
 	/// <summary>
+	/// Counts the play timers started, so only the latest one clears the two gates.
+	/// </summary>
+	private int vfxPlayTimers;
+	/// <summary>
 	/// Allows at most one QueueNPlaySound coroutine to wait at a time.
 	/// </summary>
 	private bool vfxQueued = false;  
@@ -647,13 +651,12 @@ public class VoiceManager : MonoBehaviour
     }
 	 
     /// <summary>
-    /// Not cancelled when a new line starts, so overlapping timers each clear the flags on their
-    /// own schedule. An earlier timer can reopen a gate while a later line is still inside its
-    /// window. For example, a clear line at 0 s holds vfxPlaying until 9 s, but a fixed line at 4.5
-    /// s clears it at 8.5 s.
+    /// Only the timer of the latest line clears the flags, so an earlier timer cannot reopen a gate
+    /// while a later line is still inside its window.
     /// </summary>
     IEnumerator StartVfxPlayTimer(bool useIntervalBetweenSounds)
     {
+        int timer = ++vfxPlayTimers;
         vfxPlaying = true;
         vfxPlayingFixed = true;
 
@@ -661,13 +664,13 @@ public class VoiceManager : MonoBehaviour
         // starts.
         yield return new WaitForSeconds(playSoundLength);
 
-        vfxPlayingFixed = false;
+        if (timer == vfxPlayTimers) vfxPlayingFixed = false;
 
         if (useIntervalBetweenSounds)
         {
             yield return new WaitForSeconds(playSoundInterval);
         }
 
-        vfxPlaying = false;
+        if (timer == vfxPlayTimers) vfxPlaying = false;
     }
 }
