@@ -246,11 +246,10 @@ public class BaseEnemy : BaseDestructable {
 	
     private void GetDropPositionAndDirection(ref Vector3 aDirection, ref Vector3 aPosition) {
 		aDirection = pRNG.onUnitSphere;
-		Vector3 tempDir = Vector3.forward;
-		// Raycasts start from aDirection used as a world point near the origin, not from the
-		// enemy. Directions are rerolled until nothing on the power-up mask lies within
-		// distanceRayCheck, and this never ends if every direction is blocked.
-		while(Physics.Raycast(aDirection, tempDir, distanceRayCheck, collisionMaskPowerUp.value)) {
+		// Each direction is tested with a ray from 1.5 units above the enemy, where the drop
+		// starts, and rerolled until nothing on the power-up mask lies within distanceRayCheck
+		// along it. This never ends if every direction is blocked.
+		while(Physics.Raycast(xForm.TransformPoint(Vector3.up * 1.5f), aDirection, distanceRayCheck, collisionMaskPowerUp.value)) {
 			aDirection = pRNG.onUnitSphere;
 		}
 			

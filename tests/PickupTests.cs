@@ -111,6 +111,26 @@ public class PickupTests
 	}
 
 	/// <summary>
+	/// A wall on the power-up layer just beside the bomber of level 2, far from the world's origin: the power-up
+	/// it drops (as a boss's death drops its weapon) is thrown along a way clear of the wall for 3 m.
+	/// </summary>
+	[Fact]
+	public void ADropIsThrownClearOfAWallBesideTheEnemy()
+	{
+		EnemyTests.StartAt("Bomber");
+		BomberEnemy bomber = Play.Find<BomberEnemy>();
+		Vector3 hand = bomber.Position + Vector3.up * 1.5f;
+		GameObject wall = new GameObject("Wall");
+		wall.AddComponent(typeof(BoxCollider));
+		((BoxCollider)wall.collider).size = new Vector3(2f, 10f, 10f);
+		wall.transform.position = hand + new Vector3(2f, 0f, 0f);
+		wall.layer = Cnst.LAYER_ENVIRONMENT;
+		bomber.DropPowerUp(AManager.PoolObjectType.PowerUpWeapon);
+		Vector3 thrown = Play.Find<PowerUpDrop>().transform.position - hand;
+		Assert.False(Physics.Raycast(hand, thrown, 3f, 1 << Cnst.LAYER_ENVIRONMENT));
+	}
+
+	/// <summary>
 	/// The enemies' generator, which decides their drops, from its default seed: every state
 	/// stays in 0 to 131070.
 	/// </summary>
