@@ -207,8 +207,8 @@ public class BomberEnemy : BaseEnemy
             explosionEffect.rotation = Quaternion.identity;
             explosionEffect.SendMessage("Activate", SendMessageOptions.DontRequireReceiver);
         }
-        // The bomb goes back to the bone, and bombReady only turns true here, so each enemy has at
-        // most one bomb out at a time.
+        // The bomb goes back to the bone, and only then does bombReady turn true, so each enemy has
+        // at most one bomb out at a time.
         bombAO.parent = bombParentBone;
         bombAO.localPosition = originalBombLocalPosition;
         bombAOCircle.enabled = false;
@@ -256,12 +256,17 @@ public class BomberEnemy : BaseEnemy
                 xForm.rotation = Quaternion.LookRotation(relativeTargetPosition);
                 anim.Play("attack");
                 yield return StartCoroutine(WaitForSecondsOnCurrentState(detachBombTime));
-                // The state can change during the wind-up. In that case no bomb is thrown.
+                // The state can change during the wind-up. In that case no bomb is thrown and the
+                // bomb stays in hand, ready for the next attack.
                 if (currentState == EnemyState.Attack)
                 {
                     // BombThrow is started by reference, not by name, so StopStatesCoroutines
                     // cannot stop it. That is why the death routines wait on throwingBomb.
                     StartCoroutine(BombThrow());
+                }
+                else
+                {
+                    bombReady = true;
                 }
                 // detachBombTime plus finishAttackAnimationTime equals the attack clip length, so
                 // the idle pose resumes as the clip ends.

@@ -36,6 +36,24 @@ public class EnemyTests
 		Assert.Contains("[look] scoreText: 000010", screen);
 	}
 
+	/// <summary>
+	/// The server's switch to Idle reaching the bomber in its wind-up, as it reaches a client's copy in a network
+	/// game: no bomb is thrown then, but the bomber keeps it and throws it at its next attack.
+	/// </summary>
+	[Fact]
+	public void BomberCutShortInItsWindUpThrowsAtItsNextAttack()
+	{
+		PlayerController player = StartAt("Bomber");
+		BomberEnemy bomber = Play.Find<BomberEnemy>();
+		Assert.True(PlayerTests.Until(() => bomber.CurrentState == BaseEnemy.EnemyState.Attack, 300));
+		Play.Do("wait 5");
+		Play.Find<LevelStatus>().networkView.RPC("CS_SynchronizeEnemyState", RPCMode.All, 100, (int)BaseEnemy.EnemyState.Idle);
+		Play.Do("wait 100");
+		Assert.Equal(600f, player.Health);
+		Play.Do("wait 300");
+		Assert.True(player.Health < 600f);
+	}
+
 	[Fact]
 	public void FlamerSetsThePlayerOnFire()
 	{
