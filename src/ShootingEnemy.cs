@@ -557,7 +557,14 @@ public class ShootingEnemy : BaseEnemy
         yield return new WaitForSeconds(anim["die"].length);
         if (spawnMode == SpawnMode.FixedPosition)
         {
-            levelStatus.RemoveEnemy(base.gameObject);
+            if (isKeyEnemy)
+            {
+                levelStatus.RemoveKeyEnemy(base.gameObject);
+            }
+            else
+            {
+                levelStatus.RemoveEnemy(base.gameObject);
+            }
         }
         NetworkDeactivate(true);
         if (shootingEnemyType == ShootingEnemy.ShootingEnemyType.NoHelmet)
