@@ -126,4 +126,15 @@ public class NetworkTests
 		Assert.DoesNotContain("Exception", screen);
 		Assert.Contains("[look] enemy JohnGore:", screen);
 	}
+
+	/// <summary>
+	/// Level 6's end-boss trigger at z 10 brings in the excavator, inactive until then, on the host too.
+	/// </summary>
+	[Fact]
+	public void EndBossTriggerBringsTheExcavatorOnTheHost()
+	{
+		ClientJoins(HostLevel(6, 0));
+		Play.Do("axis Forward and Backward P1 1", "wait 100", "axis Forward and Backward P1 0", "wait 5");
+		Assert.True(GameObject.Find("ExcavatorBoss").active);
+	}
 }
