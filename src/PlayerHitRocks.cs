@@ -104,10 +104,10 @@ public class PlayerHitRocks : MonoBehaviour
 	public void HitJumpForward ()
 	{
 		// Being shoved by the other player never restarts a shove already in progress, which keeps
-		// two close players from sending the hit back and forth.
+		// two close players from sending the hit back and forth; the shove does no damage.
 		if(!hitByExcavator){
 			StopCoroutine("ApplyExcavatorHit");
-			StartCoroutine("ApplyExcavatorHit", true);
+			StartCoroutine("ApplyExcavatorHit", false);
 		}
 	}
 	
@@ -135,8 +135,7 @@ public class PlayerHitRocks : MonoBehaviour
 				// 1.82.
 				if ( (transform.position - otherPlayerTransform.position).sqrMagnitude < minDistanceBetweenPlayersToGetHit*minDistanceBetweenPlayersToGetHit)
 				{
-					// The other player then takes damage too, because HitJumpForward always starts
-					// the hit with takeDamage true.
+					// The other player is shoved forward too, without the excavator's damage.
 					otherPlayerTransform.SendMessage("HitJumpForward", SendMessageOptions.DontRequireReceiver);
 				}
 			}

@@ -41,6 +41,28 @@ public class LevelPieceTests
 		Assert.Null(GameObject.Find("Debris"));
 	}
 
+	/// <summary>
+	/// In split screen the excavator hits player one, whose shove passes close by player two: player two is
+	/// shoved on too, but takes none of the excavator's damage for it.
+	/// </summary>
+	[Fact]
+	public void InSplitScreenThePartnerShovedByTheExcavatorHitPlayerTakesNoDamage()
+	{
+		EPP.SetInt("PP_Split_Screen", 1);
+		PlayerController one = EnemyTests.StartAt("Canyon");
+		PlayerController two = Play.Find<MainController>().PlayerTwoController;
+		Play.Do(Walk, "axis Forward and Backward P2 1", "wait 35", Stop, "axis Forward and Backward P2 0");
+		PlayerTests.Until(() => one.IsControllable, 300);
+		// Both step aside of the rock, player two to a metre beside and a metre ahead of player one.
+		Play.Do("axis Left and Right P1 -1", "axis Left and Right P2 -1", "wait 25", "axis Left and Right P1 0", "wait 8",
+			"axis Left and Right P2 0", "axis Forward and Backward P2 1", "wait 8", "axis Forward and Backward P2 0");
+		float z = two.Position.z;
+		Assert.True(PlayerTests.Until(() => one.Health < 600f, 100));
+		Play.Do("wait 20");
+		Assert.True(two.Position.z > z + 3f);
+		Assert.Equal(600f, two.Health);
+	}
+
 	[Fact]
 	public void TeleportTriggerMovesThePlayerToItsDestination()
 	{
