@@ -127,8 +127,8 @@ public class CameraCutSceneNightBosses : BaseTrigger
 			
 			
 			// The loop ends only when the camera is within 0.1 units (0.01 squared) of the end
-			// point.
-			while( (cameraPointMoveEnd.position-CutSceneCamera.transform.position).sqrMagnitude > 0.01f)
+			// point's local position, the one it moves to.
+			while( (cameraPointMoveEnd.localPosition-CutSceneCamera.transform.localPosition).sqrMagnitude > 0.01f)
 			{
 				// timer falls by deltaTime times cutSceneCameraSpeed; at the defaults, 2 seconds
 				// and 0.05, the blend weight timer/CutSceneTime loses 0.025 per second of play.

@@ -114,13 +114,14 @@ public class SwitchCamera : BaseTrigger
 			Vector3 newCameraPosition = CutSceneCamera.transform.localPosition;
 			Quaternion newCameraRotation = CutSceneCamera.transform.localRotation;
 			float timer = CutSceneTime;
-			while ( (cameraPointMoveEnd.position - CutSceneCamera.transform.position).sqrMagnitude > 0.01f)
+			while ( (cameraPointMoveEnd.localPosition - CutSceneCamera.transform.localPosition).sqrMagnitude > 0.01f)
 			{
 				// The speed factor makes the ratio fall faster than real time; with speed 4 and
 				// time 2, the move ends after about 0.5 s.
 				timer -= Time.deltaTime*cutSceneCameraSpeed;
 				// Each frame eases from the last position toward the end point, so the movement
-				// slows as it gets close; the loop ends within 0.1 units.
+				// slows as it gets close; the loop ends within 0.1 units of the end point's local
+				// position, the one it moves to.
 				newCameraPosition = Vector3.Lerp ( cameraPointMoveEnd.localPosition, newCameraPosition, timer/CutSceneTime) ;
 				newCameraRotation = Quaternion.Lerp ( cameraPointMoveEnd.localRotation, newCameraRotation, timer/CutSceneTime);
 				CutSceneCamera.transform.localRotation = newCameraRotation;

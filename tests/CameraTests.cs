@@ -96,6 +96,25 @@ public class CameraTests
 		Assert.False(cut);
 	}
 
+	/// <summary>
+	/// An end point placed under the trigger, not beside the cut-scene camera: the camera glides to it by their
+	/// local positions and the cut scene still ends.
+	/// </summary>
+	[Fact]
+	public void SwitchCameraCutSceneToAnEndPointUnderAnotherParentGivesControlBack()
+	{
+		PlayerController p = StartLevel(6);
+		SwitchCamera cut = Play.Find<SwitchCamera>();
+		cut.cameraPointMoveEnd = new GameObject("CameraEnd").transform;
+		cut.cameraPointMoveEnd.parent = cut.transform;
+		cut.cameraPointMoveEnd.localPosition = new Vector3(0f, 6f, -4f);
+		WalkIntoCutScene(p, -15f);
+		Assert.False(p.IsControllable);
+		Play.Do("wait 200");
+		Assert.True(p.IsControllable);
+		Assert.Equal("Main Camera", Camera.main.name);
+	}
+
 	[Fact]
 	public void CameraConstraintsTriggerRaisesAndTiltsTheFollowCamera()
 	{
