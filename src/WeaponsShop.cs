@@ -423,15 +423,20 @@ public class WeaponsShop : MonoBehaviour
 	}
 	
 	/// <summary>
-	/// A lost partner means the wait can never end, so the shop closes with forcedExit set.
+	/// A lost partner means the wait can never end, so the wait is given up and the shop closes with
+	/// forcedExit set.
 	/// </summary>
 	void OnPlayerDisconnected(NetworkPlayer player) 
 	{
+		StopCoroutine("WaitForOtherPlayerToFinishShopping");
+		waitingForOtherPlayerToFinishShopping = false;
 		SimpleExitShop(true);
 	}
 	
 	void OnDisconnectedFromServer(NetworkDisconnection info) 
 	{
+		StopCoroutine("WaitForOtherPlayerToFinishShopping");
+		waitingForOtherPlayerToFinishShopping = false;
 		SimpleExitShop(true);
 	}
 	
@@ -1452,7 +1457,8 @@ public class WeaponsShop : MonoBehaviour
 				WeaponBubbleGroup.gameObject.SetActiveRecursively(false);
 			}
 			
-			StartCoroutine(WaitForOtherPlayerToFinishShopping());
+			// Started by name so a disconnect can stop it by name.
+			StartCoroutine("WaitForOtherPlayerToFinishShopping");
 		}
 		else	
 		{
