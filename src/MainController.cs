@@ -3923,7 +3923,6 @@ public class MainController : MonoBehaviour
 					weaponsShop.transform.localScale=weaponsShopPosition_1P.transform.localScale;					
 				}
 				
-				weaponsShop.transform.localScale=weaponsShopPosition_1P.localScale;
 				Destroy(weaponsShopPosition_1P.gameObject);
 				Destroy(weaponsShopPosition_2P.gameObject);
 			}

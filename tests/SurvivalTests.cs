@@ -110,6 +110,21 @@ public class SurvivalTests
 		Assert.False(Play.Find<MainController>().Paused);
 	}
 
+	/// <summary>
+	/// In split screen the shop, opened the first time, takes the size of the two-player placeholder.
+	/// </summary>
+	[Fact]
+	public void SplitScreenShopTakesTheTwoPlayerPlaceholdersScale()
+	{
+		EPP.SetInt("PP_Split_Screen", 1);
+		StartSurvival(1, 0);
+		MainController m = Play.Find<MainController>();
+		m.weaponsShopPosition_2P.localScale = new Vector3(0.8f, 0.8f, 0.8f);
+		m.ShopSetAvailable();
+		Play.Do("key down Escape", "wait 2", "key up Escape");
+		Assert.Equal(new Vector3(0.8f, 0.8f, 0.8f), GameObject.Find("WeaponsShop(Clone)").transform.localScale);
+	}
+
 	[Fact]
 	public void ClassicSurvivalEndsWithTheResultsTableAtDeath()
 	{
