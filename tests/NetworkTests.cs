@@ -27,6 +27,8 @@ public class NetworkTests
 		EPP.SetInt("PP_CurrentLevel", levelNumber);
 		EPP.SetInt("PP_CurrentRespawn", respawn);
 		EPP.SetInt("PP_COOP", 1);
+		// As LevelSelectMenu starts a level: the client has not loaded it yet.
+		LevelStatus.otherPlayerFinishedLoading = false;
 		Network.InitializeServer(1, 25000, false);
 		Play.Start("GamePlay");
 		Play.Do("wait 30");
