@@ -256,11 +256,12 @@ public class BossChainSaw : BaseBoss
                     if (chainSawReady && !dead)
                     {
                         chainSawChopping = true;
-                        // Each burst restarts the chop timer. Once it passes chopTime the boss
-                        // drops to AttackIdle and the cooldown begins.
+                        // Each burst restarts the chop timer, which counts each damage wait as
+                        // well as the frame. Once it passes chopTime the boss drops to AttackIdle
+                        // and the cooldown begins.
                         timerChop = 0;
                         PlayLoopingSound(soundChainsawChop);                    
-                        timerChop += Time.deltaTime;
+                        timerChop += Time.deltaTime + chainSawDamageRate;
                         anim.Play("attack");
                         xForm.rotation = Quaternion.LookRotation(relativeTargetPosition);
                         attackerInfo.Damage = chainSawDamage;
@@ -278,7 +279,7 @@ public class BossChainSaw : BaseBoss
                 else  
                 {
                     //  chainsaw is chopping
-                    timerChop += Time.deltaTime;
+                    timerChop += Time.deltaTime + chainSawDamageRate;
                     xForm.rotation = Quaternion.LookRotation(relativeTargetPosition);
                     attackerInfo.Damage = chainSawDamage;
                     currentTarget.SendMessage("ApplyDamage", attackerInfo, SendMessageOptions.DontRequireReceiver);

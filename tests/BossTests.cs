@@ -44,6 +44,24 @@ public class BossTests
 		Assert.Contains("[look] statsLevelClearTexture: Level Clear", screen);
 	}
 
+	/// <summary>
+	/// A player standing in the chainsaw's reach is chopped for about chopTime (1 s), then the boss takes a breather.
+	/// </summary>
+	[Fact]
+	public void ChainSawBurstLastsAboutChopTimeThenTheBossRests()
+	{
+		Fight(3, Ahead + "1", "wait 100", Ahead + "0");
+		for (int i = 0; i < 500 && Health == 600f; i++)
+		{
+			Play.Do("wait 1");
+		}
+		Assert.True(Health < 600f);
+		Play.Do("wait 80");
+		float afterBurst = Health;
+		Play.Do("wait 25");
+		Assert.Equal(afterBurst, Health);
+	}
+
 	[Fact]
 	public void RocketBossFiresRocketsAndItsDeathWinsTheLevel()
 	{
