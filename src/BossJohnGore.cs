@@ -325,7 +325,7 @@ public class BossJohnGore : BaseBoss
     {
         if (Utils.IsNetworkGame)
         {
-            if (Network.isServer) networkView.RPC("StopBeastModeSimple", RPCMode.Others);
+            if (Network.isServer) networkView.RPC("StopBeastModeSimple", RPCMode.All);
         }else
         {
             StopBeastModeSimple();
@@ -603,7 +603,7 @@ public class BossJohnGore : BaseBoss
     {
         if (Utils.IsNetworkGame)
         {
-            networkView.RPC("AddCloverSimple", RPCMode.Others);
+            networkView.RPC("AddCloverSimple", RPCMode.All);
         }
         else
         {

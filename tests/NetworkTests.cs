@@ -126,4 +126,25 @@ public class NetworkTests
 		Assert.DoesNotContain("Exception", screen);
 		Assert.Contains("[look] enemy JohnGore:", screen);
 	}
+
+	/// <summary>
+	/// On the host the mini Gore takes three clovers by the player and turns beast; his beast hit ends that, so the
+	/// host's player takes it once.
+	/// </summary>
+	[Fact]
+	public void MiniGoreBeastHitEndsHisBeastModeOnTheHost()
+	{
+		LevelStatus level = HostLevel(7, 0);
+		ClientJoins(level);
+		PlayerController host = level.CachedMainController.PlayerOneController;
+		Play.Do("axis Forward and Backward P1 1", "wait 80", "axis Forward and Backward P1 0");
+		for (int i = 0; i < 1000 && !GameObject.Find("SinglePlayerCloverGore3"); i++)
+		{
+			Play.Do("wait 1");
+		}
+		Assert.NotNull(GameObject.Find("SinglePlayerCloverGore3"));
+		float health = host.Health;
+		Play.Do("wait 40");
+		Assert.Equal(health - Play.Find<BossJohnGore>().beastHitPoints, host.Health);
+	}
 }
