@@ -217,17 +217,17 @@ public class ExcavatorBoss : BaseBoss
 				if (targetDistance < attackRadius * attackRadius
 					|| targetDistanceP2 < attackRadius * attackRadius )
 				{
-					// Each player in front gets a separate crush, so both can be hit back to back,
-					// each followed by CupHitDelay.
+					// Each player in front within attackRadius gets a separate crush, so both can be
+					// hit back to back, each followed by CupHitDelay.
 					if (!hitByExcavator)
 					{
-						if (Vector3.Dot(xForm.forward, -TargetDirectionP2) > 0.5f)
+						if (targetDistanceP2 < attackRadius * attackRadius && Vector3.Dot(xForm.forward, -TargetDirectionP2) > 0.5f)
 						{
 							hitByExcavator = true;
 							yield return StartCoroutine(ApplyExcavatorHit());
 							hitByExcavator = false;
 						} // if player 2 in front
-						if (Vector3.Dot(xForm.forward, -TargetDirection) > 0.5f)
+						if (targetDistance < attackRadius * attackRadius && Vector3.Dot(xForm.forward, -TargetDirection) > 0.5f)
 						{
 							hitByExcavator = true;
 							yield return StartCoroutine(ApplyExcavatorHit());
