@@ -139,4 +139,23 @@ public class NetworkTests
 		Play.Do("axis Forward and Backward P1 1", "wait 100", "axis Forward and Backward P1 0", "wait 5");
 		Assert.True(GameObject.Find("ExcavatorBoss").active);
 	}
+
+	/// <summary>
+	/// Three clovers for the mini Gore, as the client reports them, make him a beast on the host, and beastTime (5 s)
+	/// later he is back to himself there.
+	/// </summary>
+	[Fact]
+	public void MiniGoreBeastModeEndsOnTheHost()
+	{
+		ClientJoins(HostLevel(7, 0));
+		Play.Do("axis Forward and Backward P1 1", "wait 80", "axis Forward and Backward P1 0", "wait 250");
+		BossJohnGore gore = Play.Find<BossJohnGore>();
+		for (int i = 0; i < 3; i++)
+		{
+			gore.networkView.RPC("AddCloverSimple", RPCMode.All);
+		}
+		Assert.NotNull(GameObject.Find("beastMesh"));
+		Play.Do("wait 260");
+		Assert.Null(GameObject.Find("beastMesh"));
+	}
 }
