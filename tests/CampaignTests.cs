@@ -3,7 +3,7 @@ using Rcon;
 using Xunit;
 
 /// <summary>
-/// The campaign loop (issue 7): picking a level in LevelSelectMenu, saving to a slot and loading it back,
+/// The campaign loop: picking a level in LevelSelectMenu, saving to a slot and loading it back,
 /// resuming the autosave.
 /// </summary>
 [Collection("Engine")]

@@ -3,7 +3,7 @@ using Rcon;
 using Xunit;
 
 /// <summary>
-/// The ends of a campaign run: the GameOver scene at 0 lives (job 12) and StoryEnd after level 7 (job 27),
+/// The ends of a campaign run: the GameOver scene at 0 lives and StoryEnd after level 7,
 /// each with this run's Arcade score of 500 against a table holding 900.
 /// </summary>
 [Collection("Engine")]
