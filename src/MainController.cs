@@ -811,7 +811,7 @@ public class MainController : MonoBehaviour
 			// Each death costs a third, and lost health costs up to another third. For example,
 			// one death with half health left gives (3-(1+0.5))/3 = 0.5, which is a 50-point
 			// bonus. More than two deaths gives 0.
-			healthPercent=((float)(3 - (playerControllerOne.TimesDied+(1.0f-playerControllerOne.Health/playerControllerOne.MaxHealth))))/3.0f;
+			healthPercent=(3 - (playerControllerOne.TimesDied+(1.0f-playerControllerOne.Health/playerControllerOne.MaxHealth)))/3.0f;
 		}
 				
 		int bonusHealth=(int)(healthPercent*statsFullHealthBonusPoints);
@@ -823,7 +823,7 @@ public class MainController : MonoBehaviour
 		// Share of the four bonuses out of their defaults' sum, 400. Because the time bonus can
 		// reach 200, this can pass 1. For example, 100+150+80+50 = 380 gives 0.95, which beats 0.9
 		// for rank A. The rank bonus is then 95.
-		float percentStats=((float)(bonusDamage+bonusTime+bonusPowerUps+bonusHealth))/((float)(statsDamageBonusPoints+statsFullHealthBonusPoints+statsPowerUpsBonusPoints+statsTimeBonusPoints));
+		float percentStats=((float)(bonusDamage+bonusTime+bonusPowerUps+bonusHealth))/(statsDamageBonusPoints+statsFullHealthBonusPoints+statsPowerUpsBonusPoints+statsTimeBonusPoints);
 		
 		// Both thresholds are strict. A share of exactly 0.9 is rank B, not A.
 		if (percentStats > statsRankAPercent)
@@ -3224,8 +3224,8 @@ public class MainController : MonoBehaviour
 					if (leftStickDown)		
 					{
 						LeftStick.localPosition=new Vector3(
-							LeftStickCenterLocalPosition.x+((float)(touchPosition.x-leftStickCenter.x))/padRadiusInPixels*padRadiusInWorldSpace, 
-							LeftStickCenterLocalPosition.y+((float)(touchPosition.y-leftStickCenter.y))/padRadiusInPixels*padRadiusInWorldSpace, 
+							LeftStickCenterLocalPosition.x+(touchPosition.x-leftStickCenter.x)/padRadiusInPixels*padRadiusInWorldSpace, 
+							LeftStickCenterLocalPosition.y+(touchPosition.y-leftStickCenter.y)/padRadiusInPixels*padRadiusInWorldSpace, 
 							LeftStick.localPosition.z);
 					}
 					else
@@ -3274,8 +3274,8 @@ public class MainController : MonoBehaviour
 					if (rightStickDown)	
 					{
 						RightStick.localPosition=new Vector3(
-							RightStickCenterLocalPosition.x+(float)(touchPosition.x-rightStickCenter.x)/padRadiusInPixels*padRadiusInWorldSpace, 
-							RightStickCenterLocalPosition.y+(float)(touchPosition.y-rightStickCenter.y)/padRadiusInPixels*padRadiusInWorldSpace, 
+							RightStickCenterLocalPosition.x+(touchPosition.x-rightStickCenter.x)/padRadiusInPixels*padRadiusInWorldSpace, 
+							RightStickCenterLocalPosition.y+(touchPosition.y-rightStickCenter.y)/padRadiusInPixels*padRadiusInWorldSpace, 
 							RightStick.localPosition.z);		
 					}
 					else
@@ -3468,8 +3468,8 @@ public class MainController : MonoBehaviour
 					// Stick offset scales pixel distance to world distance. For example, 32 px
 					// from the centre with a 64 px radius puts the stick halfway to the pad edge.
 					LeftStick.localPosition=new Vector3(
-						LeftStickCenterLocalPosition.x+(float)((touchPosition.x-leftStickCenter.x)/padRadiusInPixels)*padRadiusInWorldSpace,
-						LeftStickCenterLocalPosition.y+(float)((touchPosition.y-leftStickCenter.y)/padRadiusInPixels)*padRadiusInWorldSpace,
+						LeftStickCenterLocalPosition.x+(touchPosition.x-leftStickCenter.x)/padRadiusInPixels*padRadiusInWorldSpace,
+						LeftStickCenterLocalPosition.y+(touchPosition.y-leftStickCenter.y)/padRadiusInPixels*padRadiusInWorldSpace,
 						LeftStick.localPosition.z);
 					playerControllerOne.MovementDirection=lDiff;					
 					leftStickTouchId=touch.fingerId;
@@ -3489,8 +3489,8 @@ public class MainController : MonoBehaviour
 					playerControllerOne.StartShooting();
 
 					RightStick.localPosition=new Vector3(
-						RightStickCenterLocalPosition.x+(float)((touchPosition.x-rightStickCenter.x)/padRadiusInPixels)*padRadiusInWorldSpace,
-						RightStickCenterLocalPosition.y+(float)((touchPosition.y-rightStickCenter.y)/padRadiusInPixels)*padRadiusInWorldSpace,
+						RightStickCenterLocalPosition.x+(touchPosition.x-rightStickCenter.x)/padRadiusInPixels*padRadiusInWorldSpace,
+						RightStickCenterLocalPosition.y+(touchPosition.y-rightStickCenter.y)/padRadiusInPixels*padRadiusInWorldSpace,
 						RightStick.localPosition.z);				
 					
 					rightStickTouchId=touch.fingerId;
@@ -3564,8 +3564,8 @@ public class MainController : MonoBehaviour
 					if (leftStickDown)
 					{
 						LeftStick.localPosition=new Vector3(
-							LeftStickCenterLocalPosition.x+(float)(touchPosition.x-leftStickCenter.x)/padRadiusInPixels*padRadiusInWorldSpace, 
-							LeftStickCenterLocalPosition.y+(float)(touchPosition.y-leftStickCenter.y)/padRadiusInPixels*padRadiusInWorldSpace, 
+							LeftStickCenterLocalPosition.x+(touchPosition.x-leftStickCenter.x)/padRadiusInPixels*padRadiusInWorldSpace, 
+							LeftStickCenterLocalPosition.y+(touchPosition.y-leftStickCenter.y)/padRadiusInPixels*padRadiusInWorldSpace, 
 							LeftStick.localPosition.z);
 					}
 					else
@@ -3591,8 +3591,8 @@ public class MainController : MonoBehaviour
 					if (rightStickDown)
 					{
 						RightStick.localPosition=new Vector3(
-							RightStickCenterLocalPosition.x+(float)(touchPosition.x-rightStickCenter.x)/padRadiusInPixels*padRadiusInWorldSpace, 
-							RightStickCenterLocalPosition.y+(float)(touchPosition.y-rightStickCenter.y)/padRadiusInPixels*padRadiusInWorldSpace, 
+							RightStickCenterLocalPosition.x+(touchPosition.x-rightStickCenter.x)/padRadiusInPixels*padRadiusInWorldSpace, 
+							RightStickCenterLocalPosition.y+(touchPosition.y-rightStickCenter.y)/padRadiusInPixels*padRadiusInWorldSpace, 
 							RightStick.localPosition.z);		
 					}
 					else
@@ -3784,8 +3784,8 @@ public class MainController : MonoBehaviour
 						if (leftStickDown)
 						{
 							LeftStick.localPosition=new Vector3(
-								LeftStickCenterLocalPosition.x+(float)(touchPosition.x-leftStickCenter.x)/padRadiusInPixels*padRadiusInWorldSpace, 
-								LeftStickCenterLocalPosition.y+(float)(touchPosition.y-leftStickCenter.y)/padRadiusInPixels*padRadiusInWorldSpace, 
+								LeftStickCenterLocalPosition.x+(touchPosition.x-leftStickCenter.x)/padRadiusInPixels*padRadiusInWorldSpace, 
+								LeftStickCenterLocalPosition.y+(touchPosition.y-leftStickCenter.y)/padRadiusInPixels*padRadiusInWorldSpace, 
 								LeftStick.localPosition.z);
 						}
 						else
@@ -3839,8 +3839,8 @@ public class MainController : MonoBehaviour
 							if (rightStickDown)
 							{
 								RightStick.localPosition=new Vector3(
-									RightStickCenterLocalPosition.x+(float)(touchPosition.x-rightStickCenter.x)/padRadiusInPixels*padRadiusInWorldSpace, 
-									RightStickCenterLocalPosition.y+(float)(touchPosition.y-rightStickCenter.y)/padRadiusInPixels*padRadiusInWorldSpace, 
+									RightStickCenterLocalPosition.x+(touchPosition.x-rightStickCenter.x)/padRadiusInPixels*padRadiusInWorldSpace, 
+									RightStickCenterLocalPosition.y+(touchPosition.y-rightStickCenter.y)/padRadiusInPixels*padRadiusInWorldSpace, 
 									RightStick.localPosition.z);		
 							}
 							else
