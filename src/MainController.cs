@@ -1765,7 +1765,7 @@ public class MainController : MonoBehaviour
 	/// </summary>
 	private void ShowNetworkDisconnectionMenu (string aMessage)
 	{
-			pauseCamera.cullingMask=1<<27;
+			pauseCamera.cullingMask=1<<Cnst.LAYER_GUI_ERROR_MESSAGES;
 			PauseMenuGroup.SetActiveRecursively(false);
 			statsTextRight.transform.parent.gameObject.SetActiveRecursively(false);
 			buttonOkUnderstoodServerClosed.gameObject.SetActiveRecursively(true);
