@@ -817,7 +817,7 @@ public class MainController : MonoBehaviour
 		int bonusHealth=(int)(healthPercent*statsFullHealthBonusPoints);
 		string stringRank="C";
 		// Lower rank numbers are better: A=1, B=2, C=3.
-		int currentRank=3;
+		int currentRank=Cnst.LEVEL_RANK_C;
 		int extraLives=0;
 		
 		// Share of the four bonuses out of their defaults' sum, 400. Because the time bonus can
@@ -829,13 +829,13 @@ public class MainController : MonoBehaviour
 		if (percentStats > statsRankAPercent)
 		{
 			stringRank="A";
-			currentRank=1;
+			currentRank=Cnst.LEVEL_RANK_A;
 			extraLives=2;			
 		}
 		else if (percentStats > statsRankBPercent)
 		{
 			stringRank="B";
-			currentRank=2;
+			currentRank=Cnst.LEVEL_RANK_B;
 			extraLives=1;		
 		}
 
@@ -1114,7 +1114,7 @@ public class MainController : MonoBehaviour
 
 		// The stored best rank is only ever lowered. An unplayed level reads as 4, so any real
 		// rank (1–3) replaces it.
-		int oldRank=EPP.GetInt("PP_RankLevel"+currentLevel.ToString(), 4);
+		int oldRank=EPP.GetInt("PP_RankLevel"+currentLevel.ToString(), Cnst.LEVEL_NEWLY_UNLOCKED);
 		
 		if (currentRank<oldRank)
 		{
@@ -1123,9 +1123,9 @@ public class MainController : MonoBehaviour
 		
 		// 5 is only the default when the next level has no stored value. Writing 4 gives it an
 		// entry with no rank yet.
-		if (EPP.GetInt("PP_RankLevel"+(currentLevel+1).ToString(), 5)==5)
+		if (EPP.GetInt("PP_RankLevel"+(currentLevel+1).ToString(), Cnst.LEVEL_LOCKED)==Cnst.LEVEL_LOCKED)
 		{
-			EPP.SetInt("PP_RankLevel"+(currentLevel+1).ToString(), 4);
+			EPP.SetInt("PP_RankLevel"+(currentLevel+1).ToString(), Cnst.LEVEL_NEWLY_UNLOCKED);
 		}
 		
 		// Until this flag is set, taps in StoryStatsMenu only skip the animation instead of
