@@ -71,7 +71,7 @@ public class MainController : MonoBehaviour
 	/// </summary>
 	private int attackButton_P1_TouchId=-1;
 	private int attackButton_P2_TouchId=-1;
-	private int currentPlayerTwoCharacter=2;	
+	private int currentPlayerTwoCharacter=Cnst.CHARACTER_SCOTSMAN;	
 	/// <summary>
 	/// Revive press counter. It rests at 1 between attempts.
 	/// </summary>
@@ -202,7 +202,7 @@ public class MainController : MonoBehaviour
 	private bool survivalMode=false;
 	private bool hard=false;
 	
-	private int currentPlayerOneCharacter=0;
+	private int currentPlayerOneCharacter=Cnst.CHARACTER_BOB;
 	private bool displayedWaitingForServer=false;
 	private bool playersAreHiddenOnClient=false;
 	private bool playersAreHiddenOnServer=false;
@@ -609,13 +609,13 @@ public class MainController : MonoBehaviour
 	{
 		if (survivalMode)
 		{
-			currentPlayerOneCharacter=EPP.GetInt("PPS_Character", 0);
-			currentPlayerTwoCharacter=EPP.GetInt("PPS_Character_P2", 2);
+			currentPlayerOneCharacter=EPP.GetInt("PPS_Character", Cnst.CHARACTER_BOB);
+			currentPlayerTwoCharacter=EPP.GetInt("PPS_Character_P2", Cnst.CHARACTER_SCOTSMAN);
 		}
 		else
 		{
-			currentPlayerOneCharacter=EPP.GetInt("PP_Character", 0);
-			currentPlayerTwoCharacter=EPP.GetInt("PP_Character_P2", 2);
+			currentPlayerOneCharacter=EPP.GetInt("PP_Character", Cnst.CHARACTER_BOB);
+			currentPlayerTwoCharacter=EPP.GetInt("PP_Character_P2", Cnst.CHARACTER_SCOTSMAN);
 		}
 		
 		Vector3 spawnPosition=transform.position;
@@ -1835,23 +1835,23 @@ public class MainController : MonoBehaviour
 		{
 			if (survivalMode)
 			{
-				currentPlayerOneCharacter=EPP.GetInt("PPS_Character", 0);
+				currentPlayerOneCharacter=EPP.GetInt("PPS_Character", Cnst.CHARACTER_BOB);
 				LoadCharacterAdditive(currentPlayerOneCharacter, 1);
 				
 				if (splitScreen)
 				{
-					currentPlayerTwoCharacter=EPP.GetInt("PPS_Character_P2", 2);
+					currentPlayerTwoCharacter=EPP.GetInt("PPS_Character_P2", Cnst.CHARACTER_SCOTSMAN);
 					LoadCharacterAdditive(currentPlayerTwoCharacter, 2);					
 				}
 			}
 			else
 			{
-				currentPlayerOneCharacter=EPP.GetInt("PP_Character", 0);
+				currentPlayerOneCharacter=EPP.GetInt("PP_Character", Cnst.CHARACTER_BOB);
 				LoadCharacterAdditive(currentPlayerOneCharacter, 1);
 				
 				if (splitScreen)
 				{
-					currentPlayerTwoCharacter=EPP.GetInt("PP_Character_P2", 2);
+					currentPlayerTwoCharacter=EPP.GetInt("PP_Character_P2", Cnst.CHARACTER_SCOTSMAN);
 					LoadCharacterAdditive(currentPlayerTwoCharacter, 2);
 				}
 			}
