@@ -2187,7 +2187,7 @@ public class MainController : MonoBehaviour
 		InitUIControlsBounds();
 		keepScore=EPP.GetInt("PP_KeepScore", 0)==1;
 		
-		hard=EPP.GetInt("PP_Difficulty", 0)==1;	
+		hard=EPP.GetInt("PP_Difficulty", Cnst.EASY)==Cnst.HARD;	
 		
 		// Split screen always uses pad-style movement without the shoot stick, whatever the saved
 		// auto-aim preference is.
