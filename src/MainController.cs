@@ -742,7 +742,7 @@ public class MainController : MonoBehaviour
 		
 		// Level 7 is the last campaign level here: it awards the completion achievements, and its
 		// results screen leads to StoryEnd.
-		if (currentLevel==7)
+		if (currentLevel==Cnst.TOTAL_LEVELS)
 		{
 			if (EPP.GetInt("PPA_LostALife", 0)==0 && !AManager.instance.COOP)
 			{
@@ -960,7 +960,7 @@ public class MainController : MonoBehaviour
 			EPP.SetInt("PPA_AllPowerUpsFound", 0);	
 		}
 		
-		if (currentLevel==7 && EPP.GetInt("PPA_AllPowerUpsFound", 0)==1)
+		if (currentLevel==Cnst.TOTAL_LEVELS && EPP.GetInt("PPA_AllPowerUpsFound", 0)==1)
 		{
 			Utils.PostAchievement(Utils.Achievement.Collector);
 		}
@@ -2835,7 +2835,7 @@ public class MainController : MonoBehaviour
 							}
 							else
 							{
-								if (currentLevel==7)
+								if (currentLevel==Cnst.TOTAL_LEVELS)
 								{
 									if (Utils.IsNetworkGame)
 									{
