@@ -301,7 +301,7 @@ public class MainController : MonoBehaviour
 		}			
 	}
 	
-	private void SetLeftStickActive(bool aBool)
+	private void SetLeftStickActive(bool active)
 	{
 		LeftStick.gameObject.active=false;	
 		LeftControlPad.gameObject.active=false;	
@@ -2540,11 +2540,11 @@ public class MainController : MonoBehaviour
 	/// <summary>
 	/// While the yes/no buttons are shown the pause character is hidden, and the other way round.
 	/// </summary>
-	private void ActivateConfirmMenu(bool aBool, string aMessage)
+	private void ActivateConfirmMenu(bool active, string aMessage)
 	{
-		buttonNoConfirm.transform.parent.gameObject.SetActiveRecursively(aBool);
+		buttonNoConfirm.transform.parent.gameObject.SetActiveRecursively(active);
 		textMeshConfirmMessage.text=aMessage;
-		pauseBob.active=!aBool;
+		pauseBob.active=!active;
 	}
 	
 	private bool startedLevelLoad=false;
