@@ -71,7 +71,7 @@ public class MainController : MonoBehaviour
 	/// </summary>
 	private int attackButton_P1_TouchId=-1;
 	private int attackButton_P2_TouchId=-1;
-	private int currentPlayerTwoCharacter=2;	
+	private int currentPlayerTwoCharacter=Cnst.CHARACTER_SCOTSMAN;	
 	/// <summary>
 	/// Revive press counter. It rests at 1 between attempts.
 	/// </summary>
@@ -202,7 +202,7 @@ public class MainController : MonoBehaviour
 	private bool survivalMode=false;
 	private bool hard=false;
 	
-	private int currentPlayerOneCharacter=0;
+	private int currentPlayerOneCharacter=Cnst.CHARACTER_BOB;
 	private bool displayedWaitingForServer=false;
 	private bool playersAreHiddenOnClient=false;
 	private bool playersAreHiddenOnServer=false;
@@ -301,7 +301,7 @@ public class MainController : MonoBehaviour
 		}			
 	}
 	
-	private void SetLeftStickActive(bool aBool)
+	private void SetLeftStickActive(bool active)
 	{
 		LeftStick.gameObject.active=false;	
 		LeftControlPad.gameObject.active=false;	
@@ -609,13 +609,13 @@ public class MainController : MonoBehaviour
 	{
 		if (survivalMode)
 		{
-			currentPlayerOneCharacter=EPP.GetInt("PPS_Character", 0);
-			currentPlayerTwoCharacter=EPP.GetInt("PPS_Character_P2", 2);
+			currentPlayerOneCharacter=EPP.GetInt("PPS_Character", Cnst.CHARACTER_BOB);
+			currentPlayerTwoCharacter=EPP.GetInt("PPS_Character_P2", Cnst.CHARACTER_SCOTSMAN);
 		}
 		else
 		{
-			currentPlayerOneCharacter=EPP.GetInt("PP_Character", 0);
-			currentPlayerTwoCharacter=EPP.GetInt("PP_Character_P2", 2);
+			currentPlayerOneCharacter=EPP.GetInt("PP_Character", Cnst.CHARACTER_BOB);
+			currentPlayerTwoCharacter=EPP.GetInt("PP_Character_P2", Cnst.CHARACTER_SCOTSMAN);
 		}
 		
 		Vector3 spawnPosition=transform.position;
@@ -742,7 +742,7 @@ public class MainController : MonoBehaviour
 		
 		// Level 7 is the last campaign level here: it awards the completion achievements, and its
 		// results screen leads to StoryEnd.
-		if (currentLevel==7)
+		if (currentLevel==Cnst.TOTAL_LEVELS)
 		{
 			if (EPP.GetInt("PPA_LostALife", 0)==0 && !AManager.instance.COOP)
 			{
@@ -811,31 +811,31 @@ public class MainController : MonoBehaviour
 			// Each death costs a third, and lost health costs up to another third. For example,
 			// one death with half health left gives (3-(1+0.5))/3 = 0.5, which is a 50-point
 			// bonus. More than two deaths gives 0.
-			healthPercent=((float)(3 - (playerControllerOne.TimesDied+(1.0f-playerControllerOne.Health/playerControllerOne.MaxHealth))))/3.0f;
+			healthPercent=(3 - (playerControllerOne.TimesDied+(1.0f-playerControllerOne.Health/playerControllerOne.MaxHealth)))/3.0f;
 		}
 				
 		int bonusHealth=(int)(healthPercent*statsFullHealthBonusPoints);
 		string stringRank="C";
 		// Lower rank numbers are better: A=1, B=2, C=3.
-		int currentRank=3;
+		int currentRank=Cnst.LEVEL_RANK_C;
 		int extraLives=0;
 		
 		// Share of the four bonuses out of their defaults' sum, 400. Because the time bonus can
 		// reach 200, this can pass 1. For example, 100+150+80+50 = 380 gives 0.95, which beats 0.9
 		// for rank A. The rank bonus is then 95.
-		float percentStats=((float)(bonusDamage+bonusTime+bonusPowerUps+bonusHealth))/((float)(statsDamageBonusPoints+statsFullHealthBonusPoints+statsPowerUpsBonusPoints+statsTimeBonusPoints));
+		float percentStats=((float)(bonusDamage+bonusTime+bonusPowerUps+bonusHealth))/(statsDamageBonusPoints+statsFullHealthBonusPoints+statsPowerUpsBonusPoints+statsTimeBonusPoints);
 		
 		// Both thresholds are strict. A share of exactly 0.9 is rank B, not A.
 		if (percentStats > statsRankAPercent)
 		{
 			stringRank="A";
-			currentRank=1;
+			currentRank=Cnst.LEVEL_RANK_A;
 			extraLives=2;			
 		}
 		else if (percentStats > statsRankBPercent)
 		{
 			stringRank="B";
-			currentRank=2;
+			currentRank=Cnst.LEVEL_RANK_B;
 			extraLives=1;		
 		}
 
@@ -960,7 +960,7 @@ public class MainController : MonoBehaviour
 			EPP.SetInt("PPA_AllPowerUpsFound", 0);	
 		}
 		
-		if (currentLevel==7 && EPP.GetInt("PPA_AllPowerUpsFound", 0)==1)
+		if (currentLevel==Cnst.TOTAL_LEVELS && EPP.GetInt("PPA_AllPowerUpsFound", 0)==1)
 		{
 			Utils.PostAchievement(Utils.Achievement.Collector);
 		}
@@ -1114,7 +1114,7 @@ public class MainController : MonoBehaviour
 
 		// The stored best rank is only ever lowered. An unplayed level reads as 4, so any real
 		// rank (1–3) replaces it.
-		int oldRank=EPP.GetInt("PP_RankLevel"+currentLevel.ToString(), 4);
+		int oldRank=EPP.GetInt("PP_RankLevel"+currentLevel.ToString(), Cnst.LEVEL_NEWLY_UNLOCKED);
 		
 		if (currentRank<oldRank)
 		{
@@ -1123,9 +1123,9 @@ public class MainController : MonoBehaviour
 		
 		// 5 is only the default when the next level has no stored value. Writing 4 gives it an
 		// entry with no rank yet.
-		if (EPP.GetInt("PP_RankLevel"+(currentLevel+1).ToString(), 5)==5)
+		if (EPP.GetInt("PP_RankLevel"+(currentLevel+1).ToString(), Cnst.LEVEL_LOCKED)==Cnst.LEVEL_LOCKED)
 		{
-			EPP.SetInt("PP_RankLevel"+(currentLevel+1).ToString(), 4);
+			EPP.SetInt("PP_RankLevel"+(currentLevel+1).ToString(), Cnst.LEVEL_NEWLY_UNLOCKED);
 		}
 		
 		// Until this flag is set, taps in StoryStatsMenu only skip the animation instead of
@@ -1765,7 +1765,7 @@ public class MainController : MonoBehaviour
 	/// </summary>
 	private void ShowNetworkDisconnectionMenu (string aMessage)
 	{
-			pauseCamera.cullingMask=1<<27;
+			pauseCamera.cullingMask=1<<Cnst.LAYER_GUI_ERROR_MESSAGES;
 			PauseMenuGroup.SetActiveRecursively(false);
 			statsTextRight.transform.parent.gameObject.SetActiveRecursively(false);
 			buttonOkUnderstoodServerClosed.gameObject.SetActiveRecursively(true);
@@ -1835,23 +1835,23 @@ public class MainController : MonoBehaviour
 		{
 			if (survivalMode)
 			{
-				currentPlayerOneCharacter=EPP.GetInt("PPS_Character", 0);
+				currentPlayerOneCharacter=EPP.GetInt("PPS_Character", Cnst.CHARACTER_BOB);
 				LoadCharacterAdditive(currentPlayerOneCharacter, 1);
 				
 				if (splitScreen)
 				{
-					currentPlayerTwoCharacter=EPP.GetInt("PPS_Character_P2", 2);
+					currentPlayerTwoCharacter=EPP.GetInt("PPS_Character_P2", Cnst.CHARACTER_SCOTSMAN);
 					LoadCharacterAdditive(currentPlayerTwoCharacter, 2);					
 				}
 			}
 			else
 			{
-				currentPlayerOneCharacter=EPP.GetInt("PP_Character", 0);
+				currentPlayerOneCharacter=EPP.GetInt("PP_Character", Cnst.CHARACTER_BOB);
 				LoadCharacterAdditive(currentPlayerOneCharacter, 1);
 				
 				if (splitScreen)
 				{
-					currentPlayerTwoCharacter=EPP.GetInt("PP_Character_P2", 2);
+					currentPlayerTwoCharacter=EPP.GetInt("PP_Character_P2", Cnst.CHARACTER_SCOTSMAN);
 					LoadCharacterAdditive(currentPlayerTwoCharacter, 2);
 				}
 			}
@@ -2187,7 +2187,7 @@ public class MainController : MonoBehaviour
 		InitUIControlsBounds();
 		keepScore=EPP.GetInt("PP_KeepScore", 0)==1;
 		
-		hard=EPP.GetInt("PP_Difficulty", 0)==1;	
+		hard=EPP.GetInt("PP_Difficulty", Cnst.EASY)==Cnst.HARD;	
 		
 		// Split screen always uses pad-style movement without the shoot stick, whatever the saved
 		// auto-aim preference is.
@@ -2540,11 +2540,11 @@ public class MainController : MonoBehaviour
 	/// <summary>
 	/// While the yes/no buttons are shown the pause character is hidden, and the other way round.
 	/// </summary>
-	private void ActivateConfirmMenu(bool aBool, string aMessage)
+	private void ActivateConfirmMenu(bool active, string aMessage)
 	{
-		buttonNoConfirm.transform.parent.gameObject.SetActiveRecursively(aBool);
+		buttonNoConfirm.transform.parent.gameObject.SetActiveRecursively(active);
 		textMeshConfirmMessage.text=aMessage;
-		pauseBob.active=!aBool;
+		pauseBob.active=!active;
 	}
 	
 	private bool startedLevelLoad=false;
@@ -2835,7 +2835,7 @@ public class MainController : MonoBehaviour
 							}
 							else
 							{
-								if (currentLevel==7)
+								if (currentLevel==Cnst.TOTAL_LEVELS)
 								{
 									if (Utils.IsNetworkGame)
 									{
@@ -3224,8 +3224,8 @@ public class MainController : MonoBehaviour
 					if (leftStickDown)		
 					{
 						LeftStick.localPosition=new Vector3(
-							LeftStickCenterLocalPosition.x+((float)(touchPosition.x-leftStickCenter.x))/padRadiusInPixels*padRadiusInWorldSpace, 
-							LeftStickCenterLocalPosition.y+((float)(touchPosition.y-leftStickCenter.y))/padRadiusInPixels*padRadiusInWorldSpace, 
+							LeftStickCenterLocalPosition.x+(touchPosition.x-leftStickCenter.x)/padRadiusInPixels*padRadiusInWorldSpace, 
+							LeftStickCenterLocalPosition.y+(touchPosition.y-leftStickCenter.y)/padRadiusInPixels*padRadiusInWorldSpace, 
 							LeftStick.localPosition.z);
 					}
 					else
@@ -3274,8 +3274,8 @@ public class MainController : MonoBehaviour
 					if (rightStickDown)	
 					{
 						RightStick.localPosition=new Vector3(
-							RightStickCenterLocalPosition.x+(float)(touchPosition.x-rightStickCenter.x)/padRadiusInPixels*padRadiusInWorldSpace, 
-							RightStickCenterLocalPosition.y+(float)(touchPosition.y-rightStickCenter.y)/padRadiusInPixels*padRadiusInWorldSpace, 
+							RightStickCenterLocalPosition.x+(touchPosition.x-rightStickCenter.x)/padRadiusInPixels*padRadiusInWorldSpace, 
+							RightStickCenterLocalPosition.y+(touchPosition.y-rightStickCenter.y)/padRadiusInPixels*padRadiusInWorldSpace, 
 							RightStick.localPosition.z);		
 					}
 					else
@@ -3468,8 +3468,8 @@ public class MainController : MonoBehaviour
 					// Stick offset scales pixel distance to world distance. For example, 32 px
 					// from the centre with a 64 px radius puts the stick halfway to the pad edge.
 					LeftStick.localPosition=new Vector3(
-						LeftStickCenterLocalPosition.x+(float)((touchPosition.x-leftStickCenter.x)/padRadiusInPixels)*padRadiusInWorldSpace,
-						LeftStickCenterLocalPosition.y+(float)((touchPosition.y-leftStickCenter.y)/padRadiusInPixels)*padRadiusInWorldSpace,
+						LeftStickCenterLocalPosition.x+(touchPosition.x-leftStickCenter.x)/padRadiusInPixels*padRadiusInWorldSpace,
+						LeftStickCenterLocalPosition.y+(touchPosition.y-leftStickCenter.y)/padRadiusInPixels*padRadiusInWorldSpace,
 						LeftStick.localPosition.z);
 					playerControllerOne.MovementDirection=lDiff;					
 					leftStickTouchId=touch.fingerId;
@@ -3489,8 +3489,8 @@ public class MainController : MonoBehaviour
 					playerControllerOne.StartShooting();
 
 					RightStick.localPosition=new Vector3(
-						RightStickCenterLocalPosition.x+(float)((touchPosition.x-rightStickCenter.x)/padRadiusInPixels)*padRadiusInWorldSpace,
-						RightStickCenterLocalPosition.y+(float)((touchPosition.y-rightStickCenter.y)/padRadiusInPixels)*padRadiusInWorldSpace,
+						RightStickCenterLocalPosition.x+(touchPosition.x-rightStickCenter.x)/padRadiusInPixels*padRadiusInWorldSpace,
+						RightStickCenterLocalPosition.y+(touchPosition.y-rightStickCenter.y)/padRadiusInPixels*padRadiusInWorldSpace,
 						RightStick.localPosition.z);				
 					
 					rightStickTouchId=touch.fingerId;
@@ -3564,8 +3564,8 @@ public class MainController : MonoBehaviour
 					if (leftStickDown)
 					{
 						LeftStick.localPosition=new Vector3(
-							LeftStickCenterLocalPosition.x+(float)(touchPosition.x-leftStickCenter.x)/padRadiusInPixels*padRadiusInWorldSpace, 
-							LeftStickCenterLocalPosition.y+(float)(touchPosition.y-leftStickCenter.y)/padRadiusInPixels*padRadiusInWorldSpace, 
+							LeftStickCenterLocalPosition.x+(touchPosition.x-leftStickCenter.x)/padRadiusInPixels*padRadiusInWorldSpace, 
+							LeftStickCenterLocalPosition.y+(touchPosition.y-leftStickCenter.y)/padRadiusInPixels*padRadiusInWorldSpace, 
 							LeftStick.localPosition.z);
 					}
 					else
@@ -3591,8 +3591,8 @@ public class MainController : MonoBehaviour
 					if (rightStickDown)
 					{
 						RightStick.localPosition=new Vector3(
-							RightStickCenterLocalPosition.x+(float)(touchPosition.x-rightStickCenter.x)/padRadiusInPixels*padRadiusInWorldSpace, 
-							RightStickCenterLocalPosition.y+(float)(touchPosition.y-rightStickCenter.y)/padRadiusInPixels*padRadiusInWorldSpace, 
+							RightStickCenterLocalPosition.x+(touchPosition.x-rightStickCenter.x)/padRadiusInPixels*padRadiusInWorldSpace, 
+							RightStickCenterLocalPosition.y+(touchPosition.y-rightStickCenter.y)/padRadiusInPixels*padRadiusInWorldSpace, 
 							RightStick.localPosition.z);		
 					}
 					else
@@ -3784,8 +3784,8 @@ public class MainController : MonoBehaviour
 						if (leftStickDown)
 						{
 							LeftStick.localPosition=new Vector3(
-								LeftStickCenterLocalPosition.x+(float)(touchPosition.x-leftStickCenter.x)/padRadiusInPixels*padRadiusInWorldSpace, 
-								LeftStickCenterLocalPosition.y+(float)(touchPosition.y-leftStickCenter.y)/padRadiusInPixels*padRadiusInWorldSpace, 
+								LeftStickCenterLocalPosition.x+(touchPosition.x-leftStickCenter.x)/padRadiusInPixels*padRadiusInWorldSpace, 
+								LeftStickCenterLocalPosition.y+(touchPosition.y-leftStickCenter.y)/padRadiusInPixels*padRadiusInWorldSpace, 
 								LeftStick.localPosition.z);
 						}
 						else
@@ -3839,8 +3839,8 @@ public class MainController : MonoBehaviour
 							if (rightStickDown)
 							{
 								RightStick.localPosition=new Vector3(
-									RightStickCenterLocalPosition.x+(float)(touchPosition.x-rightStickCenter.x)/padRadiusInPixels*padRadiusInWorldSpace, 
-									RightStickCenterLocalPosition.y+(float)(touchPosition.y-rightStickCenter.y)/padRadiusInPixels*padRadiusInWorldSpace, 
+									RightStickCenterLocalPosition.x+(touchPosition.x-rightStickCenter.x)/padRadiusInPixels*padRadiusInWorldSpace, 
+									RightStickCenterLocalPosition.y+(touchPosition.y-rightStickCenter.y)/padRadiusInPixels*padRadiusInWorldSpace, 
 									RightStick.localPosition.z);		
 							}
 							else
