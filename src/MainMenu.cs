@@ -307,12 +307,12 @@ public class MainMenu : MonoBehaviour
 	/// <summary>
 	/// -1 means no character chosen yet.
 	/// </summary>
-	private int playerOneCharacter = -1;
-	private int playerTwoCharacter = -1;
+	private int playerOneCharacter = Cnst.CHARACTER_NOT_SET;
+	private int playerTwoCharacter = Cnst.CHARACTER_NOT_SET;
 	/// <summary>
 	/// -1 means no server character is known. It is set by the server's prefs RPCs.
 	/// </summary>
-	private int serverPlayerType = -1;
+	private int serverPlayerType = Cnst.CHARACTER_NOT_SET;
 	private int maxHostsToDisplay = 3;
 	/// <summary>
 	/// Hosts listen on this port, and manual IP joins connect to it.
@@ -338,7 +338,7 @@ public class MainMenu : MonoBehaviour
 		public DateTime messageReceivedTime;
 		public string serverInfo;
 		
-		public string serverCharacter = Utils.CharacterName(0);
+		public string serverCharacter = Utils.CharacterName(Cnst.CHARACTER_BOB);
 		public MainMenu.GameMode serverGameMode = GameMode.Arcade;
 		public int maxLevelUnlocked;
 		public string difficulty = "EASY";
@@ -701,24 +701,24 @@ public class MainMenu : MonoBehaviour
 		// characterBob's. An id without a case hides nothing.
 		switch (selectedCharacter)
 		{
-		case 0:
+		case Cnst.CHARACTER_BOB:
 			CharacterTextSanta.gameObject.active = false;
 			CharacterTextJohn.gameObject.active = false;
 			CharacterTextScottish.gameObject.active = false;
 			CharacterTextJohnLocked.gameObject.active = false;
 			break;
-		case 1:
+		case Cnst.CHARACTER_GORE:
 			CharacterTextSanta.gameObject.active = false;
 			CharacterTextScottish.gameObject.active = false;
 			CharacterTextBob.gameObject.active = false;
 			break;
-		case 6:
+		case Cnst.CHARACTER_SANTA:
 			CharacterTextJohn.gameObject.active = false;
 			CharacterTextScottish.gameObject.active = false;
 			CharacterTextJohnLocked.gameObject.active = false;
 			CharacterTextBob.gameObject.active = false;
 			break;
-		case 2:
+		case Cnst.CHARACTER_SCOTSMAN:
 			CharacterTextSanta.gameObject.active = false;
 			CharacterTextJohnLocked.gameObject.active = false;
 			CharacterTextJohn.gameObject.active = false;
@@ -755,7 +755,7 @@ public class MainMenu : MonoBehaviour
 				
 					// Story slides play only for character 0 (see DifficultySelect), so only then
 					// are their textures loaded.
-					if(playerOneCharacter == 0)
+					if(playerOneCharacter == Cnst.CHARACTER_BOB)
 					{
 						storyTextures[0] = (Texture) Resources.Load("Story1", typeof(Texture));
 						storyTextures[1] = (Texture) Resources.Load("Story2", typeof(Texture));
@@ -1057,16 +1057,16 @@ public class MainMenu : MonoBehaviour
 			// characterBob's label.
 			switch(survivalChar)
 			{
-				case 0:
+				case Cnst.CHARACTER_BOB:
 					splitScreenPlayerNames = CharacterTextBob;
 					break;
-				case 1:
+				case Cnst.CHARACTER_GORE:
 					splitScreenPlayerNames = CharacterTextJohn;
 					break;
-				case 2:	
+				case Cnst.CHARACTER_SCOTSMAN:	
 					splitScreenPlayerNames = CharacterTextScottish;
 					break;
-				case 6:
+				case Cnst.CHARACTER_SANTA:
 					splitScreenPlayerNames = CharacterTextSanta;
 					break;
 				default:
@@ -1106,7 +1106,7 @@ public class MainMenu : MonoBehaviour
 		CharacterTextBob.text = "游击队员\n鲍勃";	
 		
 		// Resetting to -1 makes the next touch the first split-screen pick.
-		playerOneCharacter = -1;
+		playerOneCharacter = Cnst.CHARACTER_NOT_SET;
 		SelectPlayerOneTwoText.text = "选择玩家一个角色";
 		
 		if(johnGoreLocked)
@@ -1157,19 +1157,19 @@ public class MainMenu : MonoBehaviour
 		// -1 or any id without a case hides nothing.
 		switch(serverPlayerType)
 		{
-			case 0:
+			case Cnst.CHARACTER_BOB:
 				characterBob.gameObject.SetActiveRecursively(false);
 				CharacterTextBob.gameObject.SetActiveRecursively(false);
 				break;			
-			case 1:			
+			case Cnst.CHARACTER_GORE:			
 				characterMiniGore.gameObject.SetActiveRecursively(false);
 				CharacterTextJohn.gameObject.SetActiveRecursively(false);
 				break;
-			case 2:
+			case Cnst.CHARACTER_SCOTSMAN:
 				characterScottish.gameObject.SetActiveRecursively(false);
 				CharacterTextScottish.gameObject.SetActiveRecursively(false);
 				break;
-			case 6:
+			case Cnst.CHARACTER_SANTA:
 				characterSanta.gameObject.SetActiveRecursively(false);
 				CharacterTextSanta.gameObject.SetActiveRecursively(false);
 				break;
@@ -1456,7 +1456,7 @@ public class MainMenu : MonoBehaviour
 					}
 				// serverPlayerType is reset so the next join waits for a new server character and
 				// no character stays hidden.
-				serverPlayerType = -1; // none selected
+				serverPlayerType = Cnst.CHARACTER_NOT_SET; // none selected
 				
                 yield return StartCoroutine(ShowMainMenuButtons());
 				// A pending disconnect is shown as the ServerFull notice once the main buttons are
@@ -1485,7 +1485,7 @@ public class MainMenu : MonoBehaviour
 			if(multiPlayerMode == MultiPlayerMode.SplitScreen)
 			{
 				// split screen mode, ask for second selection
-				if(playerOneCharacter == -1) // first time selecting
+				if(playerOneCharacter == Cnst.CHARACTER_NOT_SET) // first time selecting
 				{
 					Utils.PlaySoundClip(audio, soundClick);
 					splitScreenPlayerNames.text = "玩家一";
@@ -2070,11 +2070,11 @@ public class MainMenu : MonoBehaviour
 				}
 				else if(characterBob   == c)
 				{
-					yield return StartCoroutine(BA_CharacterSelected(0, CharacterTextBob));
+					yield return StartCoroutine(BA_CharacterSelected(Cnst.CHARACTER_BOB, CharacterTextBob));
 				}
 				else if(characterSanta == c)
 				{
-					yield return StartCoroutine(BA_CharacterSelected(6, CharacterTextSanta));
+					yield return StartCoroutine(BA_CharacterSelected(Cnst.CHARACTER_SANTA, CharacterTextSanta));
 				}
 				else if(characterMiniGore == c)
 				{
@@ -2086,7 +2086,7 @@ public class MainMenu : MonoBehaviour
 					}
 					else
 					{
-						yield return StartCoroutine(BA_CharacterSelected(1, CharacterTextJohn));
+						yield return StartCoroutine(BA_CharacterSelected(Cnst.CHARACTER_GORE, CharacterTextJohn));
 					}
 				}
 				else if(JohnGoreLockedImage.collider == c)
@@ -2099,7 +2099,7 @@ public class MainMenu : MonoBehaviour
 				}
 				else if(characterScottish == c)
 				{
-					yield return StartCoroutine(BA_CharacterSelected(2, CharacterTextScottish));
+					yield return StartCoroutine(BA_CharacterSelected(Cnst.CHARACTER_SCOTSMAN, CharacterTextScottish));
 				}
 				break;
 			case MenuState.ModeSelect:
@@ -2159,7 +2159,7 @@ public class MainMenu : MonoBehaviour
 					StartCoroutine(LoadLevel(LevelToLoad.LevelSelectMenu));
 					}
 					else
-					if(playerOneCharacter == 0) // play story
+					if(playerOneCharacter == Cnst.CHARACTER_BOB) // play story
                     {
                         if(storyTextures[0])
                             loadingScreen.renderer.material.mainTexture = storyTextures[0];
@@ -2195,7 +2195,7 @@ public class MainMenu : MonoBehaviour
 						StartCoroutine(LoadLevel(LevelToLoad.LevelSelectMenu));
 					}
 					else 
-					if(playerOneCharacter == 0) // play story
+					if(playerOneCharacter == Cnst.CHARACTER_BOB) // play story
                     {
                         if(storyTextures[0])
                             loadingScreen.renderer.material.mainTexture = storyTextures[0];
@@ -2679,7 +2679,7 @@ public class MainMenu : MonoBehaviour
 			// serverPlayerType leaves -1 only when the server's SendPrefsToClientCampaignRPC or
 			// SendPrefsToClientSurvivalRPC arrives. That arrival is what counts as a completed
 			// join here.
-			while(serverPlayerType == -1)
+			while(serverPlayerType == Cnst.CHARACTER_NOT_SET)
 			{
 				connectionTimedOutTimer += Time.deltaTime;
 				
@@ -2761,7 +2761,7 @@ public class MainMenu : MonoBehaviour
 			}
 				// -1 means no server character, so the next join waits again and
 				// DisableServerPickedCharacter hides nothing.
-				serverPlayerType = -1; // none selected
+				serverPlayerType = Cnst.CHARACTER_NOT_SET; // none selected
 			menuState = MenuState.ServerFull;
 					serverFullGroup.SetActiveRecursively(true);
 			hostsListButtonColliders[0].transform.parent.gameObject.SetActiveRecursively(false);

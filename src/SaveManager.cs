@@ -156,10 +156,10 @@ class SaveManager
             int character = EPP.GetInt("PP_Character" + slot, 0);
             switch (character)
             {
-                case 0: EPP.SetInt("PP_Character_P2", 2); break;
-                case 1: EPP.SetInt("PP_Character_P2", 2); break;
-                case 2: EPP.SetInt("PP_Character_P2", 0); break;
-                case 6: EPP.SetInt("PP_Character_P2", 2); break;
+                case Cnst.CHARACTER_BOB: EPP.SetInt("PP_Character_P2", Cnst.CHARACTER_SCOTSMAN); break;
+                case Cnst.CHARACTER_GORE: EPP.SetInt("PP_Character_P2", Cnst.CHARACTER_SCOTSMAN); break;
+                case Cnst.CHARACTER_SCOTSMAN: EPP.SetInt("PP_Character_P2", Cnst.CHARACTER_BOB); break;
+                case Cnst.CHARACTER_SANTA: EPP.SetInt("PP_Character_P2", Cnst.CHARACTER_SCOTSMAN); break;
             }
             if (isWifiNetworkGame && !arcadeMode)
             {

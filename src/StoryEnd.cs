@@ -137,8 +137,8 @@ public class StoryEnd : MonoBehaviour {
 	  	// When PP_Character is 1, or PP_Character_P2 is 1 in network play, the panels and story
 	  	// are skipped and the tables are revealed at once. Otherwise the sequence starts at
 	  	// MinigoreMercy.
-	  	if(EPP.GetInt("PP_Character", 0) == 1	||
-		(Utils.IsNetworkGame && (EPP.GetInt("PP_Character_P2", 0) == 1))) {					
+	  	if(EPP.GetInt("PP_Character", 0) == Cnst.CHARACTER_GORE	||
+		(Utils.IsNetworkGame && (EPP.GetInt("PP_Character_P2", 0) == Cnst.CHARACTER_GORE))) {					
 	  		menuState = MenuState.MinigoreHighscore;
 			
 			MinigoreMercyGroup.gameObject.SetActiveRecursively(false);
