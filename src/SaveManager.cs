@@ -59,13 +59,13 @@ class SaveManager
         // Shield
         int currentHighestShield = 0;
         int shieldLevel = 0;
-        for (int i = 1; i <= 7; i++)
+        for (int i = 1; i <= Cnst.TOTAL_LEVELS; i++)
         {
             shieldLevel = EPP.GetInt("PP_RankLevel" + i.ToString(), 0);
             // Rank 5 is skipped when picking the current level, so the saved level is the highest
             // index whose rank is not 5. For example, ranks 4,3,5,5,5,5,5 give level 2. If all
             // seven are 5, it is 0. All seven ranks are still copied, 5 included.
-            if (shieldLevel != 5) // We don't want to store the client only 5 rank, by default all levels are 0 and its server who sets that info ...
+            if (shieldLevel != Cnst.LEVEL_LOCKED) // We don't want to store the client only 5 rank, by default all levels are 0 and its server who sets that info ...
             {
                 currentHighestShield = i;
             }
@@ -175,7 +175,7 @@ class SaveManager
         // Game mode ...
         EPP.SetInt("PP_COOP", EPP.GetInt("PP_COOP" + slot, 0));
         // We set the all shield levels we had before
-        for (int i = 1; i <= 7; i++)
+        for (int i = 1; i <= Cnst.TOTAL_LEVELS; i++)
         {
             EPP.SetInt("PP_RankLevel" + i.ToString(), EPP.GetInt("PP_RankLevel" + slot + i.ToString(), 0));
         }
@@ -196,10 +196,10 @@ class SaveManager
     {
         // With rank 1 at 4 and ranks 2 to 7 at 5, a save made right after a reset records current
         // level 1.
-        EPP.SetInt("PP_RankLevel1", 4);
-        for (int i = 2; i <= 7; i++)
+        EPP.SetInt("PP_RankLevel1", Cnst.LEVEL_NEWLY_UNLOCKED);
+        for (int i = 2; i <= Cnst.TOTAL_LEVELS; i++)
         {
-            EPP.SetInt("PP_RankLevel" + i, 5);
+            EPP.SetInt("PP_RankLevel" + i, Cnst.LEVEL_LOCKED);
         }
         EPP.SetInt("PPA_PlayerNotHit", 1);
         EPP.SetInt("PPA_AllPowerUpsFound", 1);
