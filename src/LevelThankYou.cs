@@ -34,7 +34,7 @@ public class LevelThankYou : MonoBehaviour
 		CameraRayCaster = Camera.main;
 		// Arcade mode is when the stored value is 0, not 1.
 		arcadeMode = EPP.GetInt("PP_Arcade",0) == 0;
-		easyMode = EPP.GetInt("PP_Difficulty",0) == 0;
+		easyMode = EPP.GetInt("PP_Difficulty",0) == Cnst.EASY;
 	}
 	
 	/// <summary>

@@ -37,7 +37,7 @@ public class LocalHighScore : MonoBehaviour {
 			
 		EasyScore = new ArrayList();
 		HardScore = new ArrayList();
-		hardDifficulty = EPP.GetInt("PP_Difficulty", 0) == 1;
+		hardDifficulty = EPP.GetInt("PP_Difficulty", 0) == Cnst.HARD;
 		
 	 	LoadEntries();
 		

@@ -2132,7 +2132,7 @@ public class MainMenu : MonoBehaviour
 		    	{
 					
 					Utils.PlaySoundClip(audio, soundSlide);					
-					EPP.SetInt("PP_Difficulty", 1);
+					EPP.SetInt("PP_Difficulty", Cnst.HARD);
 					// Hard starts with livesHard (5) lives and easy with livesEasy (9), both at
 					// healthBob health. PP_Difficulty 1 is hard and 0 is easy, matching the
 					// EASY/HARD text in ProcessHostData.
@@ -2174,7 +2174,7 @@ public class MainMenu : MonoBehaviour
 				else	
 				{
 					Utils.PlaySoundClip(audio, soundSlide);
-					EPP.SetInt("PP_Difficulty", 0);
+					EPP.SetInt("PP_Difficulty", Cnst.EASY);
 					EPP.SetInt("PP_Lives", livesEasy);
 					EPP.SetFloat("PP_Health", healthBob);
 					EPP.SetFloat("PP_MaxHealth", healthBob);
@@ -2408,7 +2408,7 @@ public class MainMenu : MonoBehaviour
 					// that slot's stats text.
 					hostInfo.serverGameMode = (GameMode) gameMode;
 
-					hostInfo.difficulty = difficulty == 0 ? "EASY" : "HARD";
+					hostInfo.difficulty = difficulty == Cnst.EASY ? "EASY" : "HARD";
 
 					hostInfo.maxLevelUnlocked = maxLevelUnlocked;
 

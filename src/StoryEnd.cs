@@ -100,7 +100,7 @@ public class StoryEnd : MonoBehaviour {
 			
 		EasyScore = new ArrayList();
 		HardScore = new ArrayList();
-		hardDifficulty = EPP.GetInt("PP_Difficulty", 0) == 1;
+		hardDifficulty = EPP.GetInt("PP_Difficulty", 0) == Cnst.HARD;
 		
 
 	 	LoadEntries();
