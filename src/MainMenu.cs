@@ -992,7 +992,7 @@ public class MainMenu : MonoBehaviour
 		LoadingText.gameObject.active = true;
 		// From here on only layer 25 is drawn, so the loading screen, its text and the tips must
 		// sit on that layer.
-		mainMenuCamera.cullingMask = 1<<25;
+		mainMenuCamera.cullingMask = 1<<Cnst.LAYER_GUI_LOADING_SCREEN;
 		// The integer form of Random.Range excludes the maximum, so the tip index is 0 to 15.
 		int tipIndex = UnityEngine.Random.Range(0, 16);
         Utils.ShowTip(tips, tipIndex);		
@@ -1935,7 +1935,7 @@ public class MainMenu : MonoBehaviour
 	                    {
 								foreach(Collider collider in saveSlotRectangle)
 								{
-									collider.gameObject.layer = 0;
+									collider.gameObject.layer = Cnst.LAYER_DEFAULT;
 								}
 						Utils.PlaySoundClip(audio, soundClickBack);
 							yield return null;
