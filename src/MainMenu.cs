@@ -467,7 +467,7 @@ public class MainMenu : MonoBehaviour
 					// The IP field starts with the last manually joined IP, or with this device's
 					// own IP if none is stored.
 					manualConnectionServerIP = EPP.GetString("PP_LastUsedIP", Network.player.ipAddress);
-				Network.SetSendingEnabled(0, true);
+				Network.SetSendingEnabled(Cnst.DEFAULT_NETWORK_GROUP, true);
 				Network.maxConnections = 2;
 					// Caches the server-full text and the host slot children. StartMenu, started
 					// below, can use the server-full text on its first pass.
@@ -1627,7 +1627,7 @@ public class MainMenu : MonoBehaviour
 	
 	void SetPrefsForSurvival(GameMode aGameMode)
 	{
-		EPP.SetFloat("PPS_Health", 1500f);
+		EPP.SetFloat("PPS_Health", Cnst.SURVIVAL_MAX_HEALTH);
 		EPP.SetInt("PPS_WeaponA", 1);
 		EPP.SetInt("PPS_WeaponB", 0);
 		EPP.SetInt("PPS_WeaponC", 0);
@@ -2639,7 +2639,7 @@ public class MainMenu : MonoBehaviour
 					if(InputGUI.hitCollider == hostsListButtonColliders[i])
 					{
 						// start searching for ip address and port to connect to
-						if(Utils.CompatibleMultiplayerVersion(14, hostInfoMessagesReceived[i].gameVersion))
+						if(Utils.CompatibleMultiplayerVersion(Cnst.GAME_VERSION, hostInfoMessagesReceived[i].gameVersion))
 						{	
 						   // stop broadcast arrow
 						   lanBroadcastService.StopBroadCasting();
@@ -2651,7 +2651,7 @@ public class MainMenu : MonoBehaviour
 						   yield return StartCoroutine(PlayButtonClickedAnimation(hostsListButtonColliders[i]));
 						   StartCoroutine(WaitUntilClientReceivesServerPlayerType());
 						}
-						else if(14 > hostInfoMessagesReceived[i].gameVersion) // server does not have correct version
+						else if(Cnst.GAME_VERSION > hostInfoMessagesReceived[i].gameVersion) // server does not have correct version
 						{
 							yield return StartCoroutine(DisplayNetworkRelatedMessageFor(2, "Server should update game", false));
 						}

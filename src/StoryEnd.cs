@@ -91,7 +91,7 @@ public class StoryEnd : MonoBehaviour {
 		// Enables outgoing network messages in group 0 while a network game is active.
 		if(Utils.IsNetworkGame) {
 
-			Network.SetSendingEnabled(0, true);
+			Network.SetSendingEnabled(Cnst.DEFAULT_NETWORK_GROUP, true);
 		}//end if .. then
 				
 		Utils.SetScreenOrientation(false);
