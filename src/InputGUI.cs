@@ -86,9 +86,8 @@ public class InputGUI
         // touch; Ended means not pressed.
         if (Input.touchCount <= aID)
         {
-            TouchGUI mouseTouch = tch;
             Vector3 mousePosition = Input.mousePosition;
-            mouseTouch.position = new Vector2(mousePosition.x, mousePosition.y);
+            tch.position = new Vector2(mousePosition.x, mousePosition.y);
             tch.fingerId = 0;
             tch.phase = TouchPhase.Ended;
             if (Input.GetMouseButtonDown(aID))
