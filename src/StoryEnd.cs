@@ -91,7 +91,7 @@ public class StoryEnd : MonoBehaviour {
 		// Enables outgoing network messages in group 0 while a network game is active.
 		if(Utils.IsNetworkGame) {
 
-			Network.SetSendingEnabled(0, true);
+			Network.SetSendingEnabled(Cnst.DEFAULT_NETWORK_GROUP, true);
 		}//end if .. then
 				
 		Utils.SetScreenOrientation(false);
@@ -100,7 +100,7 @@ public class StoryEnd : MonoBehaviour {
 			
 		EasyScore = new ArrayList();
 		HardScore = new ArrayList();
-		hardDifficulty = EPP.GetInt("PP_Difficulty", 0) == 1;
+		hardDifficulty = EPP.GetInt("PP_Difficulty", 0) == Cnst.HARD;
 		
 
 	 	LoadEntries();
@@ -137,8 +137,8 @@ public class StoryEnd : MonoBehaviour {
 	  	// When PP_Character is 1, or PP_Character_P2 is 1 in network play, the panels and story
 	  	// are skipped and the tables are revealed at once. Otherwise the sequence starts at
 	  	// MinigoreMercy.
-	  	if(EPP.GetInt("PP_Character", 0) == 1	||
-		(Utils.IsNetworkGame && (EPP.GetInt("PP_Character_P2", 0) == 1))) {					
+	  	if(EPP.GetInt("PP_Character", 0) == Cnst.CHARACTER_GORE	||
+		(Utils.IsNetworkGame && (EPP.GetInt("PP_Character_P2", 0) == Cnst.CHARACTER_GORE))) {					
 	  		menuState = MenuState.MinigoreHighscore;
 			
 			MinigoreMercyGroup.gameObject.SetActiveRecursively(false);
