@@ -104,9 +104,8 @@ public class PersonalRNG
 		{
 			
 			int nextInt = Mathf.Abs(LinearCongruentialInt);
-			float finalValue = (float)nextInt/m;
 			
-			return finalValue;
+			return (float)nextInt/m;
 		}
 	
 
@@ -122,10 +121,8 @@ public class PersonalRNG
 	
 	public int Range(int min, int max)
 	{
-		float val = value;
-		
 		// The cast to int cuts toward zero, so max is only reached when value is exactly 1.
-		return (int)(min + val*(max-min));
+		return (int)(min + value*(max-min));
 	}
 	#endregion
 }

@@ -29,8 +29,7 @@ public class Timer : MonoBehaviour
 
 		// Adds a saved time offset so the clock continues from earlier play instead of restarting
 		// at zero.
-		float pp_time = EPP.GetFloat("PP_TimeLevel", 0f);
-		startTime = pp_time; 
+		startTime = EPP.GetFloat("PP_TimeLevel", 0f);
 
 		if (FadeSpeed == 0) {
 			FadeSpeed = 1;

@@ -356,8 +356,7 @@ class Utils
 
     public static bool SocialNetworkIsAvailable()
     {
-        bool retVal = false;
-        return retVal;
+        return false;
     }
 
     public static void SocialNetworkInitialize()
