@@ -1649,16 +1649,16 @@ public class WeaponsShop : MonoBehaviour
 		
 		// Default layout of the ten shop icons, one weapon id per icon. Index 0 is unused, and the
 		// order must match the WeaponIconSlots colliders.
-		availableWeapons[1] = 1;
-		availableWeapons[2] = 12;
-		availableWeapons[3] = 14;
-		availableWeapons[4] = 17;
-		availableWeapons[5] = 21;
-		availableWeapons[6] = 7;
-		availableWeapons[7] = 4;
-		availableWeapons[8] = 19;
-		availableWeapons[9] = 23;
-		availableWeapons[10] = 3;
+		availableWeapons[1] = Cnst.W_MACHINEGUN_L1;
+		availableWeapons[2] = Cnst.W_BOMB_L1;
+		availableWeapons[3] = Cnst.W_MOLOTOV;
+		availableWeapons[4] = Cnst.W_SHOTGUN_L1;
+		availableWeapons[5] = Cnst.W_UZIS_L1;
+		availableWeapons[6] = Cnst.W_FLAME_THROWER_L1;
+		availableWeapons[7] = Cnst.W_ROCKET_LAUNCHER_L1;
+		availableWeapons[8] = Cnst.W_GRENADE_LAUNCHER_L1;
+		availableWeapons[9] = Cnst.W_STICKY_BOW_L1;
+		availableWeapons[10] = Cnst.W_CHAINGUN;
 		
 		// The loop runs in ascending id order, so when several purchased ids map to one icon, the
 		// highest one wins. Example: with rockets 4 and 5 bought, icon 7 ends up as 5. With 1, 2
@@ -1669,122 +1669,122 @@ public class WeaponsShop : MonoBehaviour
 			{
 				switch(i)
 				{
-					case 1: //machine gun
+					case Cnst.W_MACHINEGUN_L1: //machine gun
 						WeaponIconSlots[1].renderer.material.mainTexture = WeaponIconTextures[i];
 						availableWeapons[1] = i;
 					break;
 				
-					case 2:
+					case Cnst.W_MACHINEGUN_L2:
 						WeaponIconSlots[1].renderer.material.mainTexture = WeaponIconTextures[i];
 						availableWeapons[1] = i;
 					break;
 					
-					case 3:
+					case Cnst.W_CHAINGUN:
 						WeaponIconSlots[10].renderer.material.mainTexture = WeaponIconTextures[i];
 						availableWeapons[10] = i;
 					break;
 				
-					case 4:
+					case Cnst.W_ROCKET_LAUNCHER_L1:
 						WeaponIconSlots[7].renderer.material.mainTexture = WeaponIconTextures[i];
 						availableWeapons[7] = i;
 					break;
 				
-					case 5:
+					case Cnst.W_ROCKET_LAUNCHER_L2:
 						WeaponIconSlots[7].renderer.material.mainTexture = WeaponIconTextures[i];
 						availableWeapons[7] = i;
 					break;
 				
-					case 6:
+					case Cnst.W_ROCKET_LAUNCHER_L3:
 						WeaponIconSlots[7].renderer.material.mainTexture = WeaponIconTextures[i];
 						availableWeapons[7] = i;
 					break;
 					
-					case 7:
+					case Cnst.W_FLAME_THROWER_L1:
 						WeaponIconSlots[6].renderer.material.mainTexture = WeaponIconTextures[i];
 						availableWeapons[6] = i;
 					break;
 				
-					case 8:
+					case Cnst.W_FLAME_THROWER_L2:
 						WeaponIconSlots[6].renderer.material.mainTexture = WeaponIconTextures[i];
 						availableWeapons[6] = i;
 					break;
 				
-					case 9:
+					case Cnst.W_FLAME_THROWER_L3:
 						WeaponIconSlots[6].renderer.material.mainTexture = WeaponIconTextures[i];
 						availableWeapons[6] = i;
 					break;
 					
-					case 10:
+					case Cnst.W_BASEBALL_BAT_L1:
 						WeaponIconSlots[1].renderer.material.mainTexture = WeaponIconTextures[i];
 						availableWeapons[1] = i;
 					break;
 				
-					case 11:
+					case Cnst.W_BASEBALL_BAT_L2:
 						WeaponIconSlots[1].renderer.material.mainTexture = WeaponIconTextures[i];
 						availableWeapons[1] = i;
 					break;
 					
-					case 12:
+					case Cnst.W_BOMB_L1:
 						WeaponIconSlots[2].renderer.material.mainTexture = WeaponIconTextures[i];
 						availableWeapons[2] = i;
 					break;
 				
-					case 13:
+					case Cnst.W_BOMB_L2:
 						WeaponIconSlots[2].renderer.material.mainTexture = WeaponIconTextures[i];
 						availableWeapons[2] = i;
 					break;
 					
-					case 14:
+					case Cnst.W_MOLOTOV:
 						WeaponIconSlots[3].renderer.material.mainTexture = WeaponIconTextures[i];
 						availableWeapons[3] = i;
 					break;
 					
-					case 15:
+					case Cnst.W_CHAINSAW_L1:
 						WeaponIconSlots[4].renderer.material.mainTexture = WeaponIconTextures[i];
 						availableWeapons[4] = i;
 					break;
 				
-					case 16:
+					case Cnst.W_CHAINSAW_L2:
 						WeaponIconSlots[4].renderer.material.mainTexture = WeaponIconTextures[i];
 						availableWeapons[4] = i;
 					break;
 				
-					case 17:
+					case Cnst.W_SHOTGUN_L1:
 						WeaponIconSlots[4].renderer.material.mainTexture = WeaponIconTextures[i];
 						availableWeapons[4] = i;
 					break;
 				
-					case 18:
+					case Cnst.W_SHOTGUN_L2:
 						WeaponIconSlots[4].renderer.material.mainTexture = WeaponIconTextures[i];
 						availableWeapons[4] = i;
 					break;
 					
-					case 19:
+					case Cnst.W_GRENADE_LAUNCHER_L1:
 						WeaponIconSlots[8].renderer.material.mainTexture = WeaponIconTextures[i];
 						availableWeapons[8] = i;
 					break;
 				
-					case 20:
+					case Cnst.W_GRENADE_LAUNCHER_L2:
 						WeaponIconSlots[8].renderer.material.mainTexture = WeaponIconTextures[i];
 						availableWeapons[8] = i;
 					break;
 					
-					case 21:
+					case Cnst.W_UZIS_L1:
 						WeaponIconSlots[5].renderer.material.mainTexture = WeaponIconTextures[i];
 						availableWeapons[5] = i;
 					break;
 				
-					case 22:
+					case Cnst.W_UZIS_L2:
 						WeaponIconSlots[5].renderer.material.mainTexture = WeaponIconTextures[i];
 						availableWeapons[5] = i;
 					break;
 					
-					case 23:
+					case Cnst.W_STICKY_BOW_L1:
 						WeaponIconSlots[9].renderer.material.mainTexture = WeaponIconTextures[i];
 						availableWeapons[9] = i;
 					break;
 				
-					case 24:
+					case Cnst.W_STICKY_BOW_L2:
 						WeaponIconSlots[9].renderer.material.mainTexture = WeaponIconTextures[i];
 						availableWeapons[9] = i;
 					break;
