@@ -530,14 +530,14 @@ class Utils
     {
         switch (characterNumber)
         {
-            case 0:
+            case Cnst.CHARACTER_BOB:
                 return "Bob";
-            case 1:
+            case Cnst.CHARACTER_GORE:
                 return "John";
-            case 2:
+            case Cnst.CHARACTER_SCOTSMAN:
                 return "Rob";
             // Numbers 3 to 5 have no name and fall back like any unknown number.
-            case 6:
+            case Cnst.CHARACTER_SANTA:
                 return "Santa";
             default:
                 return "Bob";//should not happen
