@@ -373,7 +373,7 @@ public class AManager : MonoBehaviour {
 		highDetail = true;
 		// Most of the stats are read from saved preferences on every scene load. The static fields
 		// carry the same values across scenes.
-		hardDifficulty = EPP.GetInt("PP_Difficulty", 0) == 1;
+		hardDifficulty = EPP.GetInt("PP_Difficulty", Cnst.EASY) == Cnst.HARD;
 		totalEnemiesKilled = EPP.GetInt("PPA_TotalEnemiesKilled", 0);
 		scoreMultiplier = EPP.GetInt("PP_ScoreMultiplierNew", 1);;
 		

@@ -479,7 +479,7 @@ class Utils
                 maxLevelUnlocked = i;
             }
         }
-        int difficulty = EPP.GetInt("PP_Difficulty", 0);
+        int difficulty = EPP.GetInt("PP_Difficulty", Cnst.EASY);
 
         string ipAddress = Network.player.ipAddress;
         ipAddress = DeviceName;
@@ -867,7 +867,7 @@ class Utils
         {
             aEmptySlotStory.SetActiveRecursively(false);
             totalScore = EPP.GetInt("PP_TotalScore", 0);
-            if (EPP.GetInt("PP_Difficulty", 0) == 0)
+            if (EPP.GetInt("PP_Difficulty", Cnst.EASY) == Cnst.EASY)
                 difficultyString = "Easy | ";
             else
                 difficultyString = "Hard | ";
@@ -1044,7 +1044,7 @@ class Utils
                     scoreString = "$" + totalScore.ToString();
                 }
 
-                if (EPP.GetInt("PP_Difficulty" + i, 0) == 0)
+                if (EPP.GetInt("PP_Difficulty" + i, Cnst.EASY) == Cnst.EASY)
                     difficultyString = "Easy | ";
                 else
                     difficultyString = "Hard | ";
