@@ -471,10 +471,10 @@ class Utils
         int currentWave = EPP.GetInt("PPS_CurrentWave", 1);
         // maxLevelUnlocked ends as the highest level from 1 to 7 whose PP_RankLevel is not
         // 5, or 0 if all seven are 5. Example: ranks 5,5,0,5,5,5,5 give 3.
-        for (int i = 1; i <= 7; i++)
+        for (int i = 1; i <= Cnst.TOTAL_LEVELS; i++)
         {
             completeLevelDetecter = EPP.GetInt("PP_RankLevel" + i, 0);
-            if (completeLevelDetecter != 5)
+            if (completeLevelDetecter != Cnst.LEVEL_LOCKED)
             {
                 maxLevelUnlocked = i;
             }
@@ -885,10 +885,10 @@ class Utils
                 // This keeps the last of levels 1 to 7 whose rank is not 5, so ranks 3, 2, 5, 5,
                 // 5, 5, 5 give level 2. At least one rank must differ from 5, or currentLevel
                 // stays 0 and the name lookup below uses index -1.
-                for (int i = 1; i <= 7; i++)
+                for (int i = 1; i <= Cnst.TOTAL_LEVELS; i++)
                 {
                     levelRank = EPP.GetInt("PP_RankLevel" + i, 0);
-                    if (levelRank != 5)
+                    if (levelRank != Cnst.LEVEL_LOCKED)
                         aLevelNumber = i;
                 }
                 currentLevel = aLevelNumber;
