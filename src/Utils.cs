@@ -495,7 +495,7 @@ class Utils
             "~" + timeSurvivalLevelInProgress +
             "~" + currentWave +
             "~" + Network.player.port +
-            "~" + 14;
+            "~" + Cnst.GAME_VERSION;
     }
     #endregion
 
@@ -574,7 +574,7 @@ class Utils
                 {
                     case PrefsMode.Survival:
                         {
-                            float healthOfPlayer = EPP.GetFloat("PPS_Health", 1500f);
+                            float healthOfPlayer = EPP.GetFloat("PPS_Health", Cnst.SURVIVAL_MAX_HEALTH);
 
                             int weaponA = EPP.GetInt("PPS_WeaponA", 1);
                             int weaponB = EPP.GetInt("PPS_WeaponB", 0);
