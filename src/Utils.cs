@@ -356,8 +356,7 @@ class Utils
 
     public static bool SocialNetworkIsAvailable()
     {
-        bool retVal = false;
-        return retVal;
+        return false;
     }
 
     public static void SocialNetworkInitialize()
@@ -472,15 +471,15 @@ class Utils
         int currentWave = EPP.GetInt("PPS_CurrentWave", 1);
         // maxLevelUnlocked ends as the highest level from 1 to 7 whose PP_RankLevel is not
         // 5, or 0 if all seven are 5. Example: ranks 5,5,0,5,5,5,5 give 3.
-        for (int i = 1; i <= 7; i++)
+        for (int i = 1; i <= Cnst.TOTAL_LEVELS; i++)
         {
             completeLevelDetecter = EPP.GetInt("PP_RankLevel" + i, 0);
-            if (completeLevelDetecter != 5)
+            if (completeLevelDetecter != Cnst.LEVEL_LOCKED)
             {
                 maxLevelUnlocked = i;
             }
         }
-        int difficulty = EPP.GetInt("PP_Difficulty", 0);
+        int difficulty = EPP.GetInt("PP_Difficulty", Cnst.EASY);
 
         string ipAddress = Network.player.ipAddress;
         ipAddress = DeviceName;
@@ -496,7 +495,7 @@ class Utils
             "~" + timeSurvivalLevelInProgress +
             "~" + currentWave +
             "~" + Network.player.port +
-            "~" + 14;
+            "~" + Cnst.GAME_VERSION;
     }
     #endregion
 
@@ -531,14 +530,14 @@ class Utils
     {
         switch (characterNumber)
         {
-            case 0:
+            case Cnst.CHARACTER_BOB:
                 return "Bob";
-            case 1:
+            case Cnst.CHARACTER_GORE:
                 return "John";
-            case 2:
+            case Cnst.CHARACTER_SCOTSMAN:
                 return "Rob";
             // Numbers 3 to 5 have no name and fall back like any unknown number.
-            case 6:
+            case Cnst.CHARACTER_SANTA:
                 return "Santa";
             default:
                 return "Bob";//should not happen
@@ -575,7 +574,7 @@ class Utils
                 {
                     case PrefsMode.Survival:
                         {
-                            float healthOfPlayer = EPP.GetFloat("PPS_Health", 1500f);
+                            float healthOfPlayer = EPP.GetFloat("PPS_Health", Cnst.SURVIVAL_MAX_HEALTH);
 
                             int weaponA = EPP.GetInt("PPS_WeaponA", 1);
                             int weaponB = EPP.GetInt("PPS_WeaponB", 0);
@@ -868,7 +867,7 @@ class Utils
         {
             aEmptySlotStory.SetActiveRecursively(false);
             totalScore = EPP.GetInt("PP_TotalScore", 0);
-            if (EPP.GetInt("PP_Difficulty", 0) == 0)
+            if (EPP.GetInt("PP_Difficulty", Cnst.EASY) == Cnst.EASY)
                 difficultyString = "Easy | ";
             else
                 difficultyString = "Hard | ";
@@ -886,10 +885,10 @@ class Utils
                 // This keeps the last of levels 1 to 7 whose rank is not 5, so ranks 3, 2, 5, 5,
                 // 5, 5, 5 give level 2. At least one rank must differ from 5, or currentLevel
                 // stays 0 and the name lookup below uses index -1.
-                for (int i = 1; i <= 7; i++)
+                for (int i = 1; i <= Cnst.TOTAL_LEVELS; i++)
                 {
                     levelRank = EPP.GetInt("PP_RankLevel" + i, 0);
-                    if (levelRank != 5)
+                    if (levelRank != Cnst.LEVEL_LOCKED)
                         aLevelNumber = i;
                 }
                 currentLevel = aLevelNumber;
@@ -1045,7 +1044,7 @@ class Utils
                     scoreString = "$" + totalScore.ToString();
                 }
 
-                if (EPP.GetInt("PP_Difficulty" + i, 0) == 0)
+                if (EPP.GetInt("PP_Difficulty" + i, Cnst.EASY) == Cnst.EASY)
                     difficultyString = "Easy | ";
                 else
                     difficultyString = "Hard | ";
