@@ -370,7 +370,7 @@ public class TargetList
         if (targetList.Count > 0)
         {
             float biggestDotValue = -1;
-            Transform muberToReturn = ((AttackerInfo)targetList[0]).Transform;
+            Transform mostInSightEnemy = ((AttackerInfo)targetList[0]).Transform;
 
             for (int i1 = 0; i1 < targetList.Count; i1++)
             {
@@ -383,7 +383,7 @@ public class TargetList
                 // entry is always a candidate.
                 if (dotOfDir1 > biggestDotValue)
                 {
-                    muberToReturn = enemyT;
+                    mostInSightEnemy = enemyT;
                     biggestDotValue = dotOfDir1;
                 }
             }
@@ -391,7 +391,7 @@ public class TargetList
             // A dot of 0.8 is about 36.9 degrees off the look direction.
             if (biggestDotValue > 0.8f) // 36 deg
             {
-                return (playerPosition - muberToReturn.position).magnitude;
+                return (playerPosition - mostInSightEnemy.position).magnitude;
             }
         }
 
