@@ -192,9 +192,7 @@ public class TargetList
     {
         if (!targetList.Contains(ai))
         {
-            int index = targetList.Add(ai);
-
-            return index;
+            return targetList.Add(ai);
         }
         else
         {
