@@ -112,17 +112,17 @@ public class SimpleFollowCamera : MonoBehaviour
 		Vector3 pointFR;
 		
 		Ray rayFL = thisCamera.ViewportPointToRay (new Vector3 (0, 1, 0));
-		RaycastHit hitFL;
-		if (Physics.Raycast (rayFL, out hitFL, 10000f, 1 << 22))
-			pointFL = hitFL.point;
+		RaycastHit hit;
+		if (Physics.Raycast (rayFL, out hit, 10000f, 1 << 22))
+			pointFL = hit.point;
 		else {
 			Debug.Log ("pointFL raycast failed");
 			pointFL = Vector3.zero;
 		}
 
 		Ray rayFR = thisCamera.ViewportPointToRay (new Vector3 (1, 1, 0));
-		if (Physics.Raycast (rayFR, out hitFL, 10000f, 1 << 22))
-			pointFR = hitFL.point;
+		if (Physics.Raycast (rayFR, out hit, 10000f, 1 << 22))
+			pointFR = hit.point;
 		else {
 			Debug.Log ("pointFR raycast failed");
 			pointFR = Vector3.zero;
@@ -132,16 +132,16 @@ public class SimpleFollowCamera : MonoBehaviour
 			Vector3 pointBR;
 			
 			Ray rayBL = thisCamera.ViewportPointToRay (new Vector3 (0, 0, 0));
-			if (Physics.Raycast (rayBL, out hitFL, 10000f, 1 << 22))
-				pointBL = hitFL.point;
+			if (Physics.Raycast (rayBL, out hit, 10000f, 1 << 22))
+				pointBL = hit.point;
 			else {
 				Debug.Log ("pointBL raycast failed");
 				pointBL = Vector3.zero;
 			}
 
 			Ray rayBR = thisCamera.ViewportPointToRay(new Vector3(1, 0, 0));
-			if (Physics.Raycast (rayBR, out hitFL, 10000f, 1 << 22))
-				pointBR = hitFL.point;
+			if (Physics.Raycast (rayBR, out hit, 10000f, 1 << 22))
+				pointBR = hit.point;
 			else {
 				Debug.Log ("pointFR raycast failed");
 				pointBR = Vector3.zero;
