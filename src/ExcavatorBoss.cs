@@ -280,7 +280,7 @@ public class ExcavatorBoss : BaseBoss
 		Collider[] colliders = Physics.OverlapSphere(xForm.position, attackRadius);
 		foreach (Collider hit in colliders)
 		{
-			if (hit.gameObject.layer == 12)
+			if (hit.gameObject.layer == Cnst.LAYER_PLAYER)
 			{
 				attackerInfo.Damage = damageHitByExcavator;
 				hit.SendMessage("ApplyDamage", attackerInfo, SendMessageOptions.DontRequireReceiver);

@@ -275,7 +275,7 @@ public class KamikazeEnemy : BaseEnemy {
 			hit.SendMessage("ApplyDamage", attackerInfo, SendMessageOptions.DontRequireReceiver );
 	
 			// Any collider on layer 12 within the blast cancels the score and kill credit.
-			if( hit.gameObject.layer == 12 )
+			if( hit.gameObject.layer == Cnst.LAYER_PLAYER )
 			{
 				playerDeservesPoints = false;
 			}
