@@ -193,9 +193,9 @@ public class BomberEnemy : BaseEnemy
             // Damage falls off linearly with the distance to each collider's bounds. With radius
             // 3.1 and damage 100, a collider 1.55 away takes 50; one whose bounds contain the
             // centre takes the full 100.
-            var hitPoints = 1f - Mathf.Clamp01(distance / bombExplosionRadius);
-            hitPoints *= bombExplosionDamage;
-            attackerInfo.Damage = hitPoints;
+            var damage = 1f - Mathf.Clamp01(distance / bombExplosionRadius);
+            damage *= bombExplosionDamage;
+            attackerInfo.Damage = damage;
             hit.SendMessage("ApplyDamage", attackerInfo, SendMessageOptions.DontRequireReceiver);
         }
         audio.clip = soundBombFuse;

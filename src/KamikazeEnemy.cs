@@ -267,10 +267,10 @@ public class KamikazeEnemy : BaseEnemy {
 			
 			// The closer to transformPosition, the power goes closer to 1
 			
-			float hitPoints = 1.0f - Mathf.Clamp01( distance / kamikazeExplosionRadius );
-			hitPoints *= kamikazeExplosionDamage; 
+			float damage = 1.0f - Mathf.Clamp01( distance / kamikazeExplosionRadius );
+			damage *= kamikazeExplosionDamage; 
 			
-			attackerInfo.Damage = hitPoints;
+			attackerInfo.Damage = damage;
 			
 			hit.SendMessage("ApplyDamage", attackerInfo, SendMessageOptions.DontRequireReceiver );
 	
