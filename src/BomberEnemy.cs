@@ -159,7 +159,7 @@ public class BomberEnemy : BaseEnemy
             // cTime / timerThrow runs from 1 to 0, so the Lerp moves the bomb from its start
             // toward the target. The sine term is zero at both ends and peaks halfway.
             var currentPos = Vector3.Lerp(initialTargetPosition, startPos, cTime / timerThrow);
-            currentPos.y += trajectoryHeight * Mathf.Sin((cTime / timerThrow) * 3.1415927f);
+            currentPos.y += trajectoryHeight * Mathf.Sin((cTime / timerThrow) * Mathf.PI);
             // On the last frame cTime can drop below zero, which makes the sine negative. This
             // floor keeps the bomb from sinking below that height.
             if (currentPos.y < 0.007f)
