@@ -267,15 +267,15 @@ public class KamikazeEnemy : BaseEnemy {
 			
 			// The closer to transformPosition, the power goes closer to 1
 			
-			float hitPoints = 1.0f - Mathf.Clamp01( distance / kamikazeExplosionRadius );
-			hitPoints *= kamikazeExplosionDamage; 
+			float damage = 1.0f - Mathf.Clamp01( distance / kamikazeExplosionRadius );
+			damage *= kamikazeExplosionDamage; 
 			
-			attackerInfo.Damage = hitPoints;
+			attackerInfo.Damage = damage;
 			
 			hit.SendMessage("ApplyDamage", attackerInfo, SendMessageOptions.DontRequireReceiver );
 	
 			// Any collider on layer 12 within the blast cancels the score and kill credit.
-			if( hit.gameObject.layer == 12 )
+			if( hit.gameObject.layer == Cnst.LAYER_PLAYER )
 			{
 				playerDeservesPoints = false;
 			}
