@@ -109,7 +109,7 @@ public class ArrowReact : MonoBehaviour {
 					stickyReact.ArrowShooter = arrowShooter;
 
 				// Only attach if we hit an enemy
-				if(collision.gameObject.layer == 11)
+				if(collision.gameObject.layer == Cnst.LAYER_ENEMIES)
 					stickyReact.SetParent(collision.transform);
 
 				stickyReact.Explode(explosionDamage);

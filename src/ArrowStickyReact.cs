@@ -102,7 +102,7 @@ public class ArrowStickyReact : MonoBehaviour {
 		foreach (Collider col in checkColliders)
 		{
 			// Skips layer 12 and the arrow's own collider.
-			if (col.gameObject.layer != 12 && col != collider) // not layer 12 PlayerCharacter
+			if (col.gameObject.layer != Cnst.LAYER_PLAYER && col != collider) // not layer 12 PlayerCharacter
 			{
 				Vector3 positionOnBoundingBox = col.ClosestPointOnBounds(transformPosition);
 				

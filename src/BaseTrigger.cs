@@ -178,7 +178,7 @@ public class BaseTrigger : MonoBehaviour {
 					ActivatedByPlayerOne = true;
 					TriggerEntered();
 				}
-				else if (col.gameObject.layer == 12) {
+				else if (col.gameObject.layer == Cnst.LAYER_PLAYER) {
 					ActivatedByPlayerOne = false;
 					TriggerEntered();
 				}

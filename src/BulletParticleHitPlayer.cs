@@ -6,7 +6,7 @@ public class BulletParticleHitPlayer : MonoBehaviour {
 	private void OnParticleCollision (GameObject objectHit)
 	{
 		//PartHitPlayer (layer 12)
-		if (objectHit.layer == 12)
+		if (objectHit.layer == Cnst.LAYER_PLAYER)
 		{
 			objectHit.transform.SendMessage("ApplyDamage", new AttackerInfo(transform, hitPoints),
 			                                SendMessageOptions.DontRequireReceiver);

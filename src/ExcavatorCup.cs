@@ -25,7 +25,7 @@ public class ExcavatorCup : MonoBehaviour
 			}
 			DestroyObject(hit.gameObject);
 		} // if obj same powerup, blow it up
-		else if (hit.gameObject.layer == 13)
+		else if (hit.gameObject.layer == Cnst.LAYER_DAMAGE_RECEIVER)
 		{
 			// Layer 13 contact deals 5000 damage, enough to kill outright.
 			hit.gameObject.SendMessage("ApplyDamage", new AttackerInfo(transform, 5000), SendMessageOptions.DontRequireReceiver);

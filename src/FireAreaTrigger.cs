@@ -21,7 +21,7 @@ public class FireAreaTrigger : MonoBehaviour {
 	public void OnTriggerEnter (Collider col)
 	{
 		// Only layers 11 and 13 are set on fire.
-		if (col.gameObject.layer == 11 || col.gameObject.layer == 13)
+		if (col.gameObject.layer == Cnst.LAYER_ENEMIES || col.gameObject.layer == Cnst.LAYER_DAMAGE_RECEIVER)
 		{
 			AManager.instance.SetEnemyOnFire(col.transform);
 		}

@@ -106,7 +106,7 @@ public class GrenadeReact : MonoBehaviour
             foreach (var c in allColliders)
             {
                 // Layer 12 colliders never take explosion damage.
-                if(c.gameObject.layer != 12)
+                if(c.gameObject.layer != Cnst.LAYER_PLAYER)
                 {
                     Vector3 closestCollider = c.ClosestPointOnBounds(transformPosition);
                     float dist = Vector3.Distance(closestCollider, transformPosition);
@@ -118,7 +118,7 @@ public class GrenadeReact : MonoBehaviour
                     c.SendMessage("ApplyDamage", attackerInfo, SendMessageOptions.DontRequireReceiver);
                 }
                 // Layers 11 and 13 are set on fire even though they also took damage above.
-                if (c.gameObject.layer == 11 || c.gameObject.layer == 13)
+                if (c.gameObject.layer == Cnst.LAYER_ENEMIES || c.gameObject.layer == Cnst.LAYER_DAMAGE_RECEIVER)
                     AManager.instance.SetEnemyOnFire(c.transform);
             }
             Transform poolObj = AManager.instance.GetPoolObject(AManager.PoolObjectType.ExplosionMolotov);
@@ -146,15 +146,15 @@ public class GrenadeReact : MonoBehaviour
             {
                 // The layer hit scales damage for every collider in the blast. Layer 15 gives 0.2,
                 // layer 13 gives 1.2, and layer 11 gives 1.0 plus a chance of a voice line.
-                case 15:
+                case Cnst.LAYER_SANDBAGS:
                     distModifier = .2f;
                     hitTarget = true;
                     break;
-                case 13:
+                case Cnst.LAYER_DAMAGE_RECEIVER:
                     distModifier = 1.2f;
                     hitTarget = true;
                     break;
-                case 11:
+                case Cnst.LAYER_ENEMIES:
                     firstAllyHit = true;
                     hitTarget = true;
                     break;
@@ -165,7 +165,7 @@ public class GrenadeReact : MonoBehaviour
                 var allColliders = Physics.OverlapSphere(transformPosition, explosionRadius);
                 foreach (var c in allColliders)
                 {
-                    if(c.gameObject.layer != 12)
+                    if(c.gameObject.layer != Cnst.LAYER_PLAYER)
                     {
                         Vector3 closestCollider = c.ClosestPointOnBounds(transformPosition);
                         float dist = Vector3.Distance(closestCollider, transformPosition);
@@ -239,7 +239,7 @@ public class GrenadeReact : MonoBehaviour
             var allColliders = Physics.OverlapSphere(transformPosition, explosionRadius);
             foreach (var c in allColliders)
             {
-                if(c.gameObject.layer != 12)
+                if(c.gameObject.layer != Cnst.LAYER_PLAYER)
                 {
                     Vector3 closestCollider = c.ClosestPointOnBounds(transformPosition);
                     float dist = Vector3.Distance(closestCollider, transformPosition);
