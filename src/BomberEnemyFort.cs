@@ -261,7 +261,7 @@ public class BomberEnemyFort : BaseEnemy
     {
         audio.playOnAwake = false;
         levelStatus = (LevelStatus)GameObject.Find("/Level").GetComponent("LevelStatus");
-        if (!(bool)levelStatus)
+        if (!levelStatus)
         {
             Debug.Log("BombEnemy: ERROR! NO LEVEL STATUS SCRIPT FOUND.");
         }

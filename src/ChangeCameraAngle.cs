@@ -142,7 +142,7 @@ public class ChangeCameraAngle : BaseTrigger
                     if (Network.isServer)
                     {
                         Utils.LevelStatusSingleton.networkView.RPC("CS_SetActiveRecursivelyOnNetwork", RPCMode.All,
-                                                                   (int)excavator.GetComponent<BaseDestructable>().NetworkID, true);
+                                                                   excavator.GetComponent<BaseDestructable>().NetworkID, true);
                     }
                 }
                 else
@@ -171,7 +171,7 @@ public class ChangeCameraAngle : BaseTrigger
                     if (Network.isServer)
                     {
                         Utils.LevelStatusSingleton.networkView.RPC("CS_SetActiveRecursivelyOnNetwork", RPCMode.All,
-                                                                   (int)excavator.GetComponent<BaseDestructable>().NetworkID, true);
+                                                                   excavator.GetComponent<BaseDestructable>().NetworkID, true);
                     }
                 }
                 else
@@ -315,7 +315,7 @@ public class ChangeCameraAngle : BaseTrigger
             if (Network.isServer)
             {
                 Utils.LevelStatusSingleton.networkView.RPC("CS_SetActiveRecursivelyOnNetwork", RPCMode.All,
-                                                           (int)excavator.GetComponent<BaseDestructable>().NetworkID, false);
+                                                           excavator.GetComponent<BaseDestructable>().NetworkID, false);
             }
         }
         else

@@ -12,7 +12,7 @@ class DebugButtonArea : MonoBehaviour
  
     void Awake()
     {
-        GameObject mainControllerGO = (GameObject)GameObject.FindWithTag("MainController");
+        GameObject mainControllerGO = GameObject.FindWithTag("MainController");
         // Throws if no object tagged MainController exists when this awakes.
         mainController = (MainController)mainControllerGO.GetComponent(typeof(MainController));
     }
