@@ -69,7 +69,7 @@ public class BomberEnemyFort : BaseEnemy
             // The ratio falls from 1 to 0, moving the bomb from its start to the target. The sine
             // arc is zero at both ends.
             var currentPos = Vector3.Lerp(initialTargetPosition, startPos, cTime / timerThrow);
-            currentPos.y += trajectoryHeight * Mathf.Sin((cTime / timerThrow) * 3.1415927f);
+            currentPos.y += trajectoryHeight * Mathf.Sin((cTime / timerThrow) * Mathf.PI);
             // A negative cTime on the last frame would push the bomb down. This floor stops that.
             if (currentPos.y < 0.007f)
             {
