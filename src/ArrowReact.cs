@@ -44,10 +44,10 @@ public class ArrowReact : MonoBehaviour {
 		switch(arrowType)
 		{
 			case GrenadeReact.GrenadeType.ArrowL1:
-				explosionDamage = 200;
+				explosionDamage = DamageTable.DAMAGE_STICKY_BOW_L1;
 				break;
 			case GrenadeReact.GrenadeType.ArrowL2:
-				explosionDamage = 250;
+				explosionDamage = DamageTable.DAMAGE_STICKY_BOW_L2;
 				break;
 		}
 	}

@@ -28,22 +28,22 @@ public class BulletParticle : MonoBehaviour
 		switch(bulletType)
         {
 			case BulletType.MachineGunL1:
-				hitPoints = 25;
+				hitPoints = DamageTable.DAMAGE_MACHINEGUN_L1;
 				break;
 			case BulletType.MachineGunL2:
-				hitPoints = 30;
+				hitPoints = DamageTable.DAMAGE_MACHINEGUN_L2;
 				break;
 			case BulletType.ChainGun:
-				hitPoints = 40;
+				hitPoints = DamageTable.DAMAGE_CHAINGUN;
 				break;
 			case BulletType.ShotGunL1:
-				hitPoints = 35;
+				hitPoints = DamageTable.DAMAGE_SHOTGUN_L1;
 				break;
 			case BulletType.ShotGunL2:
-				hitPoints = 25;
+				hitPoints = DamageTable.DAMAGE_SHOTGUN_L2;
 				break;
 			case BulletType.UziL1:
-				hitPoints = 30;
+				hitPoints = DamageTable.DAMAGE_UZIS_L1;
 				break;
 		}
 		// The damage is captured once here, so later changes to hitPoints are not seen by hits.

@@ -27,13 +27,13 @@ public class FireParticle : MonoBehaviour
         switch(fireParticleType) 
         {
 			case FireParticleType.FlameThrowerL1:
-				hitPoints = 10;
+				hitPoints = DamageTable.DAMAGE_FLAME_THROWER_L1;
 				break;
 			case FireParticleType.FlameThrowerL2:
-				hitPoints = 16.8f;
+				hitPoints = DamageTable.DAMAGE_FLAME_THROWER_L2;
 				break;
 			case FireParticleType.FlameThrowerL3:
-				hitPoints = 14;
+				hitPoints = DamageTable.DAMAGE_FLAME_THROWER_L3;
 				break;
 		}
 		

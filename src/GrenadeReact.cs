@@ -58,13 +58,13 @@ public class GrenadeReact : MonoBehaviour
                 explosionDamage = 150f;
                 break;
             case GrenadeType.BombL1:
-                explosionDamage = 150f;
+                explosionDamage = DamageTable.DAMAGE_BOMB_L1;
                 break;
             case GrenadeType.BombL2:
-                explosionDamage = 250f;
+                explosionDamage = DamageTable.DAMAGE_BOMB_L2;
                 break;
             case GrenadeType.Molotov:
-                explosionDamage = 40f;
+                explosionDamage = DamageTable.DAMAGE_MOLOTOV;
                 break;
         }
     }
