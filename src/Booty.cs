@@ -24,9 +24,9 @@ public class Booty : BaseTrigger
         bootyValue = bootyValuePoints;
     }
 
-    public void GoToPlayer(Transform aT)
+    public void GoToPlayer(Transform playerXForm)
     {
-        StartCoroutine(JumpToPlayer(aT));
+        StartCoroutine(JumpToPlayer(playerXForm));
     }
     #endregion
     
