@@ -97,7 +97,7 @@ public class GrenadeReact : MonoBehaviour
     void OnCollisionEnter(Collision collision)
     {
         float distModifier = 1.0f;
-        bool firstAllyHit = false;
+        bool enemyHit = false;
         transformPosition = xForm.position;
         if (grenadeType == GrenadeType.Molotov)
         {
@@ -155,7 +155,7 @@ public class GrenadeReact : MonoBehaviour
                     hitTarget = true;
                     break;
                 case Cnst.LAYER_ENEMIES:
-                    firstAllyHit = true;
+                    enemyHit = true;
                     hitTarget = true;
                     break;
             }
@@ -172,7 +172,7 @@ public class GrenadeReact : MonoBehaviour
                         float damage = 1.0f - Mathf.Clamp01(dist/explosionRadius);
                         // Only a collider at the very centre of the blast (damage over 0.99) can
                         // trigger the line, and then only one time in ten.
-                        if (damage > .99f && firstAllyHit && (Random.value < .1f))
+                        if (damage > .99f && enemyHit && (Random.value < .1f))
                             VoiceManager.instance.PlayRandomRL();
 
                         damage *= explosionDamage * distModifier;
