@@ -44,10 +44,10 @@ public class ArrowReact : MonoBehaviour {
 		switch(arrowType)
 		{
 			case GrenadeReact.GrenadeType.ArrowL1:
-				explosionDamage = 200;
+				explosionDamage = DamageTable.DAMAGE_STICKY_BOW_L1;
 				break;
 			case GrenadeReact.GrenadeType.ArrowL2:
-				explosionDamage = 250;
+				explosionDamage = DamageTable.DAMAGE_STICKY_BOW_L2;
 				break;
 		}
 	}
@@ -109,7 +109,7 @@ public class ArrowReact : MonoBehaviour {
 					stickyReact.ArrowShooter = arrowShooter;
 
 				// Only attach if we hit an enemy
-				if(collision.gameObject.layer == 11)
+				if(collision.gameObject.layer == Cnst.LAYER_ENEMIES)
 					stickyReact.SetParent(collision.transform);
 
 				stickyReact.Explode(explosionDamage);
