@@ -197,7 +197,7 @@ public class KamikazeFast : BaseEnemy
 			hit.SendMessageUpwards("ApplyDamage", attackerInfo, SendMessageOptions.DontRequireReceiver);
 
 			// When layer 12 is inside the blast, no score or kill count is given.
-			if(hit.gameObject.layer == 12)
+			if(hit.gameObject.layer == Cnst.LAYER_PLAYER)
 			{
 				playerDeservesPoints = false;
 			}

@@ -16,7 +16,7 @@ public class PlayerHitByExcavator : MonoBehaviour
 	/// </summary>
 	void OnTriggerEnter(Collider col)
     {
-		if (!hitByExcavator && col.gameObject.layer == 12)
+		if (!hitByExcavator && col.gameObject.layer == Cnst.LAYER_PLAYER)
         {
 			// excavator!
 			StartCoroutine(ApplyExcavatorHit(col));

@@ -17,7 +17,7 @@ public class ReviveTrigger : MonoBehaviour {
 	void OnTriggerEnter(Collider col) {
 		// Ignores this player's own collider and repeat enters until an exit clears
 		// reviveActivated.
-		if (thisPlayerCollider && col != thisPlayerCollider && col.gameObject.layer == 12 && !reviveActivated) {
+		if (thisPlayerCollider && col != thisPlayerCollider && col.gameObject.layer == Cnst.LAYER_PLAYER && !reviveActivated) {
 			reviveActivated = true;
 			
 			// In a network game only a remote player is flagged here.
@@ -31,7 +31,7 @@ public class ReviveTrigger : MonoBehaviour {
 	}
 	
 	void OnTriggerExit(Collider col) {
-		if (thisPlayerCollider && reviveActivated && col != thisPlayerCollider && col.gameObject.layer == 12) {
+		if (thisPlayerCollider && reviveActivated && col != thisPlayerCollider && col.gameObject.layer == Cnst.LAYER_PLAYER) {
 			reviveActivated = false;
 			thisPlayerController.SetRevivePossible(false);
 		}

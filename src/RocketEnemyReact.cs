@@ -51,7 +51,7 @@ public class RocketEnemyReact : MonoBehaviour {
 		//test each nearby collider
 		foreach (Collider col in checkColliders)
 		{
-			if (col.gameObject.layer == 12) // PlayerCharacter
+			if (col.gameObject.layer == Cnst.LAYER_PLAYER) // PlayerCharacter
 			{
 				Vector3 positionOnBoundingBox = col.ClosestPointOnBounds(transformPosition);
 				

@@ -226,7 +226,7 @@ public class SurvivalKamikaze : BaseEnemy {
 			
 			// Any collider on layer 12 caught in the blast, even with zero damage at the edge,
 			// cancels the score, laugh, power-up and kill count.
-			if(hit.gameObject.layer == 12)
+			if(hit.gameObject.layer == Cnst.LAYER_PLAYER)
 			{
 				playerDeservesPoints = false;
 			}

@@ -50,7 +50,7 @@ public class TeleportPlayerTrigger : MonoBehaviour {
 
 	public void OnTriggerEnter (Collider col)
 	{	
-		if(col.gameObject.layer == 12)
+		if(col.gameObject.layer == Cnst.LAYER_PLAYER)
 		{	
 			switch(teleportTriggerType)
 			{
