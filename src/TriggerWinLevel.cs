@@ -17,7 +17,7 @@ public class TriggerWinLevel : BaseTrigger {
 		base.TriggerEntered();
 		
 		// Unlock the football level and win the level for this character
-		if(EPP.GetInt("PP_Character", 0) == 1)
+		if(EPP.GetInt("PP_Character", 0) == Cnst.CHARACTER_GORE)
 		{
 			// Unlock and win happen only when the stored character is 1; any other character gets
 			// only the base handling.
