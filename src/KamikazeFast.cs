@@ -26,7 +26,7 @@ public class KamikazeFast : BaseEnemy
 		// attackDistance of where it stands.
 		if(!currentTarget) // if its undefined because we dont have a parent spawner.
 		{
-			currentTarget = (Transform)AManager.instance.playerList[AManager.instance.playerList.GetMostAggressivePlayerIndexCloseToEnemy(xForm.position, attackDistance)];
+			currentTarget = AManager.instance.playerList[AManager.instance.playerList.GetMostAggressivePlayerIndexCloseToEnemy(xForm.position, attackDistance)];
 		}
 		
 		AManager.instance.AddDamageReceiver();

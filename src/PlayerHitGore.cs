@@ -30,7 +30,7 @@ public class PlayerHitGore : MonoBehaviour
 		{
 			// Throws if no object is named "JohnGore_DeadHead", so the error log below is reached
 			// only when it exists but has no collider.
-			GameObject johnContainer = GameObject.Find("JohnGore_DeadHead") as GameObject;
+			GameObject johnContainer = GameObject.Find("JohnGore_DeadHead");
 			johnHead = johnContainer.collider;			
 		}		
 		

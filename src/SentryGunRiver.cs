@@ -41,7 +41,7 @@ public class SentryGunRiver : BaseEnemy
 		
 		if(!currentTarget) // if its undefined because we dont have a parent spawner.
 		{
-			currentTarget = (Transform)AManager.instance.playerList[AManager.instance.playerList.GetMostAggressivePlayerIndexCloseToEnemy(xForm.position, attackDistance)];
+			currentTarget = AManager.instance.playerList[AManager.instance.playerList.GetMostAggressivePlayerIndexCloseToEnemy(xForm.position, attackDistance)];
 		}
 		
 		if(particleBulletsEmitter == null)													// need to get this in case this turret is spawned
