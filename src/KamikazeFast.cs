@@ -187,12 +187,12 @@ public class KamikazeFast : BaseEnemy
 			float distance = Vector3.Distance(closestPoint, transformPosition);
 			// Damage falls off linearly from the edge of each collider's bounds. With radius 3.1
 			// and damage 100, a collider 1.55 away takes 50 and one at 3.1 or beyond takes 0.
-			float hitPoints = 1f - Mathf.Clamp01(distance / kamikazeExplosionRadius);
-			hitPoints *= kamikazeExplosionDamage;
+			float damage = 1f - Mathf.Clamp01(distance / kamikazeExplosionRadius);
+			damage *= kamikazeExplosionDamage;
 			
 			// The one attackerInfo object is reused for every collider, so each receiver gets the
 			// Damage value of its own turn.
-			attackerInfo.Damage = hitPoints;
+			attackerInfo.Damage = damage;
 
 			hit.SendMessageUpwards("ApplyDamage", attackerInfo, SendMessageOptions.DontRequireReceiver);
 
