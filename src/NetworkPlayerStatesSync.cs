@@ -46,10 +46,7 @@ public class NetworkPlayerStatesSync : MonoBehaviour
         }
         else
         {
-            NetworkState newestState = m_BufferedState[0];
-            Vector3 newestDirection = newestState.lookingDirection;
-            NetworkState previousState = m_BufferedState[1];
-            result = Vector3.Lerp(newestDirection, previousState.lookingDirection, Time.deltaTime);
+            result = Vector3.Lerp(m_BufferedState[0].lookingDirection, m_BufferedState[1].lookingDirection, Time.deltaTime);
         }
         return result;
     }
@@ -66,10 +63,7 @@ public class NetworkPlayerStatesSync : MonoBehaviour
         }
         else
         {
-            NetworkState newestState = m_BufferedState[0];
-            Vector3 newestDirection = newestState.movementDirection;
-            NetworkState previousState = m_BufferedState[1];
-            result = Vector3.Lerp(newestDirection, previousState.movementDirection, Time.deltaTime);
+            result = Vector3.Lerp(m_BufferedState[0].movementDirection, m_BufferedState[1].movementDirection, Time.deltaTime);
         }
         return result;
     }
