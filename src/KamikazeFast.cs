@@ -26,7 +26,7 @@ public class KamikazeFast : BaseEnemy
 		// attackDistance of where it stands.
 		if(!currentTarget) // if its undefined because we dont have a parent spawner.
 		{
-			currentTarget = (Transform)AManager.instance.playerList[AManager.instance.playerList.GetMostAggressivePlayerIndexCloseToEnemy(xForm.position, attackDistance)];
+			currentTarget = AManager.instance.playerList[AManager.instance.playerList.GetMostAggressivePlayerIndexCloseToEnemy(xForm.position, attackDistance)];
 		}
 		
 		AManager.instance.AddDamageReceiver();
@@ -187,17 +187,17 @@ public class KamikazeFast : BaseEnemy
 			float distance = Vector3.Distance(closestPoint, transformPosition);
 			// Damage falls off linearly from the edge of each collider's bounds. With radius 3.1
 			// and damage 100, a collider 1.55 away takes 50 and one at 3.1 or beyond takes 0.
-			float hitPoints = 1f - Mathf.Clamp01(distance / kamikazeExplosionRadius);
-			hitPoints *= kamikazeExplosionDamage;
+			float damage = 1f - Mathf.Clamp01(distance / kamikazeExplosionRadius);
+			damage *= kamikazeExplosionDamage;
 			
 			// The one attackerInfo object is reused for every collider, so each receiver gets the
 			// Damage value of its own turn.
-			attackerInfo.Damage = hitPoints;
+			attackerInfo.Damage = damage;
 
 			hit.SendMessageUpwards("ApplyDamage", attackerInfo, SendMessageOptions.DontRequireReceiver);
 
 			// When layer 12 is inside the blast, no score or kill count is given.
-			if(hit.gameObject.layer == 12)
+			if(hit.gameObject.layer == Cnst.LAYER_PLAYER)
 			{
 				playerDeservesPoints = false;
 			}
