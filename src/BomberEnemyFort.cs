@@ -99,9 +99,9 @@ public class BomberEnemyFort : BaseEnemy
             var distance = Vector3.Distance(closestPoint, transformPosition);
             // Damage falls off linearly: with radius 3.1 and damage 100, a collider 1.55 away
             // takes 50.
-            var hitPoints = 1f - Mathf.Clamp01(distance / bombExplosionRadius);
-            hitPoints *= bombExplosionDamage;
-            attackerInfo.Damage = hitPoints;
+            var damage = 1f - Mathf.Clamp01(distance / bombExplosionRadius);
+            damage *= bombExplosionDamage;
+            attackerInfo.Damage = damage;
             hit.SendMessage("ApplyDamage", attackerInfo, SendMessageOptions.DontRequireReceiver);
         }
         audio.clip = soundBombFuse;

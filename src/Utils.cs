@@ -466,15 +466,15 @@ class Utils
         }
 
         int maxLevelUnlocked = 0;
-        int completeLevelDetecter = 0;
+        int levelRank = 0;
         float timeSurvivalLevelInProgress = EPP.GetFloat("PPS_TimeLevel", 0f);
         int currentWave = EPP.GetInt("PPS_CurrentWave", 1);
         // maxLevelUnlocked ends as the highest level from 1 to 7 whose PP_RankLevel is not
         // 5, or 0 if all seven are 5. Example: ranks 5,5,0,5,5,5,5 give 3.
         for (int i = 1; i <= Cnst.TOTAL_LEVELS; i++)
         {
-            completeLevelDetecter = EPP.GetInt("PP_RankLevel" + i, 0);
-            if (completeLevelDetecter != Cnst.LEVEL_LOCKED)
+            levelRank = EPP.GetInt("PP_RankLevel" + i, 0);
+            if (levelRank != Cnst.LEVEL_LOCKED)
             {
                 maxLevelUnlocked = i;
             }
