@@ -375,7 +375,7 @@ public class AManager : MonoBehaviour {
 		// carry the same values across scenes.
 		hardDifficulty = EPP.GetInt("PP_Difficulty", Cnst.EASY) == Cnst.HARD;
 		totalEnemiesKilled = EPP.GetInt("PPA_TotalEnemiesKilled", 0);
-		scoreMultiplier = EPP.GetInt("PP_ScoreMultiplierNew", 1);;
+		scoreMultiplier = EPP.GetInt("PP_ScoreMultiplierNew", 1);
 		
 		survivalMode = EPP.GetInt("PPS_Survival_Mode", 0) == 1;
 		
